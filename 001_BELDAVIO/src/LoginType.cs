@@ -1,0 +1,13 @@
+using System.Management;
+
+namespace BELDAVIO
+{
+    /// <summary>
+    /// The kind of identity used to sign in.
+    /// </summary>
+    public enum LoginType
+    {
+        AutodeskId,
+        CustomerUserId
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using System.Linq;
+using System.Data.SQLite;
+using System.IO;
+
+namespace Scheme_Manager.BELDAVIOLight.Additional
+{
+    public static class SQLite
+    {
+        /// <summary>
+        /// Looks up one row by model, case-insensitively, in the named table of the shared SQLite
+        /// file. The file carries an .xml extension but is opened as SQLite.
+        /// </summary>
+        public static Device GetDeviceInfo(string database, string table, string manufacturer, string model)
+        {
+            Device fulname = new Device();
+
+            using (var con = new SQLiteConnection(@"Data Source=C:\Users\Public\SharedLibrary\" + database + ".xml;Version=3"))
+            {
+                con.Open();
+                using (var cmd = con.CreateCommand())
+                {
+                    // Fields are joined with '?' and split apart again, so a value containing '?'
+                    // shifts the following fields. Any NULL column makes the whole concatenation
+                    // NULL, so the split yields one element and the index reads throw. The table
+                    // name is quoted with doubled single quotes; the model is bound as a
+                    // parameter.
+                    cmd.CommandText = @"SELECT Manuf || '?' || Mod || '?' || Sysname || '?' || INs || '?' || OUTs || '?' || Power || '?' || Options || '?' || Type || '?' || Options_Hard || '?' || User || '?' || Comment FROM '" + table.Replace("'", "''") + "' WHERE upper(Model) = @model";
+                    cmd.Parameters.AddWithValue("@model", model.ToUpper());
+                    cmd.CommandType = System.Data.CommandType.Text;
+                    // With no matching row ExecuteScalar returns null and this throws
+                    // NullReferenceException. With several rows only the first is used.
+                    string text = cmd.ExecuteScalar().ToString();
+                    cmd.ExecuteNonQuery();
+                    string[] tempArr = text.Split('?');
+
+                    fulname.Manufacturer = tempArr[0];
+                    fulname.Model = tempArr[1];
+                    fulname.Sysname = tempArr[2];
+                    fulname.INs = tempArr[3];
+                    fulname.OUTs = tempArr[4];
+                    fulname.Power = GetDouble(tempArr[5], 0.00);
+                    fulname.SoftOptions = tempArr[6];
+                    fulname.BlockForm = tempArr[7];
+                    fulname.HardOptions = tempArr[8];
+                    // FullName is built from the caller's arguments; BlockName is built from the
+                    // stored values.
+                    fulname.FullName = manufacturer + model + "_1";
+                    fulname.BlockName = fulname.Manufacturer + fulname.Model + "_1";
+                    fulname.User = tempArr[9];
+                    fulname.Comment = tempArr[10];
+                }
+                con.Close();
+            }
+
+            return fulname;
+        }
+
+        /// <summary>
+        /// Accepts ',' or '.' as the decimal separator, so "1,5" gives 1.5. If parsing fails the
+        /// result is 0, not defaultValue. Null input throws.
+        /// </summary>
+        public static double GetDouble(string value, double defaultValue)
+        {
+            value = value.Replace(",", ".");
+            double result;
+            double.TryParse(value, System.Globalization.NumberStyles.Any, new System.Globalization.NumberFormatInfo { NumberDecimalSeparator = "." }, out result);
+            return result;
+        }
+
+        /// <summary>
+        /// Runs arbitrary SQL and returns the first cell as text. A missing file, a SQLite error or
+        /// an empty result all return "".
+        /// </summary>
+        public static string getInfoSQLite(string Database, string commandText)
+        {
+            string text;
+            if (File.Exists(@"C:\Users\Public\SharedLibrary\" + Database + ".xml"))
+            {
+                using (var con = new SQLiteConnection(@"Data Source=C:\Users\Public\SharedLibrary\" + Database + ".xml;Version=3"))
+                {
+                    con.Open();
+                    using (var cmd = con.CreateCommand())
+                    {
+                        // The command text is executed as given, with no parameters.
+                        cmd.CommandText = @commandText;
+                        cmd.CommandType = System.Data.CommandType.Text;
+                        try
+                        {
+                            text = cmd.ExecuteScalar().ToString();
+                            // Executes the same command a second time.
+                            cmd.ExecuteNonQuery();
+                        }
+                        catch (SQLiteException)
+                        { 
+                            text = "";
+                        }
+                        catch (NullReferenceException)
+                        {
+                            text = "";
+                        }
+                    }
+                    con.Close();
+                }
+            }
+            else
+            {
+                text = "";
+            } 
+            return text;
+        }
+    }
+}

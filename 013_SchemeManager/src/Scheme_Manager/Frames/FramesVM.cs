@@ -1,0 +1,7 @@
+namespace Scheme_Manager.Frames
+{
+    class FramesVM
+    {
+        public FramesVM() { }
+    }
+}
