@@ -7,6 +7,7 @@ using ZwSoft.ZwCAD.Geometry;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.Runtime;
 using ZwSoft.ZwCAD.Colors;
+using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 using System.Text.RegularExpressions;
 
 namespace LocationChanger

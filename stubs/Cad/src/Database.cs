@@ -1,0 +1,397 @@
+// CAD host stand-in: the in-memory drawing (Database), its objects, tables and transactions.
+using System.IO;
+using System.Reflection;
+#if AUTOCAD
+namespace Autodesk.AutoCAD.DatabaseServices
+#else
+namespace ZwSoft.ZwCAD.DatabaseServices
+#endif
+{
+    public enum OpenMode { ForRead = 0, ForWrite = 1, ForNotify = 2 }
+    public enum UnitsValue { Undefined = 0, Inches = 1, Feet = 2, Millimeters = 4, Centimeters = 5, Meters = 6 }
+    public enum DxfCode { Start = 0, ExtendedDataAsciiString = 1000, ExtendedDataRegAppName = 1001 }
+
+    public struct Handle
+    {
+        public Handle(long value) { Value = value; }
+        public long Value { get; }
+        public override string ToString() => Value.ToString("X");
+    }
+
+    public struct ObjectId
+    {
+        internal readonly DBObject Object;
+        internal ObjectId(DBObject o) { Object = o; }
+        public static ObjectId Null => new ObjectId(null);
+        public bool IsNull => Object == null;
+        public bool IsErased => Object != null && Object.IsErased;
+        public Handle Handle => new Handle(Object?.HandleValue ?? 0);
+        public Database Database => Object?.Database;
+        public RXClass ObjectClass => Object == null ? null : new RXClass(Object.ClassName, Object.DxfName);
+        /// <summary>Opens the object in the top transaction of its drawing, as the real API does.</summary>
+        public DBObject GetObject(OpenMode mode)
+        {
+            Transaction tr = Object?.Database?.TransactionManager.TopTransaction;
+            if (tr == null) throw new Runtime.Exception("eNoActiveTransactions");
+            return tr.GetObject(this, mode);
+        }
+        public static bool operator ==(ObjectId a, ObjectId b) => a.Object == b.Object;
+        public static bool operator !=(ObjectId a, ObjectId b) => a.Object != b.Object;
+        public override bool Equals(object o) => o is ObjectId id && id == this;
+        public override int GetHashCode() => Object?.GetHashCode() ?? 0;
+        public override string ToString() => "(" + Handle + ")";
+    }
+
+    public class Database : DisposableWrapper
+    {
+        internal readonly Dictionary<long, DBObject> Objects = new Dictionary<long, DBObject>();
+        internal long HandSeed = 1;
+        internal BlockTable BlockTable;
+        internal LayerTable LayerTable;
+        internal RegAppTable RegAppTable;
+
+        public Database(bool buildDefaultDrawing, bool noDocument)
+        {
+            TransactionManager = new TransactionManager(this);
+            BlockTable = (BlockTable)Register(new BlockTable(), null);
+            LayerTable = (LayerTable)Register(new LayerTable(), null);
+            RegAppTable = (RegAppTable)Register(new RegAppTable(), null);
+            if (buildDefaultDrawing) AddDefaults();
+        }
+
+        public TransactionManager TransactionManager { get; }
+        public ObjectId BlockTableId => BlockTable.ObjectId;
+        public ObjectId LayerTableId => LayerTable.ObjectId;
+        public ObjectId RegAppTableId => RegAppTable.ObjectId;
+        internal BlockTableRecord ModelSpace => (BlockTableRecord)BlockTable[BlockTableRecord.ModelSpace].Object;
+
+        /// <summary>The object with that handle; a missing handle throws as in the real API.</summary>
+        public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int identifier)
+        {
+            if (Objects.TryGetValue(objHandle.Value, out DBObject o)) return o.ObjectId;
+            throw new Runtime.Exception("eUnknownHandle");
+        }
+
+        /// <summary>Reads a drawing that the host's SAVE wrote (the stand-in's own text format).</summary>
+        public void ReadDwgFile(string fileName, FileShare shareMode, bool allowCPConversion, string password)
+        {
+            using (var reader = new StreamReader(fileName))
+                DrawingFile.Read(this, reader);
+            AddDefaults();
+        }
+
+        internal void AddDefaults()
+        {
+            if (!BlockTable.Has(BlockTableRecord.ModelSpace)) BlockTable.Add(new BlockTableRecord { Name = BlockTableRecord.ModelSpace });
+            if (!LayerTable.Has("0")) LayerTable.Add(new LayerTableRecord { Name = "0" });
+            if (!RegAppTable.Has("ACAD")) RegAppTable.Add(new RegAppTableRecord { Name = "ACAD" });
+        }
+
+        /// <summary>Makes o (and what it already holds) part of this drawing, with a new handle
+        /// unless it brings one; the top transaction, if any, takes it as newly added.</summary>
+        internal DBObject Register(DBObject o, DBObject owner, long handle = 0)
+        {
+            if (o.Database != null) throw new Runtime.Exception("eAlreadyInDb");
+            o.Database = this;
+            o.Owner = owner;
+            o.HandleValue = handle != 0 ? handle : HandSeed;
+            HandSeed = Math.Max(HandSeed, o.HandleValue + 1);
+            Objects[o.HandleValue] = o;
+            TransactionManager.TopTransaction?.Added.Add(o);
+            foreach (DBObject child in o.Children())
+                if (child.Database == null) Register(child, o);
+            return o;
+        }
+
+        internal void Forget(DBObject o)
+        {
+            Objects.Remove(o.HandleValue);
+            o.Database = null;
+            o.Owner = null;
+        }
+    }
+
+    public class TransactionManager : RXObject
+    {
+        readonly Database db;
+        internal readonly List<Transaction> Stack = new List<Transaction>();
+        internal TransactionManager(Database db) { this.db = db; }
+        public Transaction StartTransaction()
+        {
+            var tr = new Transaction(this);
+            Stack.Add(tr);
+            return tr;
+        }
+        public Transaction TopTransaction => Stack.Count == 0 ? null : Stack[Stack.Count - 1];
+    }
+
+    /// <summary>Remembers the state of each object it opens and each object added while it is on
+    /// top; disposed without Commit it puts them all back, as the real engine does.</summary>
+    public class Transaction : RXObject
+    {
+        readonly TransactionManager manager;
+        internal readonly Dictionary<DBObject, DBObject> Saved = new Dictionary<DBObject, DBObject>();
+        internal readonly List<DBObject> Added = new List<DBObject>();
+        bool committed;
+
+        internal Transaction(TransactionManager manager) { this.manager = manager; }
+        public TransactionManager TransactionManager => manager;
+
+        public DBObject GetObject(ObjectId id, OpenMode mode) => GetObject(id, mode, false, false);
+        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => GetObject(id, mode, openErased, false);
+        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased, bool forceOpenOnLockedLayer)
+        {
+            DBObject o = id.Object;
+            if (o == null || o.Database == null) throw new Runtime.Exception("eNullObjectId");
+            if (o.IsErased && !openErased) throw new Runtime.Exception("eWasErased");
+            Touch(o);
+            return o;
+        }
+
+        public void AddNewlyCreatedDBObject(DBObject obj, bool add)
+        {
+            if (add && !Added.Contains(obj)) Added.Add(obj);
+        }
+
+        internal void Touch(DBObject o)
+        {
+            if (!Saved.ContainsKey(o) && !Added.Contains(o)) Saved[o] = o.Snapshot();
+        }
+
+        public void Commit()
+        {
+            committed = true;
+            int i = manager.Stack.IndexOf(this);
+            if (i <= 0) return;
+            // An inner transaction hands what it changed to the outer one, which may still roll back.
+            Transaction outer = manager.Stack[i - 1];
+            foreach (var kv in Saved)
+                if (!outer.Saved.ContainsKey(kv.Key) && !outer.Added.Contains(kv.Key)) outer.Saved[kv.Key] = kv.Value;
+            outer.Added.AddRange(Added);
+        }
+
+        protected override void DeleteUnmanagedObject()
+        {
+            if (!committed)
+            {
+                foreach (DBObject o in Added)
+                    if (o.Database != null) o.Database.Forget(o);
+                foreach (var kv in Saved) kv.Key.Restore(kv.Value);
+            }
+            manager.Stack.Remove(this);
+        }
+    }
+
+    public abstract class Drawable : RXObject { }
+
+    public abstract class DBObject : Drawable
+    {
+        internal long HandleValue;
+        internal DBObject Owner;
+        List<TypedValue> xdata = new List<TypedValue>();
+
+        public Database Database { get; internal set; }
+        public ObjectId ObjectId => Database == null ? ObjectId.Null : new ObjectId(this);
+        public ObjectId Id => ObjectId;
+        public ObjectId OwnerId => Owner?.ObjectId ?? ObjectId.Null;
+        public Handle Handle => new Handle(HandleValue);
+        public bool IsErased { get; private set; }
+
+        internal virtual string ClassName => "AcDb" + GetType().Name;
+        internal virtual string DxfName => GetType().Name.ToUpperInvariant();
+        /// <summary>Objects this one holds (a block's entities, a table's records, a block reference's attributes).</summary>
+        internal virtual IEnumerable<DBObject> Children() => Enumerable.Empty<DBObject>();
+
+        public void UpgradeOpen() => Touch();
+        public void Erase() => Erase(true);
+        public void Erase(bool erasing)
+        {
+            if (Database == null) throw new Runtime.Exception("eNotInDatabase");
+            Touch();
+            IsErased = erasing;
+        }
+
+        /// <summary>Every regapp's data, each part starting with its 1001 group; null when there is none.</summary>
+        public ResultBuffer XData
+        {
+            get => xdata.Count == 0 ? null : new ResultBuffer(xdata.ToArray());
+            set
+            {
+                TypedValue[] values = value?.AsArray() ?? new TypedValue[0];
+                if (values.Length > 0 && values[0].TypeCode != 1001) throw new Runtime.Exception("eBadDxfSequence");
+                Touch();
+                var result = new List<TypedValue>(xdata);
+                for (int i = 0; i < values.Length;)
+                {
+                    int end = i + 1;
+                    while (end < values.Length && values[end].TypeCode != 1001) end++;
+                    string app = (string)values[i].Value;
+                    if (Database != null && !Database.RegAppTable.Has(app)) throw new Runtime.Exception("eRegappIdNotFound");
+                    RemoveApp(result, app);
+                    if (end - i > 1) result.AddRange(values.Skip(i).Take(end - i));
+                    i = end;
+                }
+                xdata = result;
+            }
+        }
+
+        public ResultBuffer GetXDataForApplication(string applicationName)
+        {
+            var part = new List<TypedValue>(xdata);
+            int start = part.FindIndex(v => v.TypeCode == 1001 && string.Equals((string)v.Value, applicationName, StringComparison.OrdinalIgnoreCase));
+            if (start < 0) return null;
+            int end = part.FindIndex(start + 1, v => v.TypeCode == 1001);
+            return new ResultBuffer(part.Skip(start).Take((end < 0 ? part.Count : end) - start).ToArray());
+        }
+
+        static void RemoveApp(List<TypedValue> list, string app)
+        {
+            int start = list.FindIndex(v => v.TypeCode == 1001 && string.Equals((string)v.Value, app, StringComparison.OrdinalIgnoreCase));
+            if (start < 0) return;
+            int end = list.FindIndex(start + 1, v => v.TypeCode == 1001);
+            list.RemoveRange(start, (end < 0 ? list.Count : end) - start);
+        }
+
+        /// <summary>Lets the top transaction of the drawing remember this object before it changes.</summary>
+        internal void Touch() => Database?.TransactionManager.TopTransaction?.Touch(this);
+
+        internal DBObject Snapshot()
+        {
+            var copy = (DBObject)MemberwiseClone();
+            foreach (FieldInfo f in Fields(GetType()))
+                if (f.GetValue(copy) is ICollection c && !(c is Array))
+                    f.SetValue(copy, Activator.CreateInstance(f.FieldType, c));
+            return copy;
+        }
+
+        internal void Restore(DBObject saved)
+        {
+            foreach (FieldInfo f in Fields(GetType())) f.SetValue(this, f.GetValue(saved));
+        }
+
+        static IEnumerable<FieldInfo> Fields(Type t)
+        {
+            for (; t != null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f;
+        }
+    }
+
+    public abstract class SymbolTable : DBObject, IEnumerable
+    {
+        internal List<SymbolTableRecord> Records = new List<SymbolTableRecord>();
+        internal override IEnumerable<DBObject> Children() => Records;
+
+        SymbolTableRecord Find(string name) =>
+            Records.FirstOrDefault(r => !r.IsErased && string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase));
+        public bool Has(string name) => Find(name) != null;
+        public ObjectId this[string name] => Find(name)?.ObjectId ?? throw new Runtime.Exception("eKeyNotFound");
+
+        public ObjectId Add(SymbolTableRecord record)
+        {
+            if (string.IsNullOrEmpty(record.Name) || Has(record.Name)) throw new Runtime.Exception("eDuplicateRecordName");
+            Touch();
+            Records.Add(record);
+            if (Database != null) Database.Register(record, this);
+            return record.ObjectId;
+        }
+
+        public IEnumerator GetEnumerator() => Records.Where(r => !r.IsErased).Select(r => r.ObjectId).ToList().GetEnumerator();
+    }
+
+    public class BlockTable : SymbolTable { }
+    public class LayerTable : SymbolTable { }
+    public class RegAppTable : SymbolTable { }
+
+    public abstract class SymbolTableRecord : DBObject
+    {
+        public string Name { get; set; }
+    }
+
+    public class LayerTableRecord : SymbolTableRecord { }
+    public class RegAppTableRecord : SymbolTableRecord { }
+
+    public class BlockTableRecord : SymbolTableRecord, IEnumerable
+    {
+        public const string ModelSpace = "*Model_Space";
+        internal List<Entity> Entities = new List<Entity>();
+        internal override IEnumerable<DBObject> Children() => Entities;
+
+        public bool Explodable { get; set; } = true;
+        public bool IsLayout => Name != null && Name.StartsWith("*", StringComparison.Ordinal);
+
+        public ObjectId AppendEntity(Entity entity)
+        {
+            Touch();
+            Entities.Add(entity);
+            if (Database != null) Database.Register(entity, this);
+            return entity.ObjectId;
+        }
+
+        public IEnumerator GetEnumerator() => Entities.Where(e => !e.IsErased).Select(e => e.ObjectId).ToList().GetEnumerator();
+    }
+
+    public struct TypedValue
+    {
+        public TypedValue(int typeCode, object value) { TypeCode = (short)typeCode; Value = value; }
+        public short TypeCode { get; }
+        public object Value { get; }
+    }
+
+    public class ResultBuffer : DisposableWrapper, IEnumerable
+    {
+        readonly List<TypedValue> values = new List<TypedValue>();
+        public ResultBuffer() { }
+        public ResultBuffer(params TypedValue[] values) { this.values.AddRange(values); }
+        public void Add(TypedValue value) => values.Add(value);
+        public TypedValue[] AsArray() => values.ToArray();
+        public ResultBufferEnumerator GetEnumerator() => new ResultBufferEnumerator(values);
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class ResultBufferEnumerator : IEnumerator
+    {
+        readonly List<TypedValue> values;
+        int index = -1;
+        internal ResultBufferEnumerator(List<TypedValue> values) { this.values = values; }
+        public TypedValue Current => values[index];
+        object IEnumerator.Current => Current;
+        public bool MoveNext() => ++index < values.Count;
+        public void Reset() => index = -1;
+    }
+
+    public class DBObjectCollection : DisposableWrapper, IEnumerable
+    {
+        readonly List<DBObject> items = new List<DBObject>();
+        public int Add(DBObject value) { items.Add(value); return items.Count - 1; }
+        public int Count => items.Count;
+        public DBObject this[int index] => items[index];
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class ObjectIdCollection : DisposableWrapper, IEnumerable
+    {
+        readonly List<ObjectId> items = new List<ObjectId>();
+        public ObjectIdCollection() { }
+        public ObjectIdCollection(ObjectId[] ids) { items.AddRange(ids); }
+        public int Add(ObjectId value) { items.Add(value); return items.Count - 1; }
+        public int Count => items.Count;
+        public ObjectId this[int index] => items[index];
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+
+    public static class SymbolUtilityServices
+    {
+        public static string BlockModelSpaceName => BlockTableRecord.ModelSpace;
+        public static void ValidateSymbolName(string name, bool allowVerticalBar)
+        {
+            if (string.IsNullOrEmpty(name) || name.IndexOfAny("<>/\\\":;?*,=`".ToCharArray()) >= 0 || (!allowVerticalBar && name.Contains("|")))
+                throw new Runtime.Exception("eInvalidInput");
+        }
+    }
+
+    public class HostApplicationServices : RXObject
+    {
+        public static HostApplicationServices Current { get; } = new HostApplicationServices();
+    }
+}

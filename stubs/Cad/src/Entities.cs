@@ -1,0 +1,332 @@
+// CAD host stand-in: the drawing's entities, with their geometry, extents and transformations.
+#if AUTOCAD
+namespace Autodesk.AutoCAD.DatabaseServices
+#else
+namespace ZwSoft.ZwCAD.DatabaseServices
+#endif
+{
+    public enum TextHorizontalMode { TextLeft = 0, TextCenter = 1, TextRight = 2, TextAlign = 3, TextMid = 4, TextFit = 5 }
+    public enum AttachmentPoint { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9 }
+    public enum LineWeight { ByLineWeightDefault = -3, ByBlock = -2, ByLayer = -1, LineWeight000 = 0, LineWeight030 = 30 }
+
+    public struct Extents3d
+    {
+        public Extents3d(Point3d min, Point3d max) { MinPoint = min; MaxPoint = max; }
+        public Point3d MinPoint { get; private set; }
+        public Point3d MaxPoint { get; private set; }
+
+        internal static Extents3d Of(IEnumerable<Point3d> points)
+        {
+            var list = points.ToList();
+            if (list.Count == 0) throw new Runtime.Exception("eNullExtents");
+            return new Extents3d(new Point3d(list.Min(p => p.X), list.Min(p => p.Y), list.Min(p => p.Z)),
+                                 new Point3d(list.Max(p => p.X), list.Max(p => p.Y), list.Max(p => p.Z)));
+        }
+    }
+
+    public abstract class Entity : DBObject
+    {
+        public string Layer { get; set; } = "0";
+        public bool Visible { get; set; } = true;
+        public LineWeight LineWeight { get; set; } = LineWeight.ByLayer;
+        /// <summary>The name of the block that holds this entity (*Model_Space for the drawing).</summary>
+        public string BlockName => (Owner as BlockTableRecord)?.Name;
+
+        /// <summary>The points that bound the entity, in the coordinates of the block that holds it.</summary>
+        internal abstract IEnumerable<Point3d> ExtentPoints();
+        public Extents3d GeometricExtents => Extents3d.Of(ExtentPoints());
+
+        public void TransformBy(Matrix3d transform)
+        {
+            Touch();
+            Transform(transform);
+        }
+        internal abstract void Transform(Matrix3d m);
+
+        public virtual void Explode(DBObjectCollection entitySet) => throw new Runtime.Exception("eNotApplicable");
+
+        /// <summary>A copy that belongs to no drawing, as Explode gives it.</summary>
+        internal Entity Copy()
+        {
+            var copy = (Entity)Snapshot();
+            copy.Database = null;
+            copy.Owner = null;
+            copy.HandleValue = 0;
+            return copy;
+        }
+    }
+
+    public abstract class Curve : Entity
+    {
+        public virtual Point3d StartPoint { get; set; }
+        public virtual Point3d EndPoint { get; set; }
+        public virtual bool Closed { get; set; }
+    }
+
+    public class Line : Curve
+    {
+        public Line() { }
+        public Line(Point3d pointer1, Point3d pointer2) { StartPoint = pointer1; EndPoint = pointer2; }
+        public double Length => StartPoint.DistanceTo(EndPoint);
+        internal override IEnumerable<Point3d> ExtentPoints() => new[] { StartPoint, EndPoint };
+        internal override void Transform(Matrix3d m) { StartPoint = StartPoint.TransformBy(m); EndPoint = EndPoint.TransformBy(m); }
+    }
+
+    public class Circle : Curve
+    {
+        public Point3d Center { get; set; }
+        public double Radius { get; set; }
+        internal override IEnumerable<Point3d> ExtentPoints() =>
+            new[] { Center - new Vector3d(Radius, Radius, 0), Center + new Vector3d(Radius, Radius, 0) };
+        internal override void Transform(Matrix3d m)
+        {
+            Radius *= new Vector3d(1, 0, 0).TransformBy(m).Length;
+            Center = Center.TransformBy(m);
+        }
+    }
+
+    public class Polyline : Curve
+    {
+        internal struct Vertex { public Point2d Point; public double Bulge, StartWidth, EndWidth; }
+        internal List<Vertex> Vertices = new List<Vertex>();
+
+        public Polyline() { }
+        public Polyline(int vertices) { }
+
+        public double Elevation { get; set; }
+        public Vector3d Normal => Vector3d.ZAxis;
+        public int NumberOfVertices => Vertices.Count;
+        public override Point3d StartPoint { get => GetPoint3dAt(0); set => SetPointAt(0, new Point2d(value.X, value.Y)); }
+        public override Point3d EndPoint { get => GetPoint3dAt(Vertices.Count - 1); set => SetPointAt(Vertices.Count - 1, new Point2d(value.X, value.Y)); }
+
+        public void AddVertexAt(int index, Point2d pt, double bulge, double startWidth, double endWidth)
+        {
+            Touch();
+            Vertices.Insert(index, new Vertex { Point = pt, Bulge = bulge, StartWidth = startWidth, EndWidth = endWidth });
+        }
+        public Point2d GetPoint2dAt(int index) => Vertices[index].Point;
+        public Point3d GetPoint3dAt(int index) => new Point3d(Vertices[index].Point.X, Vertices[index].Point.Y, Elevation);
+        public void SetPointAt(int index, Point2d pt)
+        {
+            Touch();
+            Vertex v = Vertices[index];
+            v.Point = pt;
+            Vertices[index] = v;
+        }
+
+        /// <summary>Straight segments by their chords, arc segments (bulge) by their arcs.</summary>
+        public double Length
+        {
+            get
+            {
+                double sum = 0;
+                int n = Closed ? Vertices.Count : Vertices.Count - 1;
+                for (int i = 0; i < n; i++)
+                {
+                    double chord = Vertices[i].Point.GetDistanceTo(Vertices[(i + 1) % Vertices.Count].Point);
+                    double angle = 4 * Math.Atan(Math.Abs(Vertices[i].Bulge));
+                    sum += angle < 1e-12 ? chord : chord / (2 * Math.Sin(angle / 2)) * angle;
+                }
+                return sum;
+            }
+        }
+
+        internal string VertexText
+        {
+            get => string.Join(" ", Vertices.Select(v => v.Point + (v.Bulge == 0 && v.StartWidth == 0 && v.EndWidth == 0 ? ""
+                : "," + Point3d.Format(v.Bulge) + "," + Point3d.Format(v.StartWidth) + "," + Point3d.Format(v.EndWidth))));
+            set
+            {
+                Vertices.Clear();
+                foreach (string part in value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    double[] d = part.Split(',').Select(s => double.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    Vertices.Add(new Vertex { Point = new Point2d(d[0], d[1]), Bulge = d.Length > 2 ? d[2] : 0, StartWidth = d.Length > 3 ? d[3] : 0, EndWidth = d.Length > 4 ? d[4] : 0 });
+                }
+            }
+        }
+
+        internal override IEnumerable<Point3d> ExtentPoints() => Vertices.Select((v, i) => GetPoint3dAt(i)).ToList();
+        internal override void Transform(Matrix3d m)
+        {
+            for (int i = 0; i < Vertices.Count; i++)
+            {
+                Point3d p = GetPoint3dAt(i).TransformBy(m);
+                Vertex v = Vertices[i];
+                v.Point = new Point2d(p.X, p.Y);
+                Vertices[i] = v;
+            }
+            Elevation = new Point3d(0, 0, Elevation).TransformBy(m).Z;
+        }
+    }
+
+    public class DBText : Entity
+    {
+        public string TextString { get; set; } = "";
+        public Point3d Position { get; set; }
+        public Point3d AlignmentPoint { get; set; }
+        public double Height { get; set; } = 2.5;
+        public double WidthFactor { get; set; } = 1;
+        public double Rotation { get; set; }
+        public TextHorizontalMode HorizontalMode { get; set; }
+        internal override string ClassName => "AcDbText";
+        internal override string DxfName => "TEXT";
+
+        /// <summary>A box of 0.6 × height per character, from Position for left text and from
+        /// AlignmentPoint (its bottom centre or right end) otherwise.</summary>
+        internal override IEnumerable<Point3d> ExtentPoints()
+        {
+            double w = (TextString ?? "").Length * Height * WidthFactor * 0.6;
+            double left = HorizontalMode == TextHorizontalMode.TextRight ? -w : HorizontalMode == TextHorizontalMode.TextLeft ? 0 : -w / 2;
+            Point3d anchor = HorizontalMode == TextHorizontalMode.TextLeft ? Position : AlignmentPoint;
+            Matrix3d place = Matrix3d.Displacement(anchor - Point3d.Origin) * Matrix3d.Rotation(Rotation, Vector3d.ZAxis, Point3d.Origin);
+            return new[] { new Point3d(left, 0, 0), new Point3d(left + w, 0, 0), new Point3d(left, Height, 0), new Point3d(left + w, Height, 0) }
+                .Select(p => p.TransformBy(place)).ToList();
+        }
+
+        internal override void Transform(Matrix3d m)
+        {
+            Vector3d x = Vector3d.XAxis.TransformBy(m);
+            Rotation += Math.Atan2(x.Y, x.X);
+            Height *= Vector3d.YAxis.TransformBy(m).Length;
+            Position = Position.TransformBy(m);
+            AlignmentPoint = AlignmentPoint.TransformBy(m);
+        }
+    }
+
+    public class AttributeDefinition : DBText
+    {
+        public string Tag { get; set; }
+        public bool Invisible { get; set; }
+        public bool Constant { get; set; }
+        public bool Verifiable { get; set; }
+        public bool LockPositionInBlock { get; set; }
+        internal override string ClassName => "AcDbAttributeDefinition";
+        internal override string DxfName => "ATTDEF";
+    }
+
+    public class AttributeReference : DBText
+    {
+        public string Tag { get; set; }
+        public bool Invisible { get; set; }
+        internal override string ClassName => "AcDbAttribute";
+        internal override string DxfName => "ATTRIB";
+
+        /// <summary>Takes the definition's tag, text and style, placed by the block's transform.</summary>
+        public void SetAttributeFromBlock(AttributeDefinition attdef, Matrix3d blockTransform)
+        {
+            Touch();
+            Tag = attdef.Tag;
+            TextString = attdef.TextString;
+            Invisible = attdef.Invisible;
+            Layer = attdef.Layer;
+            Height = attdef.Height;
+            WidthFactor = attdef.WidthFactor;
+            Rotation = attdef.Rotation;
+            HorizontalMode = attdef.HorizontalMode;
+            Position = attdef.Position;
+            AlignmentPoint = attdef.AlignmentPoint;
+            Transform(blockTransform);
+        }
+    }
+
+    public class MText : Entity
+    {
+        public string Contents { get; set; } = "";
+        public Point3d Location { get; set; }
+        public double TextHeight { get; set; } = 2.5;
+        public AttachmentPoint Attachment { get; set; } = AttachmentPoint.TopLeft;
+        /// <summary>The contents without paragraph codes.</summary>
+        public string Text => (Contents ?? "").Replace("\\P", "\n");
+
+        internal override IEnumerable<Point3d> ExtentPoints()
+        {
+            string[] lines = Text.Split('\n');
+            double w = lines.Max(l => l.Length) * TextHeight * 0.6, h = lines.Length * TextHeight * 1.5;
+            int a = (int)Attachment - 1;
+            double left = -(a % 3) * w / 2, top = (a / 3) * h / 2;
+            return new[] { Location + new Vector3d(left, top, 0), Location + new Vector3d(left + w, top - h, 0) };
+        }
+        internal override void Transform(Matrix3d m)
+        {
+            TextHeight *= Vector3d.YAxis.TransformBy(m).Length;
+            Location = Location.TransformBy(m);
+        }
+    }
+
+    public class BlockReference : Entity
+    {
+        internal Matrix3d Transformation = Matrix3d.Identity;
+        internal ObjectId BlockId;
+        internal List<AttributeReference> Attributes = new List<AttributeReference>();
+        internal override IEnumerable<DBObject> Children() => Attributes;
+        internal override string DxfName => "INSERT";
+
+        public BlockReference(Point3d position, ObjectId blockTableRecord)
+        {
+            BlockId = blockTableRecord;
+            Position = position;
+        }
+
+        public ObjectId BlockTableRecord => BlockId;
+        public string Name => (BlockId.Object as BlockTableRecord)?.Name;
+        public Matrix3d BlockTransform => Transformation;
+        public UnitsValue BlockUnit { get; set; } = UnitsValue.Undefined;
+        public Point3d Position
+        {
+            get => Point3d.Origin.TransformBy(Transformation);
+            set => Transformation = Matrix3d.Displacement(value - Position) * Transformation;
+        }
+        public AttributeCollection AttributeCollection => new AttributeCollection(this);
+
+        public void RecordGraphicsModified(bool setModified) { }
+
+        BlockTableRecord Definition => BlockId.Object as BlockTableRecord;
+
+        /// <summary>The block's own entities, placed as this reference shows them; attribute references are not part of it.</summary>
+        public override void Explode(DBObjectCollection entitySet)
+        {
+            foreach (Entity e in Definition.Entities.Where(e => !e.IsErased))
+            {
+                Entity copy = e.Copy();
+                copy.Transform(Transformation);
+                entitySet.Add(copy);
+            }
+        }
+
+        /// <summary>The visible geometry: the block's entities (its attribute definitions only when
+        /// constant) and the visible attribute references.</summary>
+        internal override IEnumerable<Point3d> ExtentPoints() =>
+            Definition.Entities.Where(e => !e.IsErased && e.Visible && !(e is AttributeDefinition d && !d.Constant))
+                .SelectMany(e => e.ExtentPoints()).Select(p => p.TransformBy(Transformation))
+                .Concat(Attributes.Where(a => !a.IsErased && !a.Invisible && a.Visible).SelectMany(a => a.ExtentPoints()))
+                .ToList();
+
+        internal override void Transform(Matrix3d m)
+        {
+            Transformation = m * Transformation;
+            foreach (AttributeReference a in Attributes)
+            {
+                a.Touch();
+                a.Transform(m);
+            }
+        }
+    }
+
+    public class AttributeCollection : IEnumerable
+    {
+        readonly BlockReference owner;
+        internal AttributeCollection(BlockReference owner) { this.owner = owner; }
+        public int Count => owner.Attributes.Count(a => !a.IsErased);
+
+        public ObjectId AppendAttribute(AttributeReference attributeReference)
+        {
+            owner.Touch();
+            owner.Attributes.Add(attributeReference);
+            if (owner.Database != null) owner.Database.Register(attributeReference, owner);
+            return attributeReference.ObjectId;
+        }
+
+        public IEnumerator GetEnumerator() => owner.Attributes.Where(a => !a.IsErased).Select(a => a.ObjectId).ToList().GetEnumerator();
+    }
+}

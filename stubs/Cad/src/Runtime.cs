@@ -1,0 +1,42 @@
+// CAD host stand-in: runtime types (command attribute, CAD exception, class names).
+#if AUTOCAD
+namespace Autodesk.AutoCAD.Runtime
+#else
+namespace ZwSoft.ZwCAD.Runtime
+#endif
+{
+    /// <summary>Marks a public method as a command; the host runs it when its name is typed.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class CommandMethodAttribute : Attribute
+    {
+        public CommandMethodAttribute(string globalName) { GlobalName = globalName; }
+        public string GlobalName { get; }
+    }
+
+    /// <summary>An error the CAD engine reports; the message is its status name (eWasErased, ...).</summary>
+    public class Exception : System.Exception
+    {
+        public Exception(string status) : base(status) { }
+    }
+
+    public class RXObject : DisposableWrapper { }
+
+    public class RXClass : RXObject
+    {
+        internal RXClass(string name, string dxfName) { Name = name; DxfName = dxfName; }
+        public string Name { get; }
+        public string DxfName { get; }
+    }
+
+    public class DisposableWrapper : IDisposable
+    {
+        public bool IsDisposed { get; private set; }
+        public void Dispose()
+        {
+            if (IsDisposed) return;
+            IsDisposed = true;
+            DeleteUnmanagedObject();
+        }
+        protected virtual void DeleteUnmanagedObject() { }
+    }
+}
