@@ -7,8 +7,8 @@ using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.EditorInput; 
 using ZwSoft.ZwCAD.Geometry;
+using DrawFree;
 using ZwSoft.ZwCAD.GraphicsInterface;
-using ZwSoft.ZwCAD.GraphicsSystem;
 
 namespace DrawRack
 {

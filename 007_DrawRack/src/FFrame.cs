@@ -4,7 +4,6 @@ namespace DrawRack
     using System.Collections.Generic;
     using System.Linq;
     using System.Text;
-    using IniReader;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Documents;

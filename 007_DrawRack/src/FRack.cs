@@ -138,10 +138,9 @@ namespace DrawRack
                 {
                     _hard_options.Clear();
                     _options.Clear();
+                    Power = null;
                     attrBR(SelectedBR_ID.ElementAt(i));
-                    // A Sysname drawn earlier in this run is skipped. attrBR does not reset
-                    // Sysname, so a block with no name tag keeps the previous block's name and is
-                    // skipped here too.
+                    // A Sysname drawn earlier in this run is skipped.
                     if (Sysnames.Contains(Sysname))
                         continue;
                     string typeDevice = checkTypeOfDevice(SelectedBR_ID.ElementAt(i));
@@ -174,9 +173,7 @@ namespace DrawRack
                             string objModel = getInfoSQLite(fManufacturer, "SELECT Width || '?' || Height || '?' || Depth from Full_Table WHERE upper(Manufacturer) =  @manufacturer AND upper(Model) = @model", fManufacturer.ToUpper(), sModel.ToUpper());
                             mass = objModel.Split('?');
                             // A POWER attribute read in checkTypeOfDevice takes priority; the
-                            // database is asked only when none was found. Power is reset to null
-                            // only after the whole loop, so a value found for one block stays set
-                            // for the blocks after it.
+                            // database is asked only when this block has none.
                             if(Power == null)
                             { 
                                 string objPower = getInfoSQLite(fManufacturer, "SELECT Power from Full_Table WHERE upper(Manufacturer) =  @manufacturer AND upper(Model) = @model", fManufacturer.ToUpper(), sModel.ToUpper());
@@ -298,6 +295,7 @@ namespace DrawRack
         /// <param name="br_ObId"></param>
         private void attrBR(ObjectId br_ObId)
         {
+            Sysname = FullModel = Ip_Address = null;
             Document doc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
 

@@ -11,9 +11,6 @@ using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.ApplicationServices;
 
 
-using ZwDatabaseMgd;
-using ZwManaged;
-using static Tools.CsvReader;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;

@@ -14,7 +14,6 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using ZwSoft.ZwCAD.GraphicsInterface;
 using Microsoft.Win32;
-using ZwSoft.ZwCAD.LayerManager;
 using System.Windows.Threading;
 
 namespace DrawRack

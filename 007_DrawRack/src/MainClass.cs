@@ -9,12 +9,12 @@ using System.Windows;
 using ZwSoft.ZwCAD.ApplicationServices;
 
 
-using ZwDatabaseMgd;
-using ZwManaged;
-using static Tools.CsvReader;
 
 namespace DrawRack
 {
+    // Inside the namespace, so that DrawFree names 006's class and not its namespace.
+    using DrawFree;
+
     public class MainClass
     {
        

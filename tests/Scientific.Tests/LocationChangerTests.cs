@@ -13,7 +13,7 @@ namespace Scientific.Tests
             ObjectId cardId;
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
-                cardId = Cad.Insert(tr, doc.Database, "CARD", 0, 0).reference.ObjectId;
+                cardId = Cad.Insert(tr, "CARD", 0, 0).ObjectId;
                 tr.Commit();
             }
 

@@ -277,7 +277,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
     }
 
-    public abstract class SymbolTable : DBObject, IEnumerable
+    public abstract class SymbolTable : DBObject, IEnumerable<ObjectId>
     {
         internal List<SymbolTableRecord> Records = new List<SymbolTableRecord>();
         internal override IEnumerable<DBObject> Children() => Records;
@@ -296,7 +296,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             return record.ObjectId;
         }
 
-        public IEnumerator GetEnumerator() => Records.Where(r => !r.IsErased).Select(r => r.ObjectId).ToList().GetEnumerator();
+        public IEnumerator<ObjectId> GetEnumerator() => Records.Where(r => !r.IsErased).Select(r => r.ObjectId).ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class BlockTable : SymbolTable { }
@@ -311,7 +312,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public class LayerTableRecord : SymbolTableRecord { }
     public class RegAppTableRecord : SymbolTableRecord { }
 
-    public class BlockTableRecord : SymbolTableRecord, IEnumerable
+    public class BlockTableRecord : SymbolTableRecord, IEnumerable<ObjectId>
     {
         public const string ModelSpace = "*Model_Space";
         internal List<Entity> Entities = new List<Entity>();
@@ -328,7 +329,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             return entity.ObjectId;
         }
 
-        public IEnumerator GetEnumerator() => Entities.Where(e => !e.IsErased).Select(e => e.ObjectId).ToList().GetEnumerator();
+        public IEnumerator<ObjectId> GetEnumerator() => Entities.Where(e => !e.IsErased).Select(e => e.ObjectId).ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public struct TypedValue
@@ -369,7 +371,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
-    public class ObjectIdCollection : DisposableWrapper, IEnumerable
+    public class ObjectIdCollection : DisposableWrapper, IEnumerable<ObjectId>
     {
         readonly List<ObjectId> items = new List<ObjectId>();
         public ObjectIdCollection() { }
@@ -377,7 +379,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public int Add(ObjectId value) { items.Add(value); return items.Count - 1; }
         public int Count => items.Count;
         public ObjectId this[int index] => items[index];
-        public IEnumerator GetEnumerator() => items.GetEnumerator();
+        public IEnumerator<ObjectId> GetEnumerator() => items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public static class SymbolUtilityServices

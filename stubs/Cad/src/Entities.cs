@@ -268,7 +268,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             Position = position;
         }
 
-        public ObjectId BlockTableRecord => BlockId;
+        public ObjectId BlockTableRecord { get => BlockId; set { Touch(); BlockId = value; } }
         public string Name => (BlockId.Object as BlockTableRecord)?.Name;
         public Matrix3d BlockTransform => Transformation;
         public UnitsValue BlockUnit { get; set; } = UnitsValue.Undefined;
@@ -313,7 +313,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
     }
 
-    public class AttributeCollection : IEnumerable
+    public class AttributeCollection : IEnumerable<ObjectId>
     {
         readonly BlockReference owner;
         internal AttributeCollection(BlockReference owner) { this.owner = owner; }
@@ -327,6 +327,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             return attributeReference.ObjectId;
         }
 
-        public IEnumerator GetEnumerator() => owner.Attributes.Where(a => !a.IsErased).Select(a => a.ObjectId).ToList().GetEnumerator();
+        public IEnumerator<ObjectId> GetEnumerator() => owner.Attributes.Where(a => !a.IsErased).Select(a => a.ObjectId).ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }
