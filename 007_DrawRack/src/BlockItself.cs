@@ -10,8 +10,9 @@ namespace DrawRack
     /// <summary>
     /// Draws one view (FRONT, SIDE or REAR) of a device, patch or termination panel into the rack
     /// view of that name: its outline, width (depth in the SIDE view) by height, centred on the
-    /// rack with its top at rack unit (unit - currentUnit), units counted from 1 at the rack's
-    /// bottom. The block carries the name under SYSNAME, PATCHNAME or TERMNAME, then RACK, MODEL,
+    /// rack with its bottom in rack unit (unit + currentUnit), units counted from 1 at the rack's
+    /// bottom, so the devices FillRack draws one after the other stack upwards from the start
+    /// unit. The block carries the name under SYSNAME, PATCHNAME or TERMNAME, then RACK, MODEL,
     /// IP, USER, POWER, LOCATION and the options; every block with that name gets the LOCATION
     /// "&lt;rack&gt;, Unit N, &lt;view&gt;" (a SIDE view names its paired view). The constructor
     /// does the work.
@@ -35,8 +36,8 @@ namespace DrawRack
                     doc.Editor.WriteMessage("\nRack " + rackName + " has no " + view + " view.");
                     return;
                 }
-                double topUnit = unit - currentUnit;
-                location = rackName + ", Unit " + topUnit + ", " + (view == "SIDE" ? otherView : view);
+                double firstUnit = unit + currentUnit;
+                location = rackName + ", Unit " + firstUnit + ", " + (view == "SIDE" ? otherView : view);
                 string nameTag = typeOfDevice == "Patch" ? "PATCHNAME" : typeOfDevice == "Term" ? "TERMNAME" : "SYSNAME";
                 double drawnWidth = view == "SIDE" ? depth : width;
 
@@ -47,7 +48,7 @@ namespace DrawRack
                 using (Transaction tr = doc.TransactionManager.StartTransaction())
                 {
                     BlockReference rackView = (BlockReference)tr.GetObject(rack.Obj, OpenMode.ForRead);
-                    Point3d position = new Point3d(rackView.Position.X - drawnWidth / 2, rackView.Position.Y - (rack.Size - topUnit) * UnitHeight, 0);
+                    Point3d position = new Point3d(rackView.Position.X - drawnWidth / 2, rackView.Position.Y - (rack.Size - firstUnit + 1) * UnitHeight + height, 0);
                     DrawFree.DrawFree.DrawDevice(tr, doc.Database, drawnWidth, height, model, nameTag, sysname, properties, position);
                     tr.Commit();
                 }

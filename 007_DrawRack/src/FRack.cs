@@ -132,7 +132,7 @@ namespace DrawRack
             string s = "";
             for (int i = 0; i < TypeOfDrawing.Count(); i++)
                 s += TypeOfDrawing.ElementAt(i);
-                // Blocks are drawn in the order they were selected, each one placed below the
+                // Blocks are drawn in the order they were selected, each one placed above the
                 // previous one by currentUnit.
                 for (int i = 0; i < (SelectedBR_ID.Count()); i++)
                 {
@@ -235,7 +235,7 @@ namespace DrawRack
                     // the next block.
                     inches = false;
                     // Heights are stored as units times 44 (see the PATCHHEIGHT/TERMHEIGHT reads),
-                    // so this moves the next block down by whole units. For example, PATCHHEIGHT
+                    // so this moves the next block up by whole units. For example, PATCHHEIGHT
                     // "2" gives Heigth 88, and currentUnit goes up by 2.
                     currentUnit = currentUnit + Heigth / 44;
                     // Depth is cleared so the next block starts from 0 and the default above

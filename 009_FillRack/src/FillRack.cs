@@ -8,7 +8,6 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.EditorInput;
 using System.Data.SQLite;
-using Autodesk.AutoCAD.Internal;
 using System.Management;
 using System.Xml;
 using Autodesk.AutoCAD.Geometry;
@@ -169,6 +168,7 @@ namespace FillRack
                 // them rather than replacing them.
                 _hard_options.Clear();
                 _options.Clear();
+                Power = null;
                 attrBR(SelectedBR_ID.ElementAt(i));
                 // A Sysname already handled in this run is skipped, so duplicate selections of one
                 // device are drawn once.
@@ -205,7 +205,7 @@ namespace FillRack
                         words = info.Split('?');
 
                         // A POWER attribute read by checkTypeOfDevice takes precedence; the
-                        // database is queried only when none was found.
+                        // database is queried only when this block has none.
                         if (Power == null)
                         {
                             var power = getInfoSQLite(Manufacter, "SELECT Power from Full_Table WHERE upper(Manufacturer) = @manufacturer AND upper(Model) = @model", Manufacter.ToUpper(), Model.ToUpper());
@@ -325,6 +325,7 @@ namespace FillRack
             /// </summary>
             private void attrBR(ObjectId br_ObId)
         {
+            Sysname = FullModel = Ip_Address = null;
             Document doc = Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -335,8 +336,7 @@ namespace FillRack
                 {
                     AttributeReference atrref = tr.GetObject(id_atrref, OpenMode.ForRead) as AttributeReference;
 
-                    // Fields are only overwritten when the tag is present, so a block without a
-                    // tag keeps the previous block's value.
+                    // The fields were cleared above, so a block without a tag leaves its value null.
                     if (atrref.Tag.Equals("SYSNAME") || atrref.Tag.Equals("PATCHNAME") || atrref.Tag.Equals("TERMNAME"))
                     {
                         Sysname = atrref.TextString;

@@ -21,15 +21,15 @@ namespace Scientific.Tests
                 tr.Commit();
             }
 
-            // 1U, 48.26 wide, its top in unit 10 of a 42U rack, one unit below the device before it.
-            new BlockItself(4.4, 48.26, 30, "Acme Switch 24", "SW01", "10.0.0.1", "150 W", "FRONT", "R1", "", 1, 11, "SIDE", "Device", false, new List<string>(), new List<string> { "PSU" });
+            // 1U and 48.26 wide, its bottom in unit 11 of a 42U rack: start unit 10, one unit above the device before it.
+            new BlockItself(4.4, 48.26, 30, "Acme Switch 24", "SW01", "10.0.0.1", "150 W", "FRONT", "R1", "", 1, 10, "SIDE", "Device", false, new List<string>(), new List<string> { "PSU" });
 
             var references = Cad.References();
             var (drawn, attributes) = references.Single(r => r.attributes.ContainsKey("RACK"));
-            Assert.True(drawn.Position.IsEqualTo(new Point3d(100 - 24.13, 500 - 32 * 4.4, 0)));
+            Assert.True(drawn.Position.IsEqualTo(new Point3d(100 - 24.13, 500 - 31 * 4.4, 0)));
             Assert.Equal(("SW01", "R1", "Acme Switch 24", "PSU"), (attributes["SYSNAME"].TextString, attributes["RACK"].TextString, attributes["MODEL"].TextString, attributes["HARD OPTION 1"].TextString));
-            Assert.Equal("R1, Unit 10, FRONT", attributes["LOCATION"].TextString);
-            Assert.Equal("R1, Unit 10, FRONT", references.Single(r => r.reference.Name == "SYMBOL").attributes["LOCATION"].TextString);
+            Assert.Equal("R1, Unit 11, FRONT", attributes["LOCATION"].TextString);
+            Assert.Equal("R1, Unit 11, FRONT", references.Single(r => r.reference.Name == "SYMBOL").attributes["LOCATION"].TextString);
         }
 
         [Fact]
@@ -42,12 +42,13 @@ namespace Scientific.Tests
                 tr.Commit();
             }
 
-            new BlockItself(8.8, 48.26, 30, "Acme Panel", "PP01", "", "", "SIDE", "R1", "", 0, 10, "REAR", "Patch", false, new List<string>(), new List<string>());
+            // 2U in units 9 and 10, the top two of the rack.
+            new BlockItself(8.8, 48.26, 30, "Acme Panel", "PP01", "", "", "SIDE", "R1", "", 0, 9, "REAR", "Patch", false, new List<string>(), new List<string>());
 
             var (drawn, attributes) = Cad.References().Single(r => r.attributes.ContainsKey("RACK"));
             Assert.True(drawn.GeometricExtents.MinPoint.IsEqualTo(new Point3d(-15, -8.8, 0)));
             Assert.True(drawn.GeometricExtents.MaxPoint.IsEqualTo(new Point3d(15, 0, 0)));
-            Assert.Equal(("PP01", "R1, Unit 10, REAR"), (attributes["PATCHNAME"].TextString, attributes["LOCATION"].TextString));
+            Assert.Equal(("PP01", "R1, Unit 9, REAR"), (attributes["PATCHNAME"].TextString, attributes["LOCATION"].TextString));
         }
 
         [Fact]
