@@ -84,7 +84,7 @@ namespace ZwSoft.ZwCAD.ApplicationServices
                 Load(Assembly.LoadFrom(args[i]));
             }
             Document doc = open == null ? Application.DocumentManager.Add(null) : Application.DocumentManager.Open(open);
-            Console.WriteLine("Drawing " + doc.Name + " open; commands: " + string.Join(", ", commands.Keys) + ", LIST, SAVE FILE");
+            Console.WriteLine("Drawing " + doc.Name + " open; commands: " + string.Join(", ", commands.Keys.Concat(new[] { "LIST", "SAVE FILE" })));
 
             string line;
             while (true)

@@ -24,10 +24,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         internal ObjectId(DBObject o) { Object = o; }
         public static ObjectId Null => new ObjectId(null);
         public bool IsNull => Object == null;
-        public bool IsErased => Object != null && Object.IsErased;
         public Handle Handle => new Handle(Object?.HandleValue ?? 0);
-        public Database Database => Object?.Database;
-        public RXClass ObjectClass => Object == null ? null : new RXClass(Object.ClassName, Object.DxfName);
+        public RXClass ObjectClass => Object == null ? null : new RXClass(Object.ClassName);
         /// <summary>Opens the object in the top transaction of its drawing, as the real API does.</summary>
         public DBObject GetObject(OpenMode mode)
         {
@@ -64,13 +62,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public ObjectId LayerTableId => LayerTable.ObjectId;
         public ObjectId RegAppTableId => RegAppTable.ObjectId;
         internal BlockTableRecord ModelSpace => (BlockTableRecord)BlockTable[BlockTableRecord.ModelSpace].Object;
-
-        /// <summary>The object with that handle; a missing handle throws as in the real API.</summary>
-        public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int identifier)
-        {
-            if (Objects.TryGetValue(objHandle.Value, out DBObject o)) return o.ObjectId;
-            throw new Runtime.Exception("eUnknownHandle");
-        }
 
         /// <summary>Reads a drawing that the host's SAVE wrote (the stand-in's own text format).</summary>
         public void ReadDwgFile(string fileName, FileShare shareMode, bool allowCPConversion, string password)
@@ -192,8 +183,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         public Database Database { get; internal set; }
         public ObjectId ObjectId => Database == null ? ObjectId.Null : new ObjectId(this);
-        public ObjectId Id => ObjectId;
-        public ObjectId OwnerId => Owner?.ObjectId ?? ObjectId.Null;
         public Handle Handle => new Handle(HandleValue);
         public bool IsErased { get; private set; }
 
@@ -319,7 +308,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         internal override IEnumerable<DBObject> Children() => Entities;
 
         public bool Explodable { get; set; } = true;
-        public bool IsLayout => Name != null && Name.StartsWith("*", StringComparison.Ordinal);
 
         public ObjectId AppendEntity(Entity entity)
         {
@@ -366,26 +354,19 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     {
         readonly List<DBObject> items = new List<DBObject>();
         public int Add(DBObject value) { items.Add(value); return items.Count - 1; }
-        public int Count => items.Count;
-        public DBObject this[int index] => items[index];
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
     public class ObjectIdCollection : DisposableWrapper, IEnumerable<ObjectId>
     {
         readonly List<ObjectId> items = new List<ObjectId>();
-        public ObjectIdCollection() { }
         public ObjectIdCollection(ObjectId[] ids) { items.AddRange(ids); }
-        public int Add(ObjectId value) { items.Add(value); return items.Count - 1; }
-        public int Count => items.Count;
-        public ObjectId this[int index] => items[index];
         public IEnumerator<ObjectId> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public static class SymbolUtilityServices
     {
-        public static string BlockModelSpaceName => BlockTableRecord.ModelSpace;
         public static void ValidateSymbolName(string name, bool allowVerticalBar)
         {
             if (string.IsNullOrEmpty(name) || name.IndexOfAny("<>/\\\":;?*,=`".ToCharArray()) >= 0 || (!allowVerticalBar && name.Contains("|")))

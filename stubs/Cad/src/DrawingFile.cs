@@ -19,7 +19,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         static IEnumerable<PropertyInfo> Persisted(Type t) => t.GetProperties()
             .Where(p => p.CanRead && p.GetSetMethod() != null && (simple.Contains(p.PropertyType) || p.PropertyType.IsEnum))
-            .Where(p => !(t == typeof(Polyline) && p.DeclaringType == typeof(Polyline) && p.Name.EndsWith("Point")))
             .OrderBy(p => p.Name == "Name" || p.Name == "Tag" ? 0 : 1).ThenBy(p => p.Name);
 
         internal static void Save(Database db, string fileName)

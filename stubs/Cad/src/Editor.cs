@@ -12,12 +12,10 @@ namespace ZwSoft.ZwCAD.EditorInput
     public enum SamplerStatus { OK = 0, NoChange = 1, Cancel = 2 }
     [Flags]
     public enum UserInputControls { NoZeroResponseAccepted = 1, NoNegativeResponseAccepted = 2, NoDwgLimitsChecking = 4, Accept3dCoordinates = 128, GovernedByUCSDetect = 256 }
-    public enum CursorType { NoSpecialCursor = 0, Crosshair = 1, RectangularCursor = 2, RubberBand = 3 }
 
     public abstract class PromptOptions
     {
         public string Message { get; set; }
-        public bool AppendKeywordsToMessage { get; set; }
     }
     public abstract class PromptEditorOptions : PromptOptions { }
 
@@ -27,7 +25,6 @@ namespace ZwSoft.ZwCAD.EditorInput
         internal string RejectMessage;
         public PromptEntityOptions(string message) { Message = message; }
         public bool AllowNone { get; set; }
-        public bool AllowObjectOnLockedLayer { get; set; }
         public void SetRejectMessage(string message) => RejectMessage = message;
         public void AddAllowedClass(Type type, bool exactMatch) => Allowed.Add((type, exactMatch));
     }
@@ -117,18 +114,11 @@ namespace ZwSoft.ZwCAD.EditorInput
     public abstract class JigPromptOptions : PromptOptions
     {
         public UserInputControls UserInputControls { get; set; }
-        public CursorType Cursor { get; set; }
     }
-    public abstract class JigPromptGeometryOptions : JigPromptOptions
-    {
-        public Point3d BasePoint { get; set; }
-        public bool UseBasePoint { get; set; }
-    }
+    public abstract class JigPromptGeometryOptions : JigPromptOptions { }
     public class JigPromptPointOptions : JigPromptGeometryOptions
     {
-        public JigPromptPointOptions() { }
         public JigPromptPointOptions(string message) { Message = message; }
-        public JigPromptPointOptions(string messageAndKeywords, string globalKeywords) { Message = messageAndKeywords; }
     }
     public class JigPromptAngleOptions : JigPromptGeometryOptions
     {
@@ -187,8 +177,6 @@ namespace ZwSoft.ZwCAD.EditorInput
         internal ObjectId[] ImpliedSelection = new ObjectId[0];
         internal Editor(Document document) { this.document = document; }
         Database Db => document.Database;
-
-        public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
 
         public void WriteMessage(string message) => Console.Out.Write(message);
         public void UpdateScreen() { }

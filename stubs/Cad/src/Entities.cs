@@ -6,14 +6,12 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 #endif
 {
     public enum TextHorizontalMode { TextLeft = 0, TextCenter = 1, TextRight = 2, TextAlign = 3, TextMid = 4, TextFit = 5 }
-    public enum AttachmentPoint { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9 }
-    public enum LineWeight { ByLineWeightDefault = -3, ByBlock = -2, ByLayer = -1, LineWeight000 = 0, LineWeight030 = 30 }
 
     public struct Extents3d
     {
         public Extents3d(Point3d min, Point3d max) { MinPoint = min; MaxPoint = max; }
-        public Point3d MinPoint { get; private set; }
-        public Point3d MaxPoint { get; private set; }
+        public Point3d MinPoint { get; }
+        public Point3d MaxPoint { get; }
 
         internal static Extents3d Of(IEnumerable<Point3d> points)
         {
@@ -27,10 +25,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public abstract class Entity : DBObject
     {
         public string Layer { get; set; } = "0";
-        public bool Visible { get; set; } = true;
-        public LineWeight LineWeight { get; set; } = LineWeight.ByLayer;
-        /// <summary>The name of the block that holds this entity (*Model_Space for the drawing).</summary>
-        public string BlockName => (Owner as BlockTableRecord)?.Name;
 
         /// <summary>The points that bound the entity, in the coordinates of the block that holds it.</summary>
         internal abstract IEnumerable<Point3d> ExtentPoints();
@@ -56,18 +50,14 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
     }
 
-    public abstract class Curve : Entity
-    {
-        public virtual Point3d StartPoint { get; set; }
-        public virtual Point3d EndPoint { get; set; }
-        public virtual bool Closed { get; set; }
-    }
+    public abstract class Curve : Entity { }
 
     public class Line : Curve
     {
         public Line() { }
         public Line(Point3d pointer1, Point3d pointer2) { StartPoint = pointer1; EndPoint = pointer2; }
-        public double Length => StartPoint.DistanceTo(EndPoint);
+        public Point3d StartPoint { get; set; }
+        public Point3d EndPoint { get; set; }
         internal override IEnumerable<Point3d> ExtentPoints() => new[] { StartPoint, EndPoint };
         internal override void Transform(Matrix3d m) { StartPoint = StartPoint.TransformBy(m); EndPoint = EndPoint.TransformBy(m); }
     }
@@ -94,42 +84,13 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Polyline(int vertices) { }
 
         public double Elevation { get; set; }
-        public Vector3d Normal => Vector3d.ZAxis;
-        public int NumberOfVertices => Vertices.Count;
-        public override Point3d StartPoint { get => GetPoint3dAt(0); set => SetPointAt(0, new Point2d(value.X, value.Y)); }
-        public override Point3d EndPoint { get => GetPoint3dAt(Vertices.Count - 1); set => SetPointAt(Vertices.Count - 1, new Point2d(value.X, value.Y)); }
 
         public void AddVertexAt(int index, Point2d pt, double bulge, double startWidth, double endWidth)
         {
             Touch();
             Vertices.Insert(index, new Vertex { Point = pt, Bulge = bulge, StartWidth = startWidth, EndWidth = endWidth });
         }
-        public Point2d GetPoint2dAt(int index) => Vertices[index].Point;
-        public Point3d GetPoint3dAt(int index) => new Point3d(Vertices[index].Point.X, Vertices[index].Point.Y, Elevation);
-        public void SetPointAt(int index, Point2d pt)
-        {
-            Touch();
-            Vertex v = Vertices[index];
-            v.Point = pt;
-            Vertices[index] = v;
-        }
-
-        /// <summary>Straight segments by their chords, arc segments (bulge) by their arcs.</summary>
-        public double Length
-        {
-            get
-            {
-                double sum = 0;
-                int n = Closed ? Vertices.Count : Vertices.Count - 1;
-                for (int i = 0; i < n; i++)
-                {
-                    double chord = Vertices[i].Point.GetDistanceTo(Vertices[(i + 1) % Vertices.Count].Point);
-                    double angle = 4 * Math.Atan(Math.Abs(Vertices[i].Bulge));
-                    sum += angle < 1e-12 ? chord : chord / (2 * Math.Sin(angle / 2)) * angle;
-                }
-                return sum;
-            }
-        }
+        Point3d GetPoint3dAt(int index) => new Point3d(Vertices[index].Point.X, Vertices[index].Point.Y, Elevation);
 
         internal string VertexText
         {
@@ -235,17 +196,13 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public string Contents { get; set; } = "";
         public Point3d Location { get; set; }
         public double TextHeight { get; set; } = 2.5;
-        public AttachmentPoint Attachment { get; set; } = AttachmentPoint.TopLeft;
-        /// <summary>The contents without paragraph codes.</summary>
-        public string Text => (Contents ?? "").Replace("\\P", "\n");
 
         internal override IEnumerable<Point3d> ExtentPoints()
         {
-            string[] lines = Text.Split('\n');
+            // Attached at its top left corner; each paragraph (\P) a line.
+            string[] lines = (Contents ?? "").Split(new[] { "\\P" }, StringSplitOptions.None);
             double w = lines.Max(l => l.Length) * TextHeight * 0.6, h = lines.Length * TextHeight * 1.5;
-            int a = (int)Attachment - 1;
-            double left = -(a % 3) * w / 2, top = (a / 3) * h / 2;
-            return new[] { Location + new Vector3d(left, top, 0), Location + new Vector3d(left + w, top - h, 0) };
+            return new[] { Location, Location + new Vector3d(w, -h, 0) };
         }
         internal override void Transform(Matrix3d m)
         {
@@ -297,9 +254,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         /// <summary>The visible geometry: the block's entities (its attribute definitions only when
         /// constant) and the visible attribute references.</summary>
         internal override IEnumerable<Point3d> ExtentPoints() =>
-            Definition.Entities.Where(e => !e.IsErased && e.Visible && !(e is AttributeDefinition d && !d.Constant))
+            Definition.Entities.Where(e => !e.IsErased && !(e is AttributeDefinition d && !d.Constant))
                 .SelectMany(e => e.ExtentPoints()).Select(p => p.TransformBy(Transformation))
-                .Concat(Attributes.Where(a => !a.IsErased && !a.Invisible && a.Visible).SelectMany(a => a.ExtentPoints()))
+                .Concat(Attributes.Where(a => !a.IsErased && !a.Invisible).SelectMany(a => a.ExtentPoints()))
                 .ToList();
 
         internal override void Transform(Matrix3d m)

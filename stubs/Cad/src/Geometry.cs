@@ -11,20 +11,7 @@ namespace ZwSoft.ZwCAD.Geometry
         public Point2d(double x, double y) { X = x; Y = y; }
         public double X { get; }
         public double Y { get; }
-        public Vector2d GetVectorTo(Point2d p) => new Vector2d(p.X - X, p.Y - Y);
-        public double GetDistanceTo(Point2d p) => GetVectorTo(p).Length;
-        public static Point2d operator +(Point2d p, Vector2d v) => new Point2d(p.X + v.X, p.Y + v.Y);
         public override string ToString() => Point3d.Format(X) + "," + Point3d.Format(Y);
-    }
-
-    public struct Vector2d
-    {
-        public Vector2d(double x, double y) { X = x; Y = y; }
-        public double X { get; }
-        public double Y { get; }
-        public double Length => Math.Sqrt(X * X + Y * Y);
-        public double DotProduct(Vector2d v) => X * v.X + Y * v.Y;
-        public static Vector2d operator *(Vector2d v, double d) => new Vector2d(v.X * d, v.Y * d);
     }
 
     public struct Point3d
@@ -34,16 +21,10 @@ namespace ZwSoft.ZwCAD.Geometry
         public double Y { get; }
         public double Z { get; }
         public static Point3d Origin => new Point3d(0, 0, 0);
-        public double this[int i] => i == 0 ? X : i == 1 ? Y : Z;
         public Point3d TransformBy(Matrix3d m) => m.Apply(X, Y, Z, 1).ToPoint();
         public double DistanceTo(Point3d p) => GetVectorTo(p).Length;
-        public Vector3d GetVectorTo(Point3d p) => new Vector3d(p.X - X, p.Y - Y, p.Z - Z);
+        internal Vector3d GetVectorTo(Point3d p) => new Vector3d(p.X - X, p.Y - Y, p.Z - Z);
         public bool IsEqualTo(Point3d p) => DistanceTo(p) < 1e-10;
-        public Point2d Convert2d(Plane plane)
-        {
-            Point3d local = TransformBy(Matrix3d.WorldToPlane(plane));
-            return new Point2d(local.X, local.Y);
-        }
         public static bool operator ==(Point3d a, Point3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
         public static Vector3d operator -(Point3d a, Point3d b) => b.GetVectorTo(a);
@@ -55,7 +36,7 @@ namespace ZwSoft.ZwCAD.Geometry
         internal static string Format(double d) => Math.Round(d, 9).ToString("R", CultureInfo.InvariantCulture);
 
         /// <summary>Reads "x,y" or "x,y,z", as the user types a point and as the drawing file stores it.</summary>
-        public static Point3d Parse(string s)
+        internal static Point3d Parse(string s)
         {
             double[] v = s.Split(',').Select(p => double.Parse(p.Trim(), CultureInfo.InvariantCulture)).ToArray();
             if (v.Length < 2 || v.Length > 3) throw new FormatException("not a point: " + s);
@@ -70,50 +51,12 @@ namespace ZwSoft.ZwCAD.Geometry
         public double Y { get; }
         public double Z { get; }
         public static Vector3d XAxis => new Vector3d(1, 0, 0);
-        public static Vector3d YAxis => new Vector3d(0, 1, 0);
+        internal static Vector3d YAxis => new Vector3d(0, 1, 0);
         public static Vector3d ZAxis => new Vector3d(0, 0, 1);
-        public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
+        internal double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
         public Vector3d TransformBy(Matrix3d m) => m.Apply(X, Y, Z, 0).ToVector();
-        public Vector3d GetNormal() => this * (1 / Length);
-        public double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
-        public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
-        /// <summary>The angle from this vector to v, counter-clockwise about reference, in 0..2π.</summary>
-        public double GetAngleTo(Vector3d v, Vector3d reference)
-        {
-            double a = Math.Atan2(CrossProduct(v).Length, DotProduct(v));
-            return CrossProduct(v).DotProduct(reference) < 0 ? 2 * Math.PI - a : a;
-        }
         public static Vector3d operator *(Vector3d v, double d) => new Vector3d(v.X * d, v.Y * d, v.Z * d);
-        public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-        public static Vector3d operator -(Vector3d a) => a * -1;
     }
-
-    public struct Scale3d
-    {
-        public Scale3d(double factor) { X = Y = Z = factor; }
-        public double X { get; }
-        public double Y { get; }
-        public double Z { get; }
-    }
-
-    public class Plane
-    {
-        public Plane(Point3d origin, Vector3d normal) { PointOnPlane = origin; Normal = normal; }
-        public Point3d PointOnPlane { get; }
-        public Vector3d Normal { get; }
-    }
-
-    public class CoordinateSystem3d
-    {
-        public CoordinateSystem3d() : this(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis) { }
-        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis) { Origin = origin; Xaxis = xAxis; Yaxis = yAxis; }
-        public Point3d Origin { get; }
-        public Vector3d Xaxis { get; }
-        public Vector3d Yaxis { get; }
-        public Vector3d Zaxis => Xaxis.CrossProduct(Yaxis);
-    }
-
-    public class Point3dCollection : List<Point3d> { }
 
     /// <summary>A 4×4 matrix in row-major order acting on column vectors.</summary>
     public struct Matrix3d
@@ -129,7 +72,7 @@ namespace ZwSoft.ZwCAD.Geometry
         /// <summary>Rotation by angle (radians, counter-clockwise) about axis through center.</summary>
         public static Matrix3d Rotation(double angle, Vector3d axis, Point3d center)
         {
-            Vector3d u = axis.GetNormal();
+            Vector3d u = axis * (1 / axis.Length);
             double c = Math.Cos(angle), s = Math.Sin(angle), t = 1 - c;
             var r = new Matrix3d(new double[] {
                 t * u.X * u.X + c, t * u.X * u.Y - s * u.Z, t * u.X * u.Z + s * u.Y, 0,
@@ -138,22 +81,6 @@ namespace ZwSoft.ZwCAD.Geometry
                 0, 0, 0, 1 });
             return Displacement(center - Point3d.Origin) * r * Displacement(Point3d.Origin - center);
         }
-
-        /// <summary>Maps a plane's own coordinates (its normal as Z) to world coordinates.</summary>
-        public static Matrix3d PlaneToWorld(Vector3d normal)
-        {
-            Vector3d z = normal.GetNormal();
-            // The arbitrary axis algorithm of the DXF format picks the plane's X axis.
-            Vector3d x = (Math.Abs(z.X) < 1.0 / 64 && Math.Abs(z.Y) < 1.0 / 64 ? Vector3d.YAxis : Vector3d.ZAxis).CrossProduct(z).GetNormal();
-            Vector3d y = z.CrossProduct(x);
-            return new Matrix3d(new double[] { x.X, y.X, z.X, 0, x.Y, y.Y, z.Y, 0, x.Z, y.Z, z.Z, 0, 0, 0, 0, 1 });
-        }
-        public static Matrix3d PlaneToWorld(Plane plane) => Displacement(plane.PointOnPlane - Point3d.Origin) * PlaneToWorld(plane.Normal);
-        public static Matrix3d WorldToPlane(Plane plane) => PlaneToWorld(plane).Inverse();
-        public static Matrix3d WorldToPlane(Vector3d normal) => PlaneToWorld(normal).Inverse();
-
-        public CoordinateSystem3d CoordinateSystem3d =>
-            new CoordinateSystem3d(Point3d.Origin.TransformBy(this), Vector3d.XAxis.TransformBy(this), Vector3d.YAxis.TransformBy(this));
 
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)
         {

@@ -23,9 +23,8 @@ namespace ZwSoft.ZwCAD.Runtime
 
     public class RXClass : RXObject
     {
-        internal RXClass(string name, string dxfName) { Name = name; DxfName = dxfName; }
+        internal RXClass(string name) { Name = name; }
         public string Name { get; }
-        public string DxfName { get; }
     }
 
     public class DisposableWrapper : IDisposable
