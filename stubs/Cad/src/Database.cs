@@ -50,7 +50,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         public Database(bool buildDefaultDrawing, bool noDocument)
         {
-            TransactionManager = new TransactionManager(this);
+            TransactionManager = new TransactionManager();
             BlockTable = (BlockTable)Register(new BlockTable(), null);
             LayerTable = (LayerTable)Register(new LayerTable(), null);
             RegAppTable = (RegAppTable)Register(new RegAppTable(), null);
@@ -104,9 +104,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
     public class TransactionManager : RXObject
     {
-        readonly Database db;
         internal readonly List<Transaction> Stack = new List<Transaction>();
-        internal TransactionManager(Database db) { this.db = db; }
         public Transaction StartTransaction()
         {
             var tr = new Transaction(this);
@@ -226,19 +224,23 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         public ResultBuffer GetXDataForApplication(string applicationName)
         {
-            var part = new List<TypedValue>(xdata);
-            int start = part.FindIndex(v => v.TypeCode == 1001 && string.Equals((string)v.Value, applicationName, StringComparison.OrdinalIgnoreCase));
-            if (start < 0) return null;
-            int end = part.FindIndex(start + 1, v => v.TypeCode == 1001);
-            return new ResultBuffer(part.Skip(start).Take((end < 0 ? part.Count : end) - start).ToArray());
+            var (start, count) = Part(xdata, applicationName);
+            return start < 0 ? null : new ResultBuffer(xdata.GetRange(start, count).ToArray());
         }
 
         static void RemoveApp(List<TypedValue> list, string app)
         {
+            var (start, count) = Part(list, app);
+            if (start >= 0) list.RemoveRange(start, count);
+        }
+
+        /// <summary>Where the app's part of the XData starts (-1 when it has none) and how many values it holds.</summary>
+        static (int start, int count) Part(List<TypedValue> list, string app)
+        {
             int start = list.FindIndex(v => v.TypeCode == 1001 && string.Equals((string)v.Value, app, StringComparison.OrdinalIgnoreCase));
-            if (start < 0) return;
+            if (start < 0) return (-1, 0);
             int end = list.FindIndex(start + 1, v => v.TypeCode == 1001);
-            list.RemoveRange(start, (end < 0 ? list.Count : end) - start);
+            return (start, (end < 0 ? list.Count : end) - start);
         }
 
         /// <summary>Lets the top transaction of the drawing remember this object before it changes.</summary>
