@@ -118,6 +118,7 @@ namespace ZwSoft.ZwCAD.EditorInput
     public abstract class JigPromptGeometryOptions : JigPromptOptions { }
     public class JigPromptPointOptions : JigPromptGeometryOptions
     {
+        public JigPromptPointOptions() { }
         public JigPromptPointOptions(string message) { Message = message; }
     }
     public class JigPromptAngleOptions : JigPromptGeometryOptions

@@ -287,4 +287,11 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public IEnumerator<ObjectId> GetEnumerator() => owner.Attributes.Where(a => !a.IsErased).Select(a => a.ObjectId).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
+
+    /// <summary>A table: a block reference of its own cells (003 drags one with TableJig).</summary>
+    public class Table : BlockReference
+    {
+        public Table() : base(Point3d.Origin, ObjectId.Null) { }
+        internal override string DxfName => "ACAD_TABLE";
+    }
 }
