@@ -5,6 +5,8 @@ using RestSharp;
 using System;
 using System.Windows.Forms;
 using BELDAVIO;
+using DrawFree;
+using Scheme_Manager;
 
 namespace cysaria
 {
@@ -75,6 +77,8 @@ namespace cysaria
             var doc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             var db = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
             var ed = doc.Editor;
+            // Sizes are given in millimetres; an imperial drawing takes them in inches, the labels and the drag rectangle as the image.
+            var unit = db.Measurement == ZwSoft.ZwCAD.DatabaseServices.MeasurementValue.English ? 25.4 : 1;
 
             using (doc.LockDocument())
             {
@@ -158,13 +162,13 @@ namespace cysaria
                         xDataClass.AttachXDataToSelectionSetObjects("CysaRiaGroups", socket, sysname, quantity, Math.Round(_width, 1).ToString(CultureInfo.InvariantCulture) + "x" + Math.Round(_height, 1).ToString(CultureInfo.InvariantCulture), image.ObjectId);
                         if (!Properties.Settings.Default.IsSimple)
                         {
-                            var locPoint = new ZwSoft.ZwCAD.Geometry.Point3d(_locationPoint.X + _width / 2, _locationPoint.Y - _height / 10 - 1, 0);
+                            var locPoint = new ZwSoft.ZwCAD.Geometry.Point3d(_locationPoint.X + _width / 2 / unit, _locationPoint.Y - (_height / 10 + 1) / unit, 0);
                             fullModel = Convert.ToInt32(quantity) == 1 ? fullModel : fullModel + "(" + quantity + ")";
                             //вставка текста модели
-                            SetText(fullModel, locPoint, _height / 10, tr, ms, image.Handle, false);
-                            locPoint = new ZwSoft.ZwCAD.Geometry.Point3d(_locationPoint.X + _width / 2, _locationPoint.Y + _height + _height / 10 + 1, 0);
+                            SetText(fullModel, locPoint, _height / 10 / unit, tr, ms, image.Handle, false);
+                            locPoint = new ZwSoft.ZwCAD.Geometry.Point3d(_locationPoint.X + _width / 2 / unit, _locationPoint.Y + (_height + _height / 10 + 1) / unit, 0);
                             //вставка текста обозначения
-                            SetText(sysname, locPoint, _height / 10, tr, ms, image.Handle, true);
+                            SetText(sysname, locPoint, _height / 10 / unit, tr, ms, image.Handle, true);
                         }
                     }
                     tr.Commit();
@@ -179,6 +183,8 @@ namespace cysaria
             if (doc == null) return;
             var db = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
             var ed = doc.Editor;
+            // Sizes are given in millimetres; an imperial drawing takes them in inches, the labels and the drag rectangle as the image.
+            var unit = db.Measurement == ZwSoft.ZwCAD.DatabaseServices.MeasurementValue.English ? 25.4 : 1;
 
             using (doc.LockDocument())
             {
@@ -201,7 +207,7 @@ namespace cysaria
                         tr.AddNewlyCreatedDBObject(btr, true);
                         //рисуем прямоугольник не сохраняя его в модель
                         var rect = new ZwSoft.ZwCAD.DatabaseServices.DBObjectCollection();
-                        var colinf = new ZwSoft.ZwCAD.Geometry.Point3d[] { new ZwSoft.ZwCAD.Geometry.Point3d(0, 0, 0), new ZwSoft.ZwCAD.Geometry.Point3d(0, _height, 0), new ZwSoft.ZwCAD.Geometry.Point3d(_width, _height, 0), new ZwSoft.ZwCAD.Geometry.Point3d(_width, 0, 0) };
+                        var colinf = new ZwSoft.ZwCAD.Geometry.Point3d[] { new ZwSoft.ZwCAD.Geometry.Point3d(0, 0, 0), new ZwSoft.ZwCAD.Geometry.Point3d(0, _height / unit, 0), new ZwSoft.ZwCAD.Geometry.Point3d(_width / unit, _height / unit, 0), new ZwSoft.ZwCAD.Geometry.Point3d(_width / unit, 0, 0) };
                         int last = colinf.GetUpperBound(0);
 
                         for (var index = 0; index <= last; ++index)
@@ -311,13 +317,13 @@ namespace cysaria
                             xDataClass.AttachXDataToSelectionSetObjects("CysaRiaGroups", socket, sysname, split ? "1" : quantity, Math.Round(_width, 1).ToString(CultureInfo.InvariantCulture) + "x" + Math.Round(_height, 1).ToString(CultureInfo.InvariantCulture), image.ObjectId);
                             if (!isSimple)
                             {
-                                var locPoint = new ZwSoft.ZwCAD.Geometry.Point3d(_locationPoint.X + _width / 2, _locationPoint.Y - _height / 10 - 1, 0);
+                                var locPoint = new ZwSoft.ZwCAD.Geometry.Point3d(_locationPoint.X + _width / 2 / unit, _locationPoint.Y - (_height / 10 + 1) / unit, 0);
                                 fullModel = split ? fullModel : fullModel + "(" + quantity + ")";
                                 //вставка текста модели
-                                SetText(fullModel, locPoint, _height / 10, tr, ms, image.Handle, false);
-                                locPoint = new ZwSoft.ZwCAD.Geometry.Point3d(_locationPoint.X + _width / 2, _locationPoint.Y + _height + _height / 10 + 1, 0);
+                                SetText(fullModel, locPoint, _height / 10 / unit, tr, ms, image.Handle, false);
+                                locPoint = new ZwSoft.ZwCAD.Geometry.Point3d(_locationPoint.X + _width / 2 / unit, _locationPoint.Y + (_height + _height / 10 + 1) / unit, 0);
                                 //вставка текста обозначения
-                                SetText(sysname, locPoint, _height / 10, tr, ms, image.Handle, true);
+                                SetText(sysname, locPoint, _height / 10 / unit, tr, ms, image.Handle, true);
                             }
                         }
                         tr.Commit();

@@ -23,6 +23,9 @@ namespace ZwSoft.ZwCAD.ApplicationServices
     {
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
         public static void UpdateScreen() { }
+        /// <summary>The host signs no one in, so ONLINEUSERID is empty; other names are unknown.</summary>
+        public static object GetSystemVariable(string name) =>
+            name.Equals("ONLINEUSERID", StringComparison.OrdinalIgnoreCase) ? "" : throw new Runtime.Exception("eInvalidInput");
     }
 
     public class DocumentCollection

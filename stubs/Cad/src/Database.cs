@@ -9,6 +9,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 {
     public enum OpenMode { ForRead = 0, ForWrite = 1, ForNotify = 2 }
     public enum UnitsValue { Undefined = 0, Inches = 1, Feet = 2, Millimeters = 4, Centimeters = 5, Meters = 6 }
+    public enum MeasurementValue { English = 0, Metric = 1 }
     public enum DxfCode { Start = 0, ExtendedDataAsciiString = 1000, ExtendedDataRegAppName = 1001 }
 
     public struct Handle
@@ -47,6 +48,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         internal BlockTable BlockTable;
         internal LayerTable LayerTable;
         internal RegAppTable RegAppTable;
+        internal DBDictionary NamedObjects;
 
         public Database(bool buildDefaultDrawing, bool noDocument)
         {
@@ -54,6 +56,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             BlockTable = (BlockTable)Register(new BlockTable(), null);
             LayerTable = (LayerTable)Register(new LayerTable(), null);
             RegAppTable = (RegAppTable)Register(new RegAppTable(), null);
+            NamedObjects = (DBDictionary)Register(new DBDictionary(), null);
+            NamedObjects.SetAt("ACAD_GROUP", new DBDictionary());
             if (buildDefaultDrawing) AddDefaults();
         }
 
@@ -61,6 +65,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public ObjectId BlockTableId => BlockTable.ObjectId;
         public ObjectId LayerTableId => LayerTable.ObjectId;
         public ObjectId RegAppTableId => RegAppTable.ObjectId;
+        public ObjectId GroupDictionaryId => NamedObjects.Entries["ACAD_GROUP"].ObjectId;
+        /// <summary>The drawing's units: English (inches) or Metric (millimetres).</summary>
+        public MeasurementValue Measurement { get; set; } = MeasurementValue.Metric;
         internal BlockTableRecord ModelSpace => (BlockTableRecord)BlockTable[BlockTableRecord.ModelSpace].Object;
 
         /// <summary>Reads a drawing that the host's SAVE wrote (the stand-in's own text format).</summary>
@@ -301,6 +308,19 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     }
 
     public class LayerTableRecord : SymbolTableRecord { }
+
+    /// <summary>A view: the plane's point it centres (CenterPoint), its size, and where it looks from.</summary>
+    public abstract class AbstractViewTableRecord : SymbolTableRecord
+    {
+        public Point2d CenterPoint { get; set; }
+        public double Width { get; set; } = 1;
+        public double Height { get; set; } = 1;
+        public Point3d Target { get; set; }
+        public Vector3d ViewDirection { get; set; } = Vector3d.ZAxis;
+        public double ViewTwist { get; set; }
+        internal AbstractViewTableRecord Copy() => (AbstractViewTableRecord)MemberwiseClone();
+    }
+    public class ViewTableRecord : AbstractViewTableRecord { }
     public class RegAppTableRecord : SymbolTableRecord { }
 
     public class BlockTableRecord : SymbolTableRecord, IEnumerable<ObjectId>
@@ -321,6 +341,23 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         public IEnumerator<ObjectId> GetEnumerator() => Entities.Where(e => !e.IsErased).Select(e => e.ObjectId).ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>Named objects (image definitions, groups) kept by name.</summary>
+    public class DBDictionary : DBObject
+    {
+        internal Dictionary<string, DBObject> Entries = new Dictionary<string, DBObject>();
+        internal override IEnumerable<DBObject> Children() => Entries.Values;
+
+        public bool Contains(string entryName) => Entries.TryGetValue(entryName, out DBObject o) && !o.IsErased;
+
+        public ObjectId SetAt(string searchKey, DBObject newValue)
+        {
+            Touch();
+            Entries[searchKey] = newValue;
+            if (Database != null && newValue.Database == null) Database.Register(newValue, this);
+            return newValue.ObjectId;
+        }
     }
 
     public struct TypedValue
@@ -362,7 +399,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public class ObjectIdCollection : DisposableWrapper, IEnumerable<ObjectId>
     {
         readonly List<ObjectId> items = new List<ObjectId>();
+        public ObjectIdCollection() { }
         public ObjectIdCollection(ObjectId[] ids) { items.AddRange(ids); }
+        public int Add(ObjectId value) { items.Add(value); return items.Count - 1; }
         public IEnumerator<ObjectId> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

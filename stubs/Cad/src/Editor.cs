@@ -176,6 +176,7 @@ namespace ZwSoft.ZwCAD.EditorInput
     {
         readonly Document document;
         internal ObjectId[] ImpliedSelection = new ObjectId[0];
+        ViewTableRecord view = new ViewTableRecord();
         internal Editor(Document document) { this.document = document; }
         Database Db => document.Database;
 
@@ -272,6 +273,10 @@ namespace ZwSoft.ZwCAD.EditorInput
 
         public void SetImpliedSelection(SelectionSet selectionSet) => ImpliedSelection = selectionSet?.GetObjectIds() ?? new ObjectId[0];
         public void SetImpliedSelection(ObjectId[] selectedObjects) => ImpliedSelection = selectedObjects ?? new ObjectId[0];
+
+        /// <summary>A copy of the view shown; changing it shows nothing until SetCurrentView.</summary>
+        public ViewTableRecord GetCurrentView() => (ViewTableRecord)view.Copy();
+        public void SetCurrentView(ViewTableRecord value) => view = (ViewTableRecord)value.Copy();
 
         /// <summary>Reads the pointer's answer (a point, and an angle where the jig asks one), gives
         /// it to the jig's Sampler, then lets the jig update or draw its entity.</summary>

@@ -5,6 +5,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 namespace ZwSoft.ZwCAD.DatabaseServices
 #endif
 {
+    public enum LineWeight { ByLineWeightDefault = -3, ByBlock = -2, ByLayer = -1 }
+    public enum AttachmentPoint { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9 }
     public enum TextHorizontalMode { TextLeft = 0, TextCenter = 1, TextRight = 2, TextAlign = 3, TextMid = 4, TextFit = 5 }
 
     public struct Extents3d
@@ -12,6 +14,13 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Extents3d(Point3d min, Point3d max) { MinPoint = min; MaxPoint = max; }
         public Point3d MinPoint { get; }
         public Point3d MaxPoint { get; }
+
+        /// <summary>Becomes the extents of its eight corners transformed.</summary>
+        public void TransformBy(Matrix3d mat)
+        {
+            Point3d a = MinPoint, b = MaxPoint;
+            this = Of(Enumerable.Range(0, 8).Select(i => new Point3d((i & 1) == 0 ? a.X : b.X, (i & 2) == 0 ? a.Y : b.Y, (i & 4) == 0 ? a.Z : b.Z).TransformBy(mat)));
+        }
 
         internal static Extents3d Of(IEnumerable<Point3d> points)
         {
@@ -25,6 +34,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public abstract class Entity : DBObject
     {
         public string Layer { get; set; } = "0";
+        public LineWeight LineWeight { get; set; } = LineWeight.ByLayer;
 
         /// <summary>The points that bound the entity, in the coordinates of the block that holds it.</summary>
         internal abstract IEnumerable<Point3d> ExtentPoints();
@@ -196,13 +206,16 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public string Contents { get; set; } = "";
         public Point3d Location { get; set; }
         public double TextHeight { get; set; } = 2.5;
+        public AttachmentPoint Attachment { get; set; } = AttachmentPoint.TopLeft;
 
         internal override IEnumerable<Point3d> ExtentPoints()
         {
-            // Attached at its top left corner; each paragraph (\P) a line.
+            // Each paragraph (\P) a line; Location is the box's point that Attachment names.
             string[] lines = (Contents ?? "").Split(new[] { "\\P" }, StringSplitOptions.None);
             double w = lines.Max(l => l.Length) * TextHeight * 0.6, h = lines.Length * TextHeight * 1.5;
-            return new[] { Location, Location + new Vector3d(w, -h, 0) };
+            int a = (int)Attachment - 1;
+            Point3d topLeft = Location + new Vector3d(-w * (a % 3) / 2, h * (a / 3) / 2, 0);
+            return new[] { topLeft, topLeft + new Vector3d(w, -h, 0) };
         }
         internal override void Transform(Matrix3d m)
         {
@@ -293,5 +306,43 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     {
         public Table() : base(Point3d.Origin, ObjectId.Null) { }
         internal override string DxfName => "ACAD_TABLE";
+    }
+
+    /// <summary>A picture placed in the drawing: its definition, and the plane of its lower left
+    /// corner whose axes are its width and height.</summary>
+    public class RasterImage : Entity
+    {
+        public ObjectId ImageDefId { get; set; }
+        public CoordinateSystem3d Orientation { get; set; } = new CoordinateSystem3d();
+        public bool ImageTransparency { get; set; }
+        public double Rotation { get; set; }
+        public double Width => Orientation.Xaxis.Length;
+        public double ImageWidth => Width;
+        internal override string DxfName => "IMAGE";
+
+        internal override IEnumerable<Point3d> ExtentPoints()
+        {
+            Point3d o = Orientation.Origin;
+            return new[] { o, o + Orientation.Xaxis, o + Orientation.Yaxis, o + Orientation.Xaxis + Orientation.Yaxis };
+        }
+        internal override void Transform(Matrix3d m) =>
+            Orientation = new CoordinateSystem3d(Orientation.Origin.TransformBy(m), Orientation.Xaxis.TransformBy(m), Orientation.Yaxis.TransformBy(m));
+    }
+
+    /// <summary>The image file a raster image shows, kept in the drawing's image dictionary.</summary>
+    public class RasterImageDef : DBObject
+    {
+        const string DictionaryName = "ACAD_IMAGE_DICT";
+        public string SourceFileName { get; set; }
+        internal bool IsLoaded;
+
+        /// <summary>Reads the image file; a missing file leaves the image unloaded.</summary>
+        public void Load() => IsLoaded = System.IO.File.Exists(SourceFileName);
+
+        public static ObjectId GetImageDictionary(Database database) =>
+            database.NamedObjects.Contains(DictionaryName) ? database.NamedObjects.Entries[DictionaryName].ObjectId : ObjectId.Null;
+
+        public static ObjectId CreateImageDictionary(Database database) =>
+            GetImageDictionary(database).IsNull ? database.NamedObjects.SetAt(DictionaryName, new DBDictionary()) : GetImageDictionary(database);
     }
 }

@@ -56,6 +56,17 @@ namespace ZwSoft.ZwCAD.Geometry
         internal double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
         public Vector3d TransformBy(Matrix3d m) => m.Apply(X, Y, Z, 0).ToVector();
         public static Vector3d operator *(Vector3d v, double d) => new Vector3d(v.X * d, v.Y * d, v.Z * d);
+        internal Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
+    }
+
+    /// <summary>A plane's origin and its two axes (a raster image's place, size and direction).</summary>
+    public class CoordinateSystem3d
+    {
+        public CoordinateSystem3d() : this(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis) { }
+        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis) { Origin = origin; Xaxis = xAxis; Yaxis = yAxis; }
+        public Point3d Origin { get; }
+        public Vector3d Xaxis { get; }
+        public Vector3d Yaxis { get; }
     }
 
     /// <summary>A 4×4 matrix in row-major order acting on column vectors.</summary>
@@ -80,6 +91,16 @@ namespace ZwSoft.ZwCAD.Geometry
                 t * u.X * u.Z - s * u.Y, t * u.Y * u.Z + s * u.X, t * u.Z * u.Z + c, 0,
                 0, 0, 0, 1 });
             return Displacement(center - Point3d.Origin) * r * Displacement(Point3d.Origin - center);
+        }
+
+        /// <summary>From the coordinates of the plane with that normal (its axes by the arbitrary axis rule) to the world's.</summary>
+        public static Matrix3d PlaneToWorld(Vector3d normal)
+        {
+            Vector3d n = normal * (1 / normal.Length);
+            Vector3d x = (Math.Abs(n.X) < 1.0 / 64 && Math.Abs(n.Y) < 1.0 / 64 ? Vector3d.YAxis : Vector3d.ZAxis).CrossProduct(n);
+            x = x * (1 / x.Length);
+            Vector3d y = n.CrossProduct(x);
+            return new Matrix3d(new double[] { x.X, y.X, n.X, 0, x.Y, y.Y, n.Y, 0, x.Z, y.Z, n.Z, 0, 0, 0, 0, 1 });
         }
 
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)

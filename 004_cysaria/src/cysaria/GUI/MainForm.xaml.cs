@@ -10,8 +10,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Collections.ObjectModel;
 using DotNetKit.Windows.Controls;
-using autocad_classLibrary;
-using autocad_classLibrary.BramelorSoftAPI;
 using System.Data.SQLite;
 
 namespace cysaria.GUI
