@@ -40,7 +40,7 @@ namespace equipment_assignment
 
             if (!System.IO.File.Exists(_assignmentsFile))
             {
-                XML.CreateXML("Assignments.xml", _assignmentsFile);
+                XML.CreateXML("Assignments.xml", _assignmentsFolder);
             }
 
             EAVM = new EquipmentAssignmentViewModel();

@@ -38,14 +38,14 @@ namespace equipment_assignment
                 }
 
                 Entity ent = tr.GetObject(obj, OpenMode.ForWrite) as Entity;
-                if (ent.XData != null)
+                if (ent.GetXDataForApplication(appName) != null)
                 {
-                    TypedValue[] tvs = ent.XData.AsArray();
-                    // Only the first group's name is compared. When it is this app, new entries
-                    // are appended after the existing ones, so repeated assigns accumulate.
+                    TypedValue[] tvs = ent.GetXDataForApplication(appName).AsArray();
+                    // Only this app's group is read. New entries are appended after the existing
+                    // ones, so repeated assigns accumulate; other apps' groups stay as they are.
                     if (tvs[0].Value.ToString() == appName)
                     {
-                        var x = ent.XData;
+                        var x = ent.GetXDataForApplication(appName);
                         foreach (EquipmentAssignmentClass item in list)
                         {
                             x.Add(new TypedValue((int)DxfCode.ExtendedDataAsciiString, item.Family));
