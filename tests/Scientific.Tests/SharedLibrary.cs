@@ -1,4 +1,5 @@
 using System.Data.SQLite;
+using System.Linq;
 
 namespace Scientific.Tests
 {
@@ -30,6 +31,30 @@ namespace Scientific.Tests
                         command.Parameters.AddWithValue("@height", d.height);
                         command.Parameters.AddWithValue("@depth", d.depth);
                         command.Parameters.AddWithValue("@power", d.power);
+                        command.ExecuteNonQuery();
+                    }
+                }
+            }
+        }
+
+        /// <summary>Makes a table of the maker's catalogue anew ("Name (columns)" as CREATE TABLE takes it) with the given rows.</summary>
+        public static void Table(string maker, string table, params object[][] rows)
+        {
+            using (var connection = new SQLiteConnection(@"Data Source=C:\Users\Public\SharedLibrary\" + maker + ".xml;Version=3"))
+            {
+                connection.Open();
+                using (var command = connection.CreateCommand())
+                {
+                    string name = table.Split(' ')[0];
+                    command.CommandText = "DROP TABLE IF EXISTS " + name;
+                    command.ExecuteNonQuery();
+                    command.CommandText = "CREATE TABLE " + table;
+                    command.ExecuteNonQuery();
+                    foreach (object[] row in rows)
+                    {
+                        command.CommandText = "INSERT INTO " + name + " VALUES (" + string.Join(", ", row.Select((v, i) => "@p" + i)) + ")";
+                        command.Parameters.Clear();
+                        for (int i = 0; i < row.Length; i++) command.Parameters.AddWithValue("@p" + i, row[i]);
                         command.ExecuteNonQuery();
                     }
                 }

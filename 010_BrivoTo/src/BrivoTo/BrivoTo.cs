@@ -5,8 +5,9 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using cysaria;
 using GetRackInfoFinal;
-using GetRackInfoFinal.Classes;
+using raldadex.Classes;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.EditorInput;
 using ZwSoft.ZwCAD.ApplicationServices;
@@ -209,9 +210,9 @@ namespace BrivoTo
                 }
                 if (attRef.Tag == "TERMWIDTH")
                 {
-                    // Width sets Model and height and depth add to it, so these three tags must
-                    // come in width, height, depth order to build one string.
-                    item.Model = "Termination Panel, Width is " + attRef.TextString;
+                    // Width goes in front of what height or depth already added (CreatePanel
+                    // writes TERMHEIGHT before TERMWIDTH), so no part is lost to the tag order.
+                    item.Model = "Termination Panel, Width is " + attRef.TextString + item.Model;
                 }
                 if (attRef.Tag == "TERMHEIGHT")
                 {
@@ -278,11 +279,8 @@ namespace BrivoTo
                     string manufacturer;
                     string modelName;
                     SplitModel(item.Model, out manufacturer, out modelName);
-                    opt.Description = GetDescriptions(manufacturer, modelName, opt.OptionName, "Hard Option");
-                    // The duplicate check runs against _hardOptions, not _softOptions, and the
-                    // lookup passes "Hard Option", so descriptions come from the Options_Hard
-                    // table. A repeated soft option tag on the same parent is added again.
-                    if (!_hardOptions.Any(x => x.ParentSysName == opt.ParentSysName && x.OptionCounter == opt.OptionCounter))
+                    opt.Description = GetDescriptions(manufacturer, modelName, opt.OptionName, "Soft Option");
+                    if (!_softOptions.Any(x => x.ParentSysName == opt.ParentSysName && x.OptionCounter == opt.OptionCounter))
                     {
                         _softOptions.Add(opt);
                     }

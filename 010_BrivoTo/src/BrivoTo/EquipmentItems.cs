@@ -1,4 +1,5 @@
 using System;
+using raldadex.Interfaces;
 
 namespace BrivoTo
 {

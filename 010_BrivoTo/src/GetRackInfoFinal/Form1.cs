@@ -11,6 +11,7 @@ using ZwSoft.ZwCAD.Windows;
 using ZwSoft.ZwCAD.Runtime;
 using ZwSoft.ZwCAD.GraphicsInterface;
 using ZwSoft.ZwCAD.Colors;
+using raldadex.JIG;
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 
 namespace GetRackInfoFinal
@@ -604,9 +605,9 @@ namespace GetRackInfoFinal
         }
         private void SelectEntitiesBTN_Click(object sender, EventArgs e)
         {
-            // This window is closed first, and the Table window is then shown modelessly.
+            // This window is closed first, and the GetRackInfo_wpf window is then shown modelessly.
             Close();
-            Table t = new Table();
+            GetRackInfo_wpf t = new GetRackInfo_wpf();
             t.Show();
         }
         #region Windows Form Designer generated code

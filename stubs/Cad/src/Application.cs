@@ -59,6 +59,7 @@ namespace ZwSoft.ZwCAD.ApplicationServices
         public Database Database { get; }
         public Editor Editor { get; }
         public TransactionManager TransactionManager => Database.TransactionManager;
+        public Windows.Window Window { get; } = new Windows.Window();
         public DocumentLock LockDocument() => new DocumentLock();
     }
 
@@ -133,5 +134,18 @@ namespace ZwSoft.ZwCAD.ApplicationServices
                 instances[m.DeclaringType] = target = Activator.CreateInstance(m.DeclaringType);
             m.Invoke(target, null);
         }
+    }
+}
+
+#if AUTOCAD
+namespace Autodesk.AutoCAD.Windows
+#else
+namespace ZwSoft.ZwCAD.Windows
+#endif
+{
+    /// <summary>A document's window; the host has no screen, so focusing it does nothing.</summary>
+    public class Window
+    {
+        public void Focus() { }
     }
 }

@@ -68,6 +68,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public ObjectId GroupDictionaryId => NamedObjects.Entries["ACAD_GROUP"].ObjectId;
         /// <summary>The drawing's units: English (inches) or Metric (millimetres).</summary>
         public MeasurementValue Measurement { get; set; } = MeasurementValue.Metric;
+        /// <summary>The current table style; the stand-in's drawings hold no table styles, so it is null until set.</summary>
+        public ObjectId Tablestyle { get; set; }
         internal BlockTableRecord ModelSpace => (BlockTableRecord)BlockTable[BlockTableRecord.ModelSpace].Object;
 
         /// <summary>Reads a drawing that the host's SAVE wrote (the stand-in's own text format).</summary>
@@ -330,6 +332,11 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         internal override IEnumerable<DBObject> Children() => Entities;
 
         public bool Explodable { get; set; } = true;
+        public bool IsLayout => Name == ModelSpace;
+
+        /// <summary>The drawing's block references of this block (not erased).</summary>
+        public ObjectIdCollection GetBlockReferenceIds(bool directOnly, bool forceValidity) =>
+            new ObjectIdCollection(Database.Objects.Values.OfType<BlockReference>().Where(r => r.BlockId.Object == this && !r.IsErased).Select(r => r.ObjectId).ToArray());
 
         public ObjectId AppendEntity(Entity entity)
         {
@@ -402,6 +409,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public ObjectIdCollection() { }
         public ObjectIdCollection(ObjectId[] ids) { items.AddRange(ids); }
         public int Add(ObjectId value) { items.Add(value); return items.Count - 1; }
+        public int Count => items.Count;
         public IEnumerator<ObjectId> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

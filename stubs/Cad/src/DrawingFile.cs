@@ -2,7 +2,8 @@
 //   TypeName Handle=1F Property=value ...      (values with spaces are quoted: "a b", \" and \\ escaped)
 // A BlockTableRecord line opens a block whose entities follow until "End"; AttributeReference
 // lines belong to the BlockReference before them; "XData code value" lines to the object before them.
-// BlockReference names its block with Block=NAME; Polyline lists its vertices as "x,y,bulge,sw,ew ...".
+// BlockReference names its block with Block=NAME; Polyline lists its vertices as "x,y,bulge,sw,ew ...";
+// Table its cells' texts, a row a line.
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -45,7 +46,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         static void Write(TextWriter w, DBObject o, string indent)
         {
             var line = new StringBuilder(indent + o.GetType().Name + " Handle=" + o.Handle);
-            if (o is BlockReference br)
+            if (o is Table table) { if (table.NumRows > 0) line.Append(" Cells=" + Quote(table.CellText)); }
+            else if (o is BlockReference br)
             {
                 line.Append(" Block=" + Quote(br.Name));
                 if ((Matrix3d.Displacement(Point3d.Origin - br.Position) * br.Transformation).ToText() != Matrix3d.Identity.ToText())
@@ -158,6 +160,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             if (o is BlockReference br && key == "Block") { pending.Add((br, value)); return; }
             if (o is BlockReference br2 && key == "Transform") { br2.Transformation = Matrix3d.FromText(value); return; }
             if (o is Polyline pl && key == "Vertices") { pl.VertexText = value; return; }
+            if (o is Table table && key == "Cells") { table.CellText = value; return; }
             PropertyInfo p = Persisted(o.GetType()).FirstOrDefault(x => x.Name == key) ?? throw new FormatException("no property " + key);
             Type t = p.PropertyType;
             p.SetValue(o, t == typeof(string) ? value : t == typeof(Point3d) ? Point3d.Parse(value)

@@ -301,11 +301,108 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    /// <summary>A table: a block reference of its own cells (003 drags one with TableJig).</summary>
+    /// <summary>A table: a block reference of its own cells (003 drags one with TableJig; 010 fills one).
+    /// The host has no screen, so it keeps the grid of cells, row heights, column widths and merged
+    /// ranges, and GenerateLayout has nothing to draw.</summary>
     public class Table : BlockReference
     {
+        internal List<List<Cell>> Grid = new List<List<Cell>>();
+        internal List<double> RowHeights = new List<double>(), ColumnWidths = new List<double>();
+        internal List<CellRange> Merged = new List<CellRange>();
+        int columns;
+
         public Table() : base(Point3d.Origin, ObjectId.Null) { }
         internal override string DxfName => "ACAD_TABLE";
+
+        public ObjectId TableStyle { get; set; }
+        public int NumRows
+        {
+            get => Grid.Count;
+            set { Touch(); while (Grid.Count > value) { Grid.RemoveAt(Grid.Count - 1); RowHeights.RemoveAt(RowHeights.Count - 1); } InsertRows(Grid.Count, 0, value - Grid.Count); }
+        }
+        public int NumColumns
+        {
+            get => columns;
+            set
+            {
+                Touch();
+                columns = value;
+                foreach (List<Cell> row in Grid) { while (row.Count > value) row.RemoveAt(row.Count - 1); while (row.Count < value) row.Add(new Cell()); }
+                while (ColumnWidths.Count > value) ColumnWidths.RemoveAt(ColumnWidths.Count - 1);
+                while (ColumnWidths.Count < value) ColumnWidths.Add(0);
+            }
+        }
+        public CellRange Cells => CellRange.Create(this, 0, 0, NumRows - 1, NumColumns - 1);
+        public RowsCollection Rows => new RowsCollection(this);
+
+        public void InsertRows(int row, double height, int rows)
+        {
+            Touch();
+            for (int i = 0; i < rows; i++)
+            {
+                Grid.Insert(row, Enumerable.Range(0, columns).Select(c => new Cell()).ToList());
+                RowHeights.Insert(row, height);
+            }
+        }
+        public void SetRowHeight(double height) { Touch(); for (int i = 0; i < RowHeights.Count; i++) RowHeights[i] = height; }
+        public void SetColumnWidth(int col, double width) { Touch(); ColumnWidths[col] = width; }
+        /// <summary>The stand-in's rows are all data rows: every cell takes the height.</summary>
+        public void SetTextHeight(double height, int rowTypes) { Touch(); foreach (Cell c in Grid.SelectMany(r => r)) c.TextHeight = height; }
+        public void SetTextHeight(int row, int column, double height) { Touch(); Grid[row][column].TextHeight = height; }
+        public void SetTextString(int row, int column, string value) { Touch(); Grid[row][column].TextString = value; }
+        public void SetAlignment(int row, int column, CellAlignment alignment) { Touch(); Grid[row][column].Alignment = alignment; }
+        public void MergeCells(CellRange range) { Touch(); Merged.Add(range); }
+        public void UnmergeCells(CellRange range) { Touch(); Merged.RemoveAll(range.Overlaps); }
+        public void GenerateLayout() { }
+
+        /// <summary>The cells' texts as the drawing file keeps them: a row a line, cells split by tabs.</summary>
+        internal string CellText
+        {
+            get => string.Join("\n", Grid.Select(r => string.Join("\t", r.Select(c => c.TextString))));
+            set
+            {
+                string[][] rows = value.Split('\n').Select(r => r.Split('\t')).ToArray();
+                NumRows = 0;
+                NumColumns = rows[0].Length;
+                NumRows = rows.Length;
+                for (int i = 0; i < rows.Length; i++)
+                    for (int j = 0; j < rows[i].Length; j++) Grid[i][j].TextString = rows[i][j];
+            }
+        }
+    }
+
+    public enum CellAlignment { TopLeft = 1, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
+
+    public class Cell
+    {
+        public string TextString { get; set; } = "";
+        public double TextHeight { get; set; }
+        internal CellAlignment Alignment = CellAlignment.TopLeft;
+    }
+
+    public class CellRange
+    {
+        internal Table Table;
+        internal int TopRow, LeftColumn, BottomRow, RightColumn;
+
+        public static CellRange Create(Table table, int topRow, int leftColumn, int bottomRow, int rightColumn) =>
+            new CellRange { Table = table, TopRow = topRow, LeftColumn = leftColumn, BottomRow = bottomRow, RightColumn = rightColumn };
+
+        public Cell this[int row, int column] => Table.Grid[row][column];
+        /// <summary>Whether any merged range of the table takes in cells of this one.</summary>
+        public bool IsMerged => Table.Merged.Any(Overlaps);
+        internal bool Overlaps(CellRange o) =>
+            o.TopRow <= BottomRow && TopRow <= o.BottomRow && o.LeftColumn <= RightColumn && LeftColumn <= o.RightColumn;
+    }
+
+    public class Row : CellRange { }
+
+    public class RowsCollection
+    {
+        readonly Table table;
+        internal RowsCollection(Table table) { this.table = table; }
+        public Row this[int index] =>
+            new Row { Table = table, TopRow = index, BottomRow = index, LeftColumn = 0, RightColumn = table.NumColumns - 1 };
     }
 
     /// <summary>A picture placed in the drawing: its definition, and the plane of its lower left

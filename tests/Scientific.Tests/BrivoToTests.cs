@@ -1,0 +1,131 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
+using ZwSoft.ZwCAD.DatabaseServices;
+using ZwSoft.ZwCAD.Geometry;
+
+namespace Scientific.Tests
+{
+    /// <summary>
+    /// 010. GetInfo opens the WPF window GetRackInfo_wpf, which can't run under Mono; its content is
+    /// the view-model BrivoTo, which the first test creates as the window does. Form1's rack table
+    /// runs through the form's own list and button under Xvfb.
+    /// </summary>
+    public class BrivoToTests
+    {
+        const string Drawing = @"
+RegAppTableRecord Name=GALRIRIOEquipmentAssignment
+BlockTableRecord Name=SYMBOL
+End
+BlockTableRecord Name=*Model_Space
+  BlockReference Handle=20 Block=SYMBOL
+    AttributeReference Tag=RACKNAME TextString=R1
+    AttributeReference Tag=SIZE TextString=42
+    AttributeReference Tag=DEPTH TextString=600
+  BlockReference Handle=30 Block=SYMBOL
+    XData 1001 GALRIRIOEquipmentAssignment
+    XData 1000 Cable
+    XData 1000 ""Cat6 patch cord""
+    XData 1000 2
+    XData 1000 Tool
+    XData 1000 ""Rack screws""
+    XData 1000 1
+    AttributeReference Tag=SYSNAME TextString=SW01
+    AttributeReference Tag=MODEL TextString=""Acme Switch 24""
+    AttributeReference Tag=LOCATION TextString=""R1, Unit 12, FRONT""
+    AttributeReference Tag=""HARD OPTION1"" TextString=PSU
+    AttributeReference Tag=OPTION1 TextString=L3
+  BlockReference Handle=40 Block=SYMBOL
+    AttributeReference Tag=SYSNAME TextString=RT01
+    AttributeReference Tag=MODEL TextString=""Acme Router 2""
+    AttributeReference Tag=LOCATION TextString=""R1, Unit 3, FRONT""
+  BlockReference Handle=50 Block=SYMBOL
+    AttributeReference Tag=TERMNAME TextString=T01
+    AttributeReference Tag=LOCATION TextString=""R1, Unit 7, FRONT""
+    AttributeReference Tag=TERMHEIGHT TextString=2
+    AttributeReference Tag=TERMWIDTH TextString=483
+    AttributeReference Tag=""FULL DESCRIPTION"" TextString=""24 x RJ45;""
+    AttributeReference Tag=TERMDEPTH TextString=100
+  BlockReference Handle=60 Block=SYMBOL
+    AttributeReference Tag=SYSNAME TextString=SW02
+    AttributeReference Tag=MODEL TextString=""Acme Switch 24""
+    AttributeReference Tag=LOCATION TextString=""R2, Unit 1, FRONT""
+  BlockReference Handle=80 Block=SYMBOL
+    AttributeReference Tag=SYSNAME TextString=SW01
+    AttributeReference Tag=MODEL TextString=""Acme Switch 24""
+    AttributeReference Tag=LOCATION TextString=""R1, Unit 12, REAR""
+    AttributeReference Tag=""HARD OPTION1"" TextString=PSU
+    AttributeReference Tag=OPTION1 TextString=L3
+  Line Handle=70 EndPoint=10,0,0
+    XData 1001 GALRIRIOEquipmentAssignment
+    XData 1000 Cable
+    XData 1000 ""Cat6 patch cord""
+    XData 1000 3
+End";
+
+        static void Open()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, Drawing);
+            Application.DocumentManager.Open(file);
+        }
+
+        [Fact]
+        public void BrivoTo_ListsTheSelectionsBillOfMaterials_OptionsAfterTheirDevice_AssignmentsMergedByDescription()
+        {
+            SharedLibrary.Table("Acme", "Full_Table (Manufacturer TEXT, Model TEXT, Comment TEXT)",
+                new object[] { "Acme", "Switch 24", "Access switch" }, new object[] { "Acme", "Router 2", "Edge router" });
+            SharedLibrary.Table("Acme", "Options_Hard (Manufacturer TEXT, Model TEXT, OptName TEXT, Comment TEXT)",
+                new object[] { "Acme", "Switch 24", "PSU", "Spare power supply" });
+            SharedLibrary.Table("Acme", "Options (Manufacturer TEXT, Model TEXT, OptName TEXT, Comment TEXT)",
+                new object[] { "Acme", "Switch 24", "L3", "Layer 3 licence" });
+            Open();
+            // SW01 is selected in its front and rear views (30, 80): it and its options are listed once.
+            Cad.Answers("20 30 40 50 70 80");
+
+            var items = new BrivoTo.BrivoTo().GalririoItems
+                .Select(i => string.Join("|", i.Type, i.Sysname, i.Model, i.Description, i.Quantity)).ToArray();
+
+            Assert.Equal(new[]
+            {
+                "Rack|R1|Rack, Height is 42 units, Depth is 600|Rack, Height is 42 units, Depth is 600|1",
+                "Device|RT01|Acme Router 2|Edge router|1",
+                "Device|SW01|Acme Switch 24|Access switch|1",
+                "Soft Option|SW01 Soft Option|L3|Layer 3 licence|1",
+                "Hard Option|SW01 Hard Option|PSU|Spare power supply|1",
+                "Termination Panel|T01|Termination Panel, Width is 483, Height is 2, Depth is 100|24 x RJ45|1",
+                "Cable||Cat6 patch cord||5",
+                "Tool||Rack screws||1",
+            }, items);
+        }
+
+        [Fact]
+        public void Form1_DragsATableOfTheRacksDevicesOrderedByTheUnitInTheirLocation()
+        {
+            Open();
+            Cad.Answers("100,200");
+
+            using (var form = new GetRackInfoFinal.Form1())
+            {
+                form.Show();
+                var racks = (ListBox)form.Controls.Find("ListOfRacks_Listbox", true).Single();
+                Assert.Equal(new[] { "R1" }, racks.Items.Cast<string>());
+                racks.SelectedItem = "R1";
+                ((Button)form.Controls.Find("GetRackInfo", true).Single()).PerformClick();
+            }
+
+            Table table = Cad.Entities<Table>().Single();
+            Assert.Equal(new Point3d(100, 200, 0), table.Position);
+            Assert.Equal("R1", table.Cells[0, 0].TextString);
+            Assert.True(CellRange.Create(table, 0, 0, 0, 3).IsMerged);
+            Assert.Equal(new[]
+            {
+                "R1, Unit 12, FRONT|SW01|Acme Switch 24|1",
+                "R1, Unit 7, FRONT|T01|Termination Panel|1",
+                "R1, Unit 3, FRONT|RT01|Acme Router 2|1",
+            }, Enumerable.Range(1, table.NumRows - 1).Select(r => string.Join("|", Enumerable.Range(0, 4).Select(c => table.Cells[r, c].TextString))));
+        }
+    }
+}
