@@ -122,8 +122,15 @@ namespace ZwSoft.ZwCAD.ApplicationServices
             catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
             foreach (Type t in types)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
-                    foreach (CommandMethodAttribute a in m.GetCustomAttributes(typeof(CommandMethodAttribute), false))
-                        commands[a.GlobalName] = m;
+                {
+                    // Under Mono a method whose signature names a WPF type can't be read: it is left out.
+                    try
+                    {
+                        foreach (CommandMethodAttribute a in m.GetCustomAttributes(typeof(CommandMethodAttribute), false))
+                            commands[a.GlobalName] = m;
+                    }
+                    catch (System.IO.FileNotFoundException) { }
+                }
         }
 
         /// <summary>As the real host does, an instance command's class is created once per drawing.</summary>

@@ -72,6 +72,33 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public ObjectId Tablestyle { get; set; }
         internal BlockTableRecord ModelSpace => (BlockTableRecord)BlockTable[BlockTableRecord.ModelSpace].Object;
 
+        // 003: the space the user draws in (model space: the host has no layouts), objects by
+        // handle, and blocks copied from another drawing.
+        public ObjectId CurrentSpaceId => ModelSpace.ObjectId;
+
+        public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int xRefId) =>
+            Objects.TryGetValue(objHandle.Value, out DBObject o) ? o.ObjectId : throw new Runtime.Exception("eUnknownHandle");
+
+        /// <summary>Copies the block sourceBlockName of dataBase into this drawing as
+        /// destinationBlockName, with the blocks its references use (kept by their names).</summary>
+        public ObjectId Insert(string sourceBlockName, string destinationBlockName, Database dataBase, bool preserveSourceDatabase)
+        {
+            var source = (BlockTableRecord)dataBase.BlockTable[sourceBlockName].Object;
+            var copy = new BlockTableRecord { Name = destinationBlockName, Explodable = source.Explodable };
+            foreach (Entity e in source.Entities.Where(e => !e.IsErased))
+            {
+                Entity c = e.Copy();
+                if (c is BlockReference br)
+                {
+                    string name = br.Name;
+                    br.BlockId = BlockTable.Has(name) ? BlockTable[name] : Insert(name, name, dataBase, true);
+                    br.Attributes = br.Attributes.Where(a => !a.IsErased).Select(a => (AttributeReference)a.Copy()).ToList();
+                }
+                copy.Entities.Add(c);
+            }
+            return BlockTable.Add(copy);
+        }
+
         /// <summary>Reads a drawing that the host's SAVE wrote (the stand-in's own text format).</summary>
         public void ReadDwgFile(string fileName, FileShare shareMode, bool allowCPConversion, string password)
         {
@@ -191,6 +218,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Database Database { get; internal set; }
         public ObjectId ObjectId => Database == null ? ObjectId.Null : new ObjectId(this);
         public Handle Handle => new Handle(HandleValue);
+        public ObjectId Id => ObjectId;
         public bool IsErased { get; private set; }
 
         internal virtual string ClassName => "AcDb" + GetType().Name;
@@ -400,6 +428,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     {
         readonly List<DBObject> items = new List<DBObject>();
         public int Add(DBObject value) { items.Add(value); return items.Count - 1; }
+        public DBObject this[int index] => items[index];
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -413,6 +442,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public IEnumerator<ObjectId> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
+
+    /// <summary>Pairs of source and copied ids of a cloning (003 makes one and passes it nowhere).</summary>
+    public class IdMapping : DisposableWrapper { }
 
     public static class SymbolUtilityServices
     {

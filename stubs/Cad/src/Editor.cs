@@ -120,6 +120,7 @@ namespace ZwSoft.ZwCAD.EditorInput
     {
         public JigPromptPointOptions() { }
         public JigPromptPointOptions(string message) { Message = message; }
+        public Point3d BasePoint { get; set; }
     }
     public class JigPromptAngleOptions : JigPromptGeometryOptions
     {
