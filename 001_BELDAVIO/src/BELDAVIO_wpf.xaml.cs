@@ -22,6 +22,8 @@ using BELDAVIO.Additional;
 using BELDAVIO.BELDAVIO.Floorplans;
 using BELDAVIO.BELDAVIO.Excel;
 using BELDAVIO.Visio;
+using DrawFree;
+using DrawRack;
 
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Geometry;
@@ -35,7 +37,7 @@ namespace BELDAVIO
     using ChangeFilters;
     using System.Diagnostics;
     using System.Windows.Media;
-    using static BELDAVIO.Visio.Visio;
+    using static global::BELDAVIO.Visio.Visio;
 
     public partial class BELDAVIO_wpf : Window
     {
@@ -2953,7 +2955,7 @@ namespace BELDAVIO
 
         private void BTN_Move_Comments_Click(object sender, RoutedEventArgs e)
         {
-
+            Move_Click(sender, e);
         }
 
     }

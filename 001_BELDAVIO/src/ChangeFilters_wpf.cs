@@ -201,6 +201,9 @@ namespace BELDAVIO
 
                 for (int i = 0; i < SelectedBR_ID.Count(); i++)
                 {
+                    // attrBR appends to the option lists, so each block starts them empty.
+                    HardOptions.Clear();
+                    SoftOptions.Clear();
                     attrBR(SelectedBR_ID.ElementAt(i));
                     // Sysnames already handled are skipped, so duplicate blocks of one device are
                     // redrawn only once.
@@ -227,7 +230,7 @@ namespace BELDAVIO
                     String ManufSql = Manuf.ToUpper().Replace("'", "''");
                     String ModSql = Mod.ToUpper().Replace("'", "''");
 
-                    var BlockReferences = BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Manuf from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
+                    var BlockReferences = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Manuf from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
                     // An empty result means the catalogue has no such device, so it is listed for
                     // the user and not redrawn.
                     if (BlockReferences.Equals(""))
@@ -238,7 +241,7 @@ namespace BELDAVIO
                     }
                     else
                     {
-                        var temp = BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Mod from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
+                        var temp = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Mod from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
                         
                         // When the base table has no Mod value, the first selected hard option
                         // that supplies one is used instead.
@@ -246,7 +249,7 @@ namespace BELDAVIO
                         {
                             for (int j = 0; j < HardOptions.Count(); j++)
                             {
-                                temp = BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Mod from Options_Hard WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "' AND upper(OptName) = '" + HardOptions.ElementAt(j).ToUpper().Replace("'", "''") + "'");
+                                temp = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Mod from Options_Hard WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "' AND upper(OptName) = '" + HardOptions.ElementAt(j).ToUpper().Replace("'", "''") + "'");
                                 if (!temp.Equals("No"))
                                     break;
                             }
@@ -254,18 +257,18 @@ namespace BELDAVIO
                         
                       // The block name is the Manuf value, then the Mod value, then "_1".
                       BlockName = BlockReferences + temp + "_1";
-                      Ins = BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select INs from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
-                      Outs = BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select OUTs from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
+                      Ins = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select INs from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
+                      Outs = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select OUTs from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
 
-                      var HO = BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Options_Hard from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
+                      var HO = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Options_Hard from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
                       // Connectors from every hard option on the block are appended to the base
                       // lists, using "No" as the empty marker as in Change_In_Out.
                       if (HO.Contains("Yes"))
                       {
                           for (int j = 0; j < HardOptions.Count; j++)
                           {
-                              HO_Ins = BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select INs from Options_Hard WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "' AND upper(OptName) = '" + HardOptions.ElementAt(j).ToUpper().Replace("'", "''") + "'");
-                              HO_Outs = BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select OUTs from Options_Hard WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "' AND upper(OptName) = '" + HardOptions.ElementAt(j).ToUpper().Replace("'", "''") + "'");
+                              HO_Ins = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select INs from Options_Hard WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "' AND upper(OptName) = '" + HardOptions.ElementAt(j).ToUpper().Replace("'", "''") + "'");
+                              HO_Outs = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select OUTs from Options_Hard WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "' AND upper(OptName) = '" + HardOptions.ElementAt(j).ToUpper().Replace("'", "''") + "'");
                               if (!HO_Ins.Equals("No"))
                               {
                                   if (Ins.Equals("No"))

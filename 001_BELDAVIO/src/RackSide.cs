@@ -1,4 +1,6 @@
-using Drawrack;
+using ChangeFilters;
+using DrawFree;
+using DrawRack;
 using System;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.DatabaseServices;
@@ -12,7 +14,7 @@ namespace BELDAVIO
         public RackSide(double NumberOfUnits,string NameOfRack,double UnitSize,double RackWidth, double DepthOfRack, bool? inches, string tempInches, double X,double Y)
         {
             //Get current document
-            using (Document mkPal = Application.DocumentManager.MdiActiveDocument.LockDocument())
+            using (DocumentLock mkPal = Application.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 // The outline is drawn downward from the insertion point, so the block's origin is
                 // its top edge centre.

@@ -316,12 +316,12 @@ namespace BELDAVIO
                     }
                 }
 
-                // In IP-only mode, i still advances at the numeric step because letter mode is
-                // never entered.
+                // The IP counter j steps by the Iterator for every renamed block, in letter mode
+                // too.
                 if (IP.IsChecked == true)
                 {
 
-                    string lastOctet = (Convert.ToInt16(IP_Mask4.Text) + i).ToString();
+                    string lastOctet = (Convert.ToInt16(IP_Mask4.Text) + j).ToString();
                     useip = IP_Mask1.Text + "." + IP_Mask2.Text + "." + IP_Mask3.Text + "." + lastOctet;
                 }
                 #endregion

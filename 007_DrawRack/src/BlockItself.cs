@@ -17,7 +17,7 @@ namespace DrawRack
     /// "&lt;rack&gt;, Unit N, &lt;view&gt;" (a SIDE view names its paired view). The constructor
     /// does the work.
     /// </summary>
-    class BlockItself
+    public class BlockItself
     {
         /// <summary>One rack unit, 44 mm drawn at 1:10, as the rack views are drawn.</summary>
         const double UnitHeight = 4.4;
@@ -54,6 +54,15 @@ namespace DrawRack
                 }
                 ChangeLocationOfBlock(doc.Database, nameTag, sysname, location);
             }
+        }
+
+        /// <summary>
+        /// The form 001's schematic import calls for an item of the coordinates export; it waits
+        /// for the second part of the 001 issue (the Imports tab), which writes it.
+        /// </summary>
+        public BlockItself(double height, double width, double depth, GalririoItemCoordinates item, string row, double unit, string side, string typeOfDevice, List<string> options, List<string> hard_option)
+        {
+            throw new NotImplementedException("the schematic import's rack placement is not written yet");
         }
 
         /// <summary>The rack views in model space: blocks with a RACKNAME, their RACKVIEW and SIZE in units.</summary>

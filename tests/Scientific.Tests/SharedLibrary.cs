@@ -10,6 +10,18 @@ namespace Scientific.Tests
     /// </summary>
     static class SharedLibrary
     {
+        /// <summary>Runs the statements on the maker's catalogue (for tables of other layouts).</summary>
+        public static void Sql(string maker, params string[] statements)
+        {
+            using (var connection = new SQLiteConnection(@"Data Source=C:\Users\Public\SharedLibrary\" + maker + ".xml;Version=3"))
+            {
+                connection.Open();
+                foreach (string statement in statements)
+                    using (var command = new SQLiteCommand(statement, connection))
+                        command.ExecuteNonQuery();
+            }
+        }
+
         public static void Catalogue(string maker, params (string model, double width, double height, double depth, string power)[] devices)
         {
             using (var connection = new SQLiteConnection(@"Data Source=C:\Users\Public\SharedLibrary\" + maker + ".xml;Version=3"))

@@ -1,4 +1,5 @@
 using System.Linq;
+using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Geometry;
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;

@@ -2,6 +2,7 @@ using System;
 using ZwSoft.ZwCAD.DatabaseServices;
 using Exception = System.Exception;
 using ZwSoft.ZwCAD.Geometry;
+using ZwSoft.ZwCAD.GraphicsInterface;
 using ZwSoft.ZwCAD.Runtime;
 using ZwSoft.ZwCAD.EditorInput;
 using ZwSoft.ZwCAD.ApplicationServices;

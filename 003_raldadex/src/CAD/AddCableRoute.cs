@@ -1,4 +1,5 @@
 using raldadex.layers;
+using raldadex.Symbols;
 using raldadex.XData;
 using SpreadsheetLight;
 using System;

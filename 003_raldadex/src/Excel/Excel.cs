@@ -5,7 +5,6 @@ using SpreadsheetLight;
 using System.Windows;
 using System.Drawing;
 using raldadex.Classes;
-using Color = System.Drawing.Color;
 
 namespace raldadex.Excel
 {

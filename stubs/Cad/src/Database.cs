@@ -10,6 +10,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public enum OpenMode { ForRead = 0, ForWrite = 1, ForNotify = 2 }
     public enum UnitsValue { Undefined = 0, Inches = 1, Feet = 2, Millimeters = 4, Centimeters = 5, Meters = 6 }
     public enum MeasurementValue { English = 0, Metric = 1 }
+    /// <summary>Named in an alias (001) and used nowhere, so it holds no values.</summary>
+    public enum FontStyle { }
     public enum DxfCode { Start = 0, ExtendedDataAsciiString = 1000, ExtendedDataRegAppName = 1001 }
 
     public struct Handle
@@ -65,39 +67,14 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public ObjectId BlockTableId => BlockTable.ObjectId;
         public ObjectId LayerTableId => LayerTable.ObjectId;
         public ObjectId RegAppTableId => RegAppTable.ObjectId;
+        /// <summary>The current text style; the stand-in keeps no text styles, so it is null.</summary>
+        public ObjectId Textstyle => ObjectId.Null;
         public ObjectId GroupDictionaryId => NamedObjects.Entries["ACAD_GROUP"].ObjectId;
         /// <summary>The drawing's units: English (inches) or Metric (millimetres).</summary>
         public MeasurementValue Measurement { get; set; } = MeasurementValue.Metric;
         /// <summary>The current table style; the stand-in's drawings hold no table styles, so it is null until set.</summary>
         public ObjectId Tablestyle { get; set; }
         internal BlockTableRecord ModelSpace => (BlockTableRecord)BlockTable[BlockTableRecord.ModelSpace].Object;
-
-        // 003: the space the user draws in (model space: the host has no layouts), objects by
-        // handle, and blocks copied from another drawing.
-        public ObjectId CurrentSpaceId => ModelSpace.ObjectId;
-
-        public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int xRefId) =>
-            Objects.TryGetValue(objHandle.Value, out DBObject o) ? o.ObjectId : throw new Runtime.Exception("eUnknownHandle");
-
-        /// <summary>Copies the block sourceBlockName of dataBase into this drawing as
-        /// destinationBlockName, with the blocks its references use (kept by their names).</summary>
-        public ObjectId Insert(string sourceBlockName, string destinationBlockName, Database dataBase, bool preserveSourceDatabase)
-        {
-            var source = (BlockTableRecord)dataBase.BlockTable[sourceBlockName].Object;
-            var copy = new BlockTableRecord { Name = destinationBlockName, Explodable = source.Explodable };
-            foreach (Entity e in source.Entities.Where(e => !e.IsErased))
-            {
-                Entity c = e.Copy();
-                if (c is BlockReference br)
-                {
-                    string name = br.Name;
-                    br.BlockId = BlockTable.Has(name) ? BlockTable[name] : Insert(name, name, dataBase, true);
-                    br.Attributes = br.Attributes.Where(a => !a.IsErased).Select(a => (AttributeReference)a.Copy()).ToList();
-                }
-                copy.Entities.Add(c);
-            }
-            return BlockTable.Add(copy);
-        }
 
         /// <summary>Reads a drawing that the host's SAVE wrote (the stand-in's own text format).</summary>
         public void ReadDwgFile(string fileName, FileShare shareMode, bool allowCPConversion, string password)
@@ -218,7 +195,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Database Database { get; internal set; }
         public ObjectId ObjectId => Database == null ? ObjectId.Null : new ObjectId(this);
         public Handle Handle => new Handle(HandleValue);
-        public ObjectId Id => ObjectId;
+        /// <summary>The object that holds this one: a block its entities, a block reference its attributes.</summary>
+        public ObjectId OwnerId => Owner?.ObjectId ?? ObjectId.Null;
         public bool IsErased { get; private set; }
 
         internal virtual string ClassName => "AcDb" + GetType().Name;
@@ -428,7 +406,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     {
         readonly List<DBObject> items = new List<DBObject>();
         public int Add(DBObject value) { items.Add(value); return items.Count - 1; }
-        public DBObject this[int index] => items[index];
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -442,9 +419,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public IEnumerator<ObjectId> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
-
-    /// <summary>Pairs of source and copied ids of a cloning (003 makes one and passes it nowhere).</summary>
-    public class IdMapping : DisposableWrapper { }
 
     public static class SymbolUtilityServices
     {

@@ -25,6 +25,7 @@ namespace ZwSoft.ZwCAD.EditorInput
         internal string RejectMessage;
         public PromptEntityOptions(string message) { Message = message; }
         public bool AllowNone { get; set; }
+        public bool AllowObjectOnLockedLayer { get; set; }
         public void SetRejectMessage(string message) => RejectMessage = message;
         public void AddAllowedClass(Type type, bool exactMatch) => Allowed.Add((type, exactMatch));
     }
@@ -40,6 +41,11 @@ namespace ZwSoft.ZwCAD.EditorInput
     {
         public PromptPointOptions(string message) { Message = message; }
     }
+    public class PromptStringOptions : PromptEditorOptions
+    {
+        public PromptStringOptions(string message) { Message = message; }
+        public bool AllowSpaces { get; set; }
+    }
     public class PromptSelectionOptions : PromptOptions
     {
         public string MessageForAdding { get; set; }
@@ -48,7 +54,9 @@ namespace ZwSoft.ZwCAD.EditorInput
     public class PromptResult
     {
         internal PromptResult(PromptStatus status) { Status = status; }
+        internal PromptResult(PromptStatus status, string stringResult) : this(status) { StringResult = stringResult; }
         public PromptStatus Status { get; }
+        public string StringResult { get; }
     }
     public class PromptPointResult : PromptResult
     {
@@ -111,16 +119,25 @@ namespace ZwSoft.ZwCAD.EditorInput
             : throw new NotSupportedException("selection filter group " + v.TypeCode));
     }
 
+    public enum CursorType { Crosshair = 0, RectangularCursor = 1, RubberBand = 2, NoSpecialCursor = -1 }
+
     public abstract class JigPromptOptions : PromptOptions
     {
         public UserInputControls UserInputControls { get; set; }
+        public bool AppendKeywordsToMessage { get; set; }
     }
-    public abstract class JigPromptGeometryOptions : JigPromptOptions { }
+    /// <summary>The base point a drag shows its rubber band from; the stand-in has no screen to show it on.</summary>
+    public abstract class JigPromptGeometryOptions : JigPromptOptions
+    {
+        public Point3d BasePoint { get; set; }
+        public bool UseBasePoint { get; set; }
+        public CursorType Cursor { get; set; }
+    }
     public class JigPromptPointOptions : JigPromptGeometryOptions
     {
         public JigPromptPointOptions() { }
         public JigPromptPointOptions(string message) { Message = message; }
-        public Point3d BasePoint { get; set; }
+        public JigPromptPointOptions(string messageAndKeywords, string globalKeywords) { Message = messageAndKeywords; }
     }
     public class JigPromptAngleOptions : JigPromptGeometryOptions
     {
@@ -182,6 +199,7 @@ namespace ZwSoft.ZwCAD.EditorInput
         Database Db => document.Database;
 
         public void WriteMessage(string message) => Console.Out.Write(message);
+        public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
         public void UpdateScreen() { }
         public void Regen() { }
 
@@ -220,6 +238,15 @@ namespace ZwSoft.ZwCAD.EditorInput
         static Point3d PickPoint(Entity e) => e is BlockReference br ? br.Position : e.GeometricExtents.MinPoint;
 
         public PromptPointResult GetPoint(PromptPointOptions options) => ReadPoint(options.Message);
+
+        /// <summary>The typed line; without AllowSpaces it ends at the first space, as the space bar ends the answer.</summary>
+        public PromptResult GetString(PromptStringOptions options)
+        {
+            string line = Read(options.Message, out PromptStatus status);
+            if (status == PromptStatus.None) return new PromptResult(PromptStatus.OK, "");
+            if (status != PromptStatus.OK) return new PromptResult(status);
+            return new PromptResult(status, options.AllowSpaces ? line : line.Split(' ')[0]);
+        }
 
         public PromptEntityResult GetEntity(PromptEntityOptions options)
         {

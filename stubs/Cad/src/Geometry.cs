@@ -12,6 +12,17 @@ namespace ZwSoft.ZwCAD.Geometry
         public double X { get; }
         public double Y { get; }
         public override string ToString() => Point3d.Format(X) + "," + Point3d.Format(Y);
+        public Vector2d GetVectorTo(Point2d point) => new Vector2d(point.X - X, point.Y - Y);
+        public static Point2d operator +(Point2d p, Vector2d v) => new Point2d(p.X + v.X, p.Y + v.Y);
+    }
+
+    public struct Vector2d
+    {
+        public Vector2d(double x, double y) { X = x; Y = y; }
+        public double X { get; }
+        public double Y { get; }
+        public double DotProduct(Vector2d v) => X * v.X + Y * v.Y;
+        public static Vector2d operator *(Vector2d v, double d) => new Vector2d(v.X * d, v.Y * d);
     }
 
     public struct Point3d
@@ -23,7 +34,13 @@ namespace ZwSoft.ZwCAD.Geometry
         public static Point3d Origin => new Point3d(0, 0, 0);
         public Point3d TransformBy(Matrix3d m) => m.Apply(X, Y, Z, 1).ToPoint();
         public double DistanceTo(Point3d p) => GetVectorTo(p).Length;
-        internal Vector3d GetVectorTo(Point3d p) => new Vector3d(p.X - X, p.Y - Y, p.Z - Z);
+        /// <summary>The point's coordinates in the plane's own axes.</summary>
+        public Point2d Convert2d(Plane plane)
+        {
+            Point3d p = TransformBy(Matrix3d.WorldToPlane(plane));
+            return new Point2d(p.X, p.Y);
+        }
+        public Vector3d GetVectorTo(Point3d p) => new Vector3d(p.X - X, p.Y - Y, p.Z - Z);
         public bool IsEqualTo(Point3d p) => DistanceTo(p) < 1e-10;
         public static bool operator ==(Point3d a, Point3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
@@ -57,6 +74,29 @@ namespace ZwSoft.ZwCAD.Geometry
         public Vector3d TransformBy(Matrix3d m) => m.Apply(X, Y, Z, 0).ToVector();
         public static Vector3d operator *(Vector3d v, double d) => new Vector3d(v.X * d, v.Y * d, v.Z * d);
         internal Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
+        internal double DotProduct(Vector3d v) => X * v.X + Y * v.Y + Z * v.Z;
+        /// <summary>The angle (0 to 2π) that turns this vector onto vector, counter-clockwise seen from referenceVector.</summary>
+        public double GetAngleTo(Vector3d vector, Vector3d referenceVector)
+        {
+            Vector3d cross = CrossProduct(vector);
+            double angle = Math.Atan2(cross.Length, DotProduct(vector));
+            return cross.DotProduct(referenceVector) < 0 ? 2 * Math.PI - angle : angle;
+        }
+    }
+
+    /// <summary>A plane through a point; its X and Y axes follow the drawing format's arbitrary axis rule for its normal.</summary>
+    public class Plane
+    {
+        internal readonly Point3d Origin;
+        internal readonly Vector3d XAxis, YAxis, Normal;
+        public Plane(Point3d origin, Vector3d normal)
+        {
+            Origin = origin;
+            Normal = normal * (1 / normal.Length);
+            Vector3d x = Math.Abs(Normal.X) < 1.0 / 64 && Math.Abs(Normal.Y) < 1.0 / 64 ? Vector3d.YAxis.CrossProduct(Normal) : Vector3d.ZAxis.CrossProduct(Normal);
+            XAxis = x * (1 / x.Length);
+            YAxis = Normal.CrossProduct(XAxis);
+        }
     }
 
     /// <summary>A plane's origin and its two axes (a raster image's place, size and direction).</summary>
@@ -67,15 +107,6 @@ namespace ZwSoft.ZwCAD.Geometry
         public Point3d Origin { get; }
         public Vector3d Xaxis { get; }
         public Vector3d Yaxis { get; }
-    }
-
-    public struct Scale3d
-    {
-        public Scale3d(double factor) : this(factor, factor, factor) { }
-        internal Scale3d(double x, double y, double z) { X = x; Y = y; Z = z; }
-        internal double X { get; }
-        internal double Y { get; }
-        internal double Z { get; }
     }
 
     /// <summary>A 4×4 matrix in row-major order acting on column vectors.</summary>
@@ -111,8 +142,17 @@ namespace ZwSoft.ZwCAD.Geometry
             Vector3d y = n.CrossProduct(x);
             return new Matrix3d(new double[] { x.X, y.X, n.X, 0, x.Y, y.Y, n.Y, 0, x.Z, y.Z, n.Z, 0, 0, 0, 0, 1 });
         }
-        internal static Matrix3d Scaling(double x, double y, double z) =>
-            new Matrix3d(new double[] { x, 0, 0, 0, 0, y, 0, 0, 0, 0, z, 0, 0, 0, 0, 1 });
+
+        /// <summary>From world coordinates to the plane's (its origin, axes and normal as X, Y, Z).</summary>
+        public static Matrix3d WorldToPlane(Plane plane) => new Matrix3d(new double[] {
+            plane.XAxis.X, plane.YAxis.X, plane.Normal.X, plane.Origin.X,
+            plane.XAxis.Y, plane.YAxis.Y, plane.Normal.Y, plane.Origin.Y,
+            plane.XAxis.Z, plane.YAxis.Z, plane.Normal.Z, plane.Origin.Z,
+            0, 0, 0, 1 }).Inverse();
+
+        /// <summary>The world's origin and axes as this matrix places them.</summary>
+        public CoordinateSystem3d CoordinateSystem3d =>
+            new CoordinateSystem3d(Point3d.Origin.TransformBy(this), Vector3d.XAxis.TransformBy(this), Vector3d.YAxis.TransformBy(this));
 
         public static Matrix3d operator *(Matrix3d a, Matrix3d b)
         {

@@ -39,3 +39,21 @@ namespace ZwSoft.ZwCAD.Runtime
         protected virtual void DeleteUnmanagedObject() { }
     }
 }
+
+// Namespaces that 001 imports and uses nothing of: one type each, so that the imports resolve.
+#if AUTOCAD
+namespace Autodesk.AutoCAD.GraphicsSystem
+#else
+namespace ZwSoft.ZwCAD.GraphicsSystem
+#endif
+{
+    public class Manager { }
+}
+#if AUTOCAD
+namespace Autodesk.AutoCAD.Internal
+#else
+namespace ZwSoft.ZwCAD.Internal
+#endif
+{
+    public static class Utils { }
+}
