@@ -57,12 +57,15 @@ namespace DrawRack
         }
 
         /// <summary>
-        /// The form 001's schematic import calls for an item of the coordinates export; it waits
-        /// for the second part of the 001 issue (the Imports tab), which writes it.
+        /// The form 001's schematic import calls for an item of the coordinates export: the item
+        /// gives the model, name, IP, power and location; side ("Front", "Rear") names the view,
+        /// unit the item's first unit and typeOfDevice its export type ("Device", "Patch Panel",
+        /// "Termination Panel").
         /// </summary>
         public BlockItself(double height, double width, double depth, GalririoItemCoordinates item, string row, double unit, string side, string typeOfDevice, List<string> options, List<string> hard_option)
+            : this(height, width, depth, (item.Manufacturer + " " + item.Model).Trim(), item.Sysname, item.IP, item.Power, side.ToUpper(), row, item.Location, unit, 0, "SIDE",
+                  typeOfDevice == "Patch Panel" ? "Patch" : typeOfDevice == "Termination Panel" ? "Term" : typeOfDevice, false, options, hard_option)
         {
-            throw new NotImplementedException("the schematic import's rack placement is not written yet");
         }
 
         /// <summary>The rack views in model space: blocks with a RACKNAME, their RACKVIEW and SIZE in units.</summary>
