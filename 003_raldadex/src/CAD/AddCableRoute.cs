@@ -1,5 +1,4 @@
 using raldadex.layers;
-using raldadex.Symbols;
 using raldadex.XData;
 using SpreadsheetLight;
 using System;

@@ -14,6 +14,7 @@ using ZwSoft.ZwCAD.Colors;
 using raldadex.JIG;
 using Color = ZwSoft.ZwCAD.Colors.Color;
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
+using Exception = System.Exception;
 
 namespace raldadex.CAD
 {

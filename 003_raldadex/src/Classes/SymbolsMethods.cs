@@ -8,6 +8,7 @@ using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Geometry;
 using ZwSoft.ZwCAD.EditorInput;
 using Document = ZwSoft.ZwCAD.ApplicationServices.Document;
+using DocumentLock = ZwSoft.ZwCAD.ApplicationServices.DocumentLock;
 
 namespace raldadex.Classes
 {

@@ -5,6 +5,7 @@ using SpreadsheetLight;
 using System.Windows;
 using System.Drawing;
 using raldadex.Classes;
+using Color = System.Drawing.Color;
 
 namespace raldadex.Excel
 {

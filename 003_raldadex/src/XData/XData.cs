@@ -53,9 +53,8 @@ namespace raldadex.XData
         {
             CableTrace trace = new CableTrace();
 
-            // The entity must carry XData. Indices 1 to 3 assume this app's group comes first in
-            // the buffer.
-            TypedValue[] tvArr = ent.XData.AsArray();
+            // The entity must carry XData of this app; indices 1 to 3 follow its name.
+            TypedValue[] tvArr = ent.GetXDataForApplication(appName).AsArray();
             for (int i = 0; i < tvArr.Count(); i++)
             {
                 // If there are fewer than four values, the missing fields keep their defaults.
@@ -119,7 +118,7 @@ namespace raldadex.XData
             CableRoute route = new CableRoute();
 
             // Same layout and index rules as CableTraces.GetXData.
-            TypedValue[] tvArr = ent.XData.AsArray();
+            TypedValue[] tvArr = ent.GetXDataForApplication(appName).AsArray();
             for (int i = 0; i < tvArr.Count(); i++)
             {
                 if (i == 1)

@@ -1,4 +1,3 @@
-using raldadex.AppLogic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,6 +7,7 @@ using System.Text.RegularExpressions;
 using raldadex.Properties;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 namespace raldadex.XML
 {
@@ -44,13 +44,13 @@ namespace raldadex.XML
                     if (item2.Header.ToString() == "Width")
                     {
                         System.Windows.Controls.TreeViewItem item3 = (System.Windows.Controls.TreeViewItem)item2.Items[0];
-                        conduit.Width = Convert.ToDouble(item3.Header);
+                        conduit.Width = Convert.ToDouble(item3.Header, CultureInfo.InvariantCulture);
                     }
 
                     if (item2.Header.ToString() == "Height")
                     {
                         System.Windows.Controls.TreeViewItem item3 = (System.Windows.Controls.TreeViewItem)item2.Items[0];
-                        conduit.Height = Convert.ToDouble(item3.Header);
+                        conduit.Height = Convert.ToDouble(item3.Header, CultureInfo.InvariantCulture);
                     }
 
                     if (item2.Header.ToString() == "System")

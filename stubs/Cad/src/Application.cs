@@ -123,12 +123,13 @@ namespace ZwSoft.ZwCAD.ApplicationServices
             foreach (Type t in types)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
                 {
-                    // Under Mono a method whose signature names a WPF type can't be read; it is no command.
-                    object[] attributes;
-                    try { attributes = m.GetCustomAttributes(typeof(CommandMethodAttribute), false); }
-                    catch (FileNotFoundException) { continue; }
-                    foreach (CommandMethodAttribute a in attributes)
-                        commands[a.GlobalName] = m;
+                    // Under Mono a method whose signature names a WPF type can't be read: it is left out.
+                    try
+                    {
+                        foreach (CommandMethodAttribute a in m.GetCustomAttributes(typeof(CommandMethodAttribute), false))
+                            commands[a.GlobalName] = m;
+                    }
+                    catch (System.IO.FileNotFoundException) { }
                 }
         }
 

@@ -76,6 +76,33 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public ObjectId Tablestyle { get; set; }
         internal BlockTableRecord ModelSpace => (BlockTableRecord)BlockTable[BlockTableRecord.ModelSpace].Object;
 
+        // 003: the space the user draws in (model space: the host has no layouts), objects by
+        // handle, and blocks copied from another drawing.
+        public ObjectId CurrentSpaceId => ModelSpace.ObjectId;
+
+        public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int xRefId) =>
+            Objects.TryGetValue(objHandle.Value, out DBObject o) ? o.ObjectId : throw new Runtime.Exception("eUnknownHandle");
+
+        /// <summary>Copies the block sourceBlockName of dataBase into this drawing as
+        /// destinationBlockName, with the blocks its references use (kept by their names).</summary>
+        public ObjectId Insert(string sourceBlockName, string destinationBlockName, Database dataBase, bool preserveSourceDatabase)
+        {
+            var source = (BlockTableRecord)dataBase.BlockTable[sourceBlockName].Object;
+            var copy = new BlockTableRecord { Name = destinationBlockName, Explodable = source.Explodable };
+            foreach (Entity e in source.Entities.Where(e => !e.IsErased))
+            {
+                Entity c = e.Copy();
+                if (c is BlockReference br)
+                {
+                    string name = br.Name;
+                    br.BlockId = BlockTable.Has(name) ? BlockTable[name] : Insert(name, name, dataBase, true);
+                    br.Attributes = br.Attributes.Where(a => !a.IsErased).Select(a => (AttributeReference)a.Copy()).ToList();
+                }
+                copy.Entities.Add(c);
+            }
+            return BlockTable.Add(copy);
+        }
+
         /// <summary>Reads a drawing that the host's SAVE wrote (the stand-in's own text format).</summary>
         public void ReadDwgFile(string fileName, FileShare shareMode, bool allowCPConversion, string password)
         {
@@ -195,6 +222,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Database Database { get; internal set; }
         public ObjectId ObjectId => Database == null ? ObjectId.Null : new ObjectId(this);
         public Handle Handle => new Handle(HandleValue);
+        public ObjectId Id => ObjectId;
         /// <summary>The object that holds this one: a block its entities, a block reference its attributes.</summary>
         public ObjectId OwnerId => Owner?.ObjectId ?? ObjectId.Null;
         public bool IsErased { get; private set; }
@@ -406,6 +434,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     {
         readonly List<DBObject> items = new List<DBObject>();
         public int Add(DBObject value) { items.Add(value); return items.Count - 1; }
+        public DBObject this[int index] => items[index];
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -419,6 +448,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public IEnumerator<ObjectId> GetEnumerator() => items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
+
+    /// <summary>Pairs of source and copied ids of a cloning (003 makes one and passes it nowhere).</summary>
+    public class IdMapping : DisposableWrapper { }
 
     public static class SymbolUtilityServices
     {

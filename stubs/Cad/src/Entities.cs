@@ -34,9 +34,12 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public abstract class Entity : DBObject
     {
         public string Layer { get; set; } = "0";
-        /// <summary>The name of the block that holds the entity ("*Model_Space" for the drawing's own).</summary>
-        public string BlockName => (Owner as BlockTableRecord)?.Name;
+        public bool Visible { get; set; } = true;
         public LineWeight LineWeight { get; set; } = LineWeight.ByLayer;
+        /// <summary>The name of the block that holds the entity ("" while it is in none).</summary>
+        public string BlockName => (Owner as BlockTableRecord)?.Name ?? "";
+        /// <summary>Takes the drawing's current settings: its current layer is always "0" here.</summary>
+        public void SetDatabaseDefaults(Database database) => Layer = "0";
 
         /// <summary>The points that bound the entity, in the coordinates of the block that holds it.</summary>
         internal abstract IEnumerable<Point3d> ExtentPoints();
@@ -96,7 +99,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Polyline(int vertices) { }
 
         public double Elevation { get; set; }
-        public bool Closed { get; set; }
         public Vector3d Normal => Vector3d.ZAxis;
 
         public void AddVertexAt(int index, Point2d pt, double bulge, double startWidth, double endWidth)
@@ -112,6 +114,74 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             Vertex v = Vertices[index];
             v.Point = pt;
             Vertices[index] = v;
+        }
+
+        // 003 (conduit outlines): ends, length, offsets and joins of straight-segment polylines.
+        public bool Closed { get; set; }
+        public Point3d StartPoint => GetPoint3dAt(0);
+        public Point3d EndPoint => Closed ? StartPoint : GetPoint3dAt(Vertices.Count - 1);
+        /// <summary>Along every segment, a bulged one by its arc.</summary>
+        public double Length => Enumerable.Range(0, Closed ? Vertices.Count : Vertices.Count - 1).Sum(i =>
+        {
+            double chord = GetPoint3dAt(i).DistanceTo(GetPoint3dAt((i + 1) % Vertices.Count)), a = 4 * Math.Atan(Vertices[i].Bulge);
+            return a == 0 ? chord : chord * a / 2 / Math.Sin(a / 2);
+        });
+
+        /// <summary>One polyline offsetDist to the right of the direction of travel (left when
+        /// negative), each vertex where the offset segments meet.</summary>
+        public DBObjectCollection GetOffsetCurves(double offsetDist)
+        {
+            if (Vertices.Any(v => v.Bulge != 0)) throw new Runtime.Exception("eNotImplementedYet");
+            int n = Vertices.Count, segments = Closed ? n : n - 1;
+            Func<int, (Point2d p, double dx, double dy)> offset = i =>
+            {
+                Point2d a = Vertices[i].Point, b = Vertices[(i + 1) % n].Point;
+                double len = Math.Sqrt((b.X - a.X) * (b.X - a.X) + (b.Y - a.Y) * (b.Y - a.Y)), dx = (b.X - a.X) / len, dy = (b.Y - a.Y) / len;
+                return (new Point2d(a.X + dy * offsetDist, a.Y - dx * offsetDist), dx, dy);
+            };
+            var result = new Polyline { Closed = Closed, Elevation = Elevation, Layer = Layer };
+            for (int i = 0; i < n; i++)
+            {
+                bool first = i == 0 && !Closed, last = i == n - 1 && !Closed;
+                var next = offset(last ? i - 1 : i);
+                var prev = offset(first ? 0 : (i - 1 + n) % n);
+                Point2d v = Vertices[i].Point, p = new Point2d(v.X + next.dy * offsetDist, v.Y - next.dx * offsetDist);
+                double cross = prev.dx * next.dy - prev.dy * next.dx;
+                if (!first && !last && Math.Abs(cross) > 1e-12)
+                {
+                    // Where the previous offset segment's line meets the next one's.
+                    double t = ((next.p.X - prev.p.X) * next.dy - (next.p.Y - prev.p.Y) * next.dx) / cross;
+                    p = new Point2d(prev.p.X + prev.dx * t, prev.p.Y + prev.dy * t);
+                }
+                result.AddVertexAt(i, p, 0, 0, 0);
+            }
+            var curves = new DBObjectCollection();
+            curves.Add(result);
+            return curves;
+        }
+
+        /// <summary>Adds, end to end, each polyline that starts or ends where this one does (reversed
+        /// where needed); the polyline is closed when its ends meet at last.</summary>
+        public void JoinEntities(Entity[] entities)
+        {
+            var rest = entities.Cast<Polyline>().ToList();
+            while (rest.Count > 0)
+            {
+                Polyline pl = rest.FirstOrDefault(o => o.StartPoint.IsEqualTo(EndPoint) || o.EndPoint.IsEqualTo(EndPoint) || o.StartPoint.IsEqualTo(StartPoint) || o.EndPoint.IsEqualTo(StartPoint))
+                    ?? throw new Runtime.Exception("eInvalidInput");
+                rest.Remove(pl);
+                Touch();
+                List<Vertex> other = pl.Vertices.ToList();
+                if (pl.StartPoint.IsEqualTo(EndPoint)) Vertices.AddRange(other.Skip(1));
+                else if (pl.EndPoint.IsEqualTo(EndPoint)) { other.Reverse(); Vertices.AddRange(other.Skip(1)); }
+                else if (pl.EndPoint.IsEqualTo(StartPoint)) Vertices.InsertRange(0, other.Take(other.Count - 1));
+                else { other.Reverse(); Vertices.InsertRange(0, other.Take(other.Count - 1)); }
+            }
+            if (Vertices.Count > 2 && StartPoint.IsEqualTo(GetPoint3dAt(Vertices.Count - 1)))
+            {
+                Vertices.RemoveAt(Vertices.Count - 1);
+                Closed = true;
+            }
         }
 
         internal string VertexText
@@ -152,6 +222,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public double WidthFactor { get; set; } = 1;
         public double Rotation { get; set; }
         public TextHorizontalMode HorizontalMode { get; set; }
+        public AttachmentPoint Justify { get; set; }
         public ObjectId TextStyleId { get; set; }
         internal override string ClassName => "AcDbText";
         internal override string DxfName => "TEXT";
@@ -254,6 +325,17 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public ObjectId BlockTableRecord { get => BlockId; set { Touch(); BlockId = value; } }
         public string Name => (BlockId.Object as BlockTableRecord)?.Name;
         public Matrix3d BlockTransform => Transformation;
+        /// <summary>The scale along the block's own axes; setting it scales the block about its insertion point.</summary>
+        public Scale3d ScaleFactors
+        {
+            get => new Scale3d(Vector3d.XAxis.TransformBy(Transformation).Length, Vector3d.YAxis.TransformBy(Transformation).Length, new Vector3d(0, 0, 1).TransformBy(Transformation).Length);
+            set
+            {
+                Scale3d old = ScaleFactors;
+                Touch();
+                Transformation = Transformation * Matrix3d.Scaling(value.X / old.X, value.Y / old.Y, value.Z / old.Z);
+            }
+        }
         public UnitsValue BlockUnit { get; set; } = UnitsValue.Undefined;
         public Point3d Position
         {

@@ -109,6 +109,15 @@ namespace ZwSoft.ZwCAD.Geometry
         public Vector3d Yaxis { get; }
     }
 
+    public struct Scale3d
+    {
+        public Scale3d(double factor) : this(factor, factor, factor) { }
+        internal Scale3d(double x, double y, double z) { X = x; Y = y; Z = z; }
+        internal double X { get; }
+        internal double Y { get; }
+        internal double Z { get; }
+    }
+
     /// <summary>A 4×4 matrix in row-major order acting on column vectors.</summary>
     public struct Matrix3d
     {
@@ -142,6 +151,8 @@ namespace ZwSoft.ZwCAD.Geometry
             Vector3d y = n.CrossProduct(x);
             return new Matrix3d(new double[] { x.X, y.X, n.X, 0, x.Y, y.Y, n.Y, 0, x.Z, y.Z, n.Z, 0, 0, 0, 0, 1 });
         }
+        internal static Matrix3d Scaling(double x, double y, double z) =>
+            new Matrix3d(new double[] { x, 0, 0, 0, 0, y, 0, 0, 0, 0, z, 0, 0, 0, 0, 1 });
 
         /// <summary>From world coordinates to the plane's (its origin, axes and normal as X, Y, Z).</summary>
         public static Matrix3d WorldToPlane(Plane plane) => new Matrix3d(new double[] {
