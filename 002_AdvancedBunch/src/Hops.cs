@@ -64,9 +64,9 @@ using ( doc.LockDocument() )
                                 foreach (Point3d p in points)
                                 {
                                     // Read after earlier insertions, so indices are current.
-                                    // Convert.ToInt32 rounds halves to even: 2.7 gives 3, 2.5
-                                    // gives 2.
-                                    int idx = Convert.ToInt32(objPolyline.GetParameterAtPoint(p));
+                                    // The crossing lies on the segment that starts at the
+                                    // parameter's whole part: 2.3 and 2.7 both go in at 3.
+                                    int idx = (int)Math.Floor(objPolyline.GetParameterAtPoint(p)) + 1;
                                     Point2d p2d = new Point2d(p[0], p[1]);
                                     // Bulge 0.05 is tan(angle/4), an arc of about 11.4 degrees;
                                     // start and end widths are 1.

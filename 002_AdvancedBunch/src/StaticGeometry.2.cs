@@ -12,7 +12,7 @@ namespace AdvancedBunch
     /// Helpers for testing rectangle containment, reading connector data from block references and
     /// listing which generated cable labels already exist in model space.
     /// </summary>
-    public static class StaticGeometry
+    public static partial class StaticGeometry
     {
         /// <summary>
         /// The rectangle is treated as lying in the Z=0 plane: corners B and D are built with Z set

@@ -5,7 +5,7 @@ using System.Windows;
 
 namespace AdvancedBunch
 {
-    partial class StaticGeometry
+    static partial class StaticGeometry
     {
         public static bool IsPointInsideExtends2d (Point3d point, Extents3d extBox)
         {
@@ -13,27 +13,6 @@ namespace AdvancedBunch
                point.X <= extBox.MaxPoint.X &&
                point.Y >= extBox.MinPoint.Y &&
                point.Y <= extBox.MaxPoint.Y);
-        }
-
-        /// <summary>
-        /// Orders the two corners by X only and swaps whole points, so Y is not sorted. A window
-        /// dragged from lower left to upper right has MaxPoint.Y above MinPoint.Y, while one
-        /// dragged from upper left to lower right keeps the higher Y in MinPoint.
-        /// </summary>
-        public static Extents3d GetExtents(Point3d minPoint, Point3d maxPoint)
-        {
-            Extents3d ext = new Extents3d();
-            if (minPoint.X <= maxPoint.X)
-            {
-                ext.MinPoint = new Point3d(minPoint.X, minPoint.Y, minPoint.Z);
-                ext.MaxPoint = new Point3d(maxPoint.X, maxPoint.Y, maxPoint.Z);
-            }
-            else
-            {
-                ext.MinPoint = new Point3d(maxPoint.X, maxPoint.Y, maxPoint.Z);
-                ext.MaxPoint = new Point3d(minPoint.X, minPoint.Y, minPoint.Z);
-            }
-            return ext;
         }
 
         /// <summary>
@@ -65,22 +44,6 @@ namespace AdvancedBunch
         }
 
         /// <summary>
-        /// Every text field is returned empty and only Center is set, so the cable data written
-        /// from it carries the position alone.
-        /// </summary>
-        public static ConnectorInfo GetConnectorInfo(BlockReference blockReference, Point3d closestPoint)
-        {
-            ConnectorInfo connInfo = new ConnectorInfo();
-            connInfo.Sysname = "";
-            connInfo.Connector = "";
-            connInfo.Description = "";
-            connInfo.Location = "";
-            connInfo.Model = "";
-               connInfo.Center = closestPoint;
-            return connInfo;
-        }
-
-        /// <summary>
         /// Uses only the first and last vertices of an open polyline. A closed polyline returns
         /// empty extents.
         /// </summary>
@@ -103,41 +66,5 @@ namespace AdvancedBunch
             return extents;
         }
 
-        public static bool IsPointInsideExtends3d(Point3d point, Extents3d extBox)
-        {
-            return (point.X >= extBox.MinPoint.X &&
-               point.X <= extBox.MaxPoint.X &&
-               point.Y >= extBox.MinPoint.Y &&
-               point.Y <= extBox.MaxPoint.Y);
-        }
-
-        /// <summary>
-        /// Builds each label the run would create and returns the first one CheckLabel reports, or
-        /// an empty string when none is reported. The caller stops the whole run on any non-empty
-        /// result.
-        /// </summary>
-        public static string GetDuplicates(string firstChars, double startNumber, string lastChars, int amount)
-        {
-            string label;
-            for (int i = 0; i < amount; i++)
-            {
-                // Numbers 0 to 9 get a leading zero, so a start of 7 with 4 labels gives 07, 08,
-                // 09, 10. This must match the padding used when the labels are drawn, or the check
-                // tests names that never get written.
-                if (startNumber + i > 9)
-                { 
-                label = string.Format("{0}{1}{2}", firstChars, (startNumber + i).ToString(), lastChars); ;
-                }
-                else
-                {
-                  label = string.Format("{0}{1}{2}{3}", firstChars, "0", (startNumber + i).ToString(), lastChars);
-                }
-
-                bool connInfo = CheckLabel(label);
-                if (connInfo == true)
-                    return label;
-            }
-            return "";
-        }
     }
 }

@@ -203,6 +203,10 @@ namespace AdvancedBunch
                 }
             }
 
+            // Rows left below the new ones by an earlier, longer report are removed.
+            while (ExcelSheet.getRows() > AllXData.Count + 1)
+                ExcelSheet.removeRow(AllXData.Count + 1);
+
             // Autosizes the 13 columns that match the header row.
             for (int z = 0; z < 13; z++)
             {

@@ -6,5 +6,12 @@ namespace ZwSoft.ZwCAD.Colors
 #endif
 {
     public enum ColorMethod { ByLayer = 192, ByBlock = 193, ByColor = 194, ByAci = 195 }
-    public class Color : RXObject { }
+    public class Color : RXObject
+    {
+        Color(byte red, byte green, byte blue) { Red = red; Green = green; Blue = blue; }
+        public static Color FromRgb(byte red, byte green, byte blue) => new Color(red, green, blue);
+        internal byte Red { get; }
+        internal byte Green { get; }
+        internal byte Blue { get; }
+    }
 }

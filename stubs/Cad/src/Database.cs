@@ -151,6 +151,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             Stack.Add(tr);
             return tr;
         }
+        /// <summary>Works as StartTransaction here: the stand-in has no cheaper way to open objects.</summary>
+        public Transaction StartOpenCloseTransaction() => StartTransaction();
         public Transaction TopTransaction => Stack.Count == 0 ? null : Stack[Stack.Count - 1];
     }
 

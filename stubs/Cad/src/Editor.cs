@@ -296,6 +296,15 @@ namespace ZwSoft.ZwCAD.EditorInput
         public PromptSelectionResult SelectAll(SelectionFilter filter) =>
             Result(Db.ModelSpace.Entities.Where(e => !e.IsErased && (filter == null || filter.Matches(e))).ToList());
 
+        /// <summary>The entities whose extents lie in or cross the window.</summary>
+        public PromptSelectionResult SelectCrossingWindow(Point3d pt1, Point3d pt2) =>
+            Result(Db.ModelSpace.Entities.Where(e => !e.IsErased).Where(e =>
+            {
+                Extents3d x = e.GeometricExtents;
+                return x.MinPoint.X <= Math.Max(pt1.X, pt2.X) && x.MaxPoint.X >= Math.Min(pt1.X, pt2.X)
+                    && x.MinPoint.Y <= Math.Max(pt1.Y, pt2.Y) && x.MaxPoint.Y >= Math.Min(pt1.Y, pt2.Y);
+            }).ToList());
+
         public PromptSelectionResult SelectLast() =>
             Result(Db.ModelSpace.Entities.Where(e => !e.IsErased).Reverse().Take(1).ToList());
 

@@ -6,6 +6,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 #endif
 {
     public enum LineWeight { ByLineWeightDefault = -3, ByBlock = -2, ByLayer = -1, LineWeight030 = 30 }
+    public enum Intersect { OnBothOperands = 0 }
     public enum AttachmentPoint { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9 }
     public enum TextHorizontalMode { TextLeft = 0, TextCenter = 1, TextRight = 2, TextAlign = 3, TextMid = 4, TextFit = 5 }
 
@@ -14,6 +15,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Extents3d(Point3d min, Point3d max) { MinPoint = min; MaxPoint = max; }
         public Point3d MinPoint { get; }
         public Point3d MaxPoint { get; }
+        public void AddPoint(Point3d point) => this = Of(new[] { MinPoint, MaxPoint, point });
 
         /// <summary>Becomes the extents of its eight corners transformed.</summary>
         public void TransformBy(Matrix3d mat)
@@ -40,6 +42,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public string BlockName => (Owner as BlockTableRecord)?.Name ?? "";
         /// <summary>Takes the drawing's current settings: its current layer is always "0" here.</summary>
         public void SetDatabaseDefaults(Database database) => Layer = "0";
+        public Colors.Color Color { get; set; }
+        public int ColorIndex { get; set; } = 256;
 
         /// <summary>The points that bound the entity, in the coordinates of the block that holds it.</summary>
         internal abstract IEnumerable<Point3d> ExtentPoints();
@@ -53,6 +57,27 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         internal abstract void Transform(Matrix3d m);
 
         public virtual void Explode(DBObjectCollection entitySet) => throw new Runtime.Exception("eNotApplicable");
+
+        /// <summary>The straight segments the entity is drawn with (arcs by their chords); none where it has no such.</summary>
+        internal virtual IEnumerable<(Point3d start, Point3d end)> Segments() => Enumerable.Empty<(Point3d, Point3d)>();
+
+        /// <summary>Adds to points where this entity's segments cross or touch those of entityPointer (in the plane).</summary>
+        public void IntersectWith(Entity entityPointer, Intersect intersectType, Point3dCollection points, IntPtr thisGraphicSystemMarker, IntPtr otherGraphicSystemMarker)
+        {
+            var found = new List<Point3d>();
+            foreach (var (a, b) in Segments())
+                foreach (var (c, d) in entityPointer.Segments())
+                {
+                    double rx = b.X - a.X, ry = b.Y - a.Y, sx = d.X - c.X, sy = d.Y - c.Y, den = rx * sy - ry * sx;
+                    if (Math.Abs(den) < 1e-12) continue; // parallel or overlapping: no single point
+                    double t = ((c.X - a.X) * sy - (c.Y - a.Y) * sx) / den, u = ((c.X - a.X) * ry - (c.Y - a.Y) * rx) / den;
+                    if (t < -1e-9 || t > 1 + 1e-9 || u < -1e-9 || u > 1 + 1e-9) continue;
+                    Point3d p = Math.Abs(t) < 1e-9 ? a : Math.Abs(t - 1) < 1e-9 ? b : Math.Abs(u) < 1e-9 ? c : Math.Abs(u - 1) < 1e-9 ? d
+                        : new Point3d(a.X + t * rx, a.Y + t * ry, a.Z + t * (b.Z - a.Z));
+                    if (!found.Any(f => f.IsEqualTo(p))) found.Add(p);
+                }
+            foreach (Point3d p in found) points.Add(p);
+        }
 
         /// <summary>A copy that belongs to no drawing, as Explode gives it.</summary>
         internal Entity Copy()
@@ -73,7 +98,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Line(Point3d pointer1, Point3d pointer2) { StartPoint = pointer1; EndPoint = pointer2; }
         public Point3d StartPoint { get; set; }
         public Point3d EndPoint { get; set; }
+        public double Length => StartPoint.DistanceTo(EndPoint);
         internal override IEnumerable<Point3d> ExtentPoints() => new[] { StartPoint, EndPoint };
+        internal override IEnumerable<(Point3d, Point3d)> Segments() => new[] { (StartPoint, EndPoint) };
         internal override void Transform(Matrix3d m) { StartPoint = StartPoint.TransformBy(m); EndPoint = EndPoint.TransformBy(m); }
     }
 
@@ -114,6 +141,39 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             Vertex v = Vertices[index];
             v.Point = pt;
             Vertices[index] = v;
+        }
+        public int NumberOfVertices => Vertices.Count;
+        public double GetBulgeAt(int index) => Vertices[index].Bulge;
+        public double GetStartWidthAt(int index) => Vertices[index].StartWidth;
+        public double GetEndWidthAt(int index) => Vertices[index].EndWidth;
+        public void SetBulgeAt(int index, double bulge) => SetVertex(index, (ref Vertex v) => v.Bulge = bulge);
+        public void SetStartWidthAt(int index, double startWidth) => SetVertex(index, (ref Vertex v) => v.StartWidth = startWidth);
+        public void SetEndWidthAt(int index, double endWidth) => SetVertex(index, (ref Vertex v) => v.EndWidth = endWidth);
+        delegate void VertexChange(ref Vertex v);
+        void SetVertex(int index, VertexChange change)
+        {
+            Touch();
+            Vertex v = Vertices[index];
+            change(ref v);
+            Vertices[index] = v;
+        }
+
+        /// <summary>Segment i runs from vertex i to the next (the last back to the first when closed).</summary>
+        internal override IEnumerable<(Point3d, Point3d)> Segments() =>
+            Enumerable.Range(0, Math.Max(0, Closed ? Vertices.Count : Vertices.Count - 1)).Select(i => (GetPoint3dAt(i), GetPoint3dAt((i + 1) % Vertices.Count))).ToList();
+
+        /// <summary>At vertex i the parameter is i; along segment i it grows to i + 1 in proportion to the
+        /// distance along the segment's chord.</summary>
+        public double GetParameterAtPoint(Point3d point)
+        {
+            int i = 0;
+            foreach (var (a, b) in Segments())
+            {
+                double length = a.DistanceTo(b), t = length == 0 ? 0 : (point - a).DotProduct(b - a) / (length * length);
+                if (t >= -1e-9 && t <= 1 + 1e-9 && (a + (b - a) * t).DistanceTo(point) < 1e-6) return i + Math.Max(0, Math.Min(1, t));
+                i++;
+            }
+            throw new Runtime.Exception("eInvalidInput");
         }
 
         // 003 (conduit outlines): ends, length, offsets and joins of straight-segment polylines.

@@ -42,6 +42,7 @@ namespace ZwSoft.ZwCAD.Geometry
         }
         public Vector3d GetVectorTo(Point3d p) => new Vector3d(p.X - X, p.Y - Y, p.Z - Z);
         public bool IsEqualTo(Point3d p) => DistanceTo(p) < 1e-10;
+        public double this[int i] => i == 0 ? X : i == 1 ? Y : Z;
         public static bool operator ==(Point3d a, Point3d b) => a.X == b.X && a.Y == b.Y && a.Z == b.Z;
         public static bool operator !=(Point3d a, Point3d b) => !(a == b);
         public static Vector3d operator -(Point3d a, Point3d b) => b.GetVectorTo(a);
@@ -214,6 +215,16 @@ namespace ZwSoft.ZwCAD.Geometry
             (this[0, 0] * x + this[0, 1] * y + this[0, 2] * z + this[0, 3] * w,
              this[1, 0] * x + this[1, 1] * y + this[1, 2] * z + this[1, 3] * w,
              this[2, 0] * x + this[2, 1] * y + this[2, 2] * z + this[2, 3] * w);
+    }
+
+    /// <summary>The points an intersection gives.</summary>
+    public class Point3dCollection : IEnumerable
+    {
+        readonly List<Point3d> items = new List<Point3d>();
+        public int Add(Point3d value) { items.Add(value); return items.Count - 1; }
+        public int Count => items.Count;
+        public Point3d this[int index] => items[index];
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
     internal static class TupleExtensions
