@@ -110,12 +110,19 @@ namespace Scientific.Tests
             Assert.Empty(CableRoutesMethods.GetPeriodicComponents(path, new CableRoute { Model = "K-300" }));
         }
 
-        [Fact]
-        public void SetBlock_CopiesTheLibraryBlockAsANumberedSymbolScaledWithItsAttributesAtTheDraggedPoint()
+        /// <summary>A library drawing of symbols, lamps.dwg, with one block Lamp 40 units square.</summary>
+        static string Library()
         {
             string library = Path.GetFullPath("lamps.dwg");
             File.WriteAllText(library, "CADDRAWING 1\nBlockTableRecord Handle=20 Name=Lamp\n  Polyline Handle=21 Vertices=\"0,0 40,0 40,40 0,40\"\nEnd\n" +
                 "BlockTableRecord Handle=2F Name=*Model_Space\n  BlockReference Handle=30 Block=Lamp Position=0,0,0\nEnd\n");
+            return library;
+        }
+
+        [Fact]
+        public void SetBlock_CopiesTheLibraryBlockAsANumberedSymbolScaledWithItsAttributesAtTheDraggedPoint()
+        {
+            string library = Library();
             var doc = Cad.NewDrawing();
             Cad.Answers("100,50", "*Cancel*");
 
@@ -134,6 +141,40 @@ namespace Scientific.Tests
             SymbolsMethods.SetAttributeFromBlock(doc, doc.Database, symbol.ObjectId, "SYSNAME", "S02");
             Symbol row = SymbolsMethods.GetSymbols().Single();
             Assert.Equal(("GALRIRIOSymbols_lamps_0001", "S02", "Acme X1", "spare", "Room 1", "1:2"), (row.DWGName, row.Sysname, row.Model, row.Note, row.Location, row.Scale));
+        }
+
+        [Fact]
+        public void ReplacedSymbol_IsRescaledInPlaceAndItsLabelsMoveAndResize()
+        {
+            string library = Library();
+            var doc = Cad.NewDrawing();
+            ImportBlocks.SetBlock(doc, doc.Database, doc.Editor, library, "lamps", new Point3d(5, 5, 0), "1:1", "Acme X1", "S01", "Lamp", "", "");
+            Symbol symbol = SymbolsMethods.GetSymbols().Single();
+
+            ImportBlocks.SetBlock(doc, doc.Database, doc.Editor, new Point3d(5, 5, 0), "1:4", symbol);
+            SymbolsMethods.ChangeAttributeHeight(symbol.ObjectId, 3, 90, 0.8);
+            var (reference, attributes) = Cad.References().Single();
+            AttributeReference sysname = attributes["SYSNAME"];
+            Point3d picked = sysname.GeometricExtents.MinPoint, aligned = sysname.AlignmentPoint;
+            Cad.Answers(sysname.Handle.ToString(), picked.X + "," + (picked.Y + 10), "");
+            MoveAttributes.MoveAttribute();
+
+            Assert.Equal(new Point3d(15, 15, 0), new Point3d(40, 40, 0).TransformBy(reference.BlockTransform));
+            sysname = Cad.References().Single().attributes["SYSNAME"];
+            Assert.Equal(aligned.X, sysname.AlignmentPoint.X, 9);
+            Assert.Equal(aligned.Y + 10, sysname.AlignmentPoint.Y, 9);
+            Assert.Equal((3, 0.8, System.Math.PI / 2), (sysname.Height, sysname.WidthFactor, sysname.Rotation));
+        }
+
+        [Fact]
+        public void TheModelListComesFromTheMakersCatalogue()
+        {
+            SharedLibrary.Catalogue("Acme", ("X1", 1, 1, 1, "10W"), ("X2", 1, 1, 1, "20W"));
+
+            // The query and connection the window's maker list builds.
+            var models = raldadex.SQLite.SQLiteMethods.ReturnList(@"Data Source = C:\Users\Public\SharedLibrary\Acme.xml;Version=3", "SELECT Model from Full_Table", "Model");
+
+            Assert.Equal(new[] { "X1", "X2" }, models);
         }
 
         [Fact]
