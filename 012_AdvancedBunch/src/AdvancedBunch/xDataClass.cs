@@ -109,7 +109,7 @@ namespace AdvancedBunch
             if (File.Exists(filePath))
             {
                 // An existing file is opened and rewritten through a writable copy of itself, so
-                // sheets and cells outside the written ones are kept.
+                // its other sheets and the cells beside the written ones are kept.
                 InitialWorkbook = Workbook.getWorkbook(new FileInfo(filePath));
                 WorkBook = Workbook.createWorkbook(new FileInfo(filePath), InitialWorkbook);
                 ExcelSheet = WorkBook.getSheet(0) as WritableSheet;
