@@ -177,6 +177,31 @@ namespace Scientific.Tests
         }
 
         [Fact]
+        public void ChC_ChangesThePickedConnectorTextOfTheDeviceOnly()
+        {
+            var doc = Cad.NewDrawing();
+            AttributeDefinition note, manufacturer;
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var definition = (BlockTableRecord)tr.GetObject(Device(tr, "DEV", 0, 0, "SYSNAME", "VS01").BlockTableRecord, OpenMode.ForWrite);
+                note = new AttributeDefinition { Tag = "SDI In", TextString = "SDI In", Layer = "VideoD_Note", Constant = true };
+                manufacturer = new AttributeDefinition { Tag = "MANUFACTURER", TextString = "Acme", Layer = "Device_Manuf", Constant = true };
+                foreach (var text in new[] { note, manufacturer })
+                {
+                    definition.AppendEntity(text);
+                    tr.AddNewlyCreatedDBObject(text, true);
+                }
+                tr.Commit();
+            }
+            // The device's own texts are no connector texts.
+            Cad.Answers(manufacturer.Handle.ToString(), note.Handle.ToString(), "Camera 1 SDI", "");
+
+            new ChC();
+
+            Assert.Equal(("Camera 1 SDI", "Acme"), (note.TextString, manufacturer.TextString));
+        }
+
+        [Fact]
         public void BlockAlignVertically_LinesTheDevicesUpFromTheMainOneInSysnameOrder()
         {
             var doc = Cad.NewDrawing();
