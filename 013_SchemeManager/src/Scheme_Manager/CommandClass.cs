@@ -3,7 +3,6 @@ using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Geometry;
 using ZwSoft.ZwCAD.Runtime;
 using ZwSoft.ZwCAD.ApplicationServices;
-using ZwSoft.ZwCAD.Internal;
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 using ZwSoft.ZwCAD.EditorInput;
 

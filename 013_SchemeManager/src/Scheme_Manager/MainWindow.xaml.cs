@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using BetterDataGrid;
 using Microsoft.Win32;
 using ZwSoft.ZwCAD.Geometry;
 using Path = System.IO.Path;
@@ -25,6 +24,7 @@ using Scheme_Manager.Floorplans;
 using Scheme_Manager.Notes;
 using Scheme_Manager.Parameters.Static;
 using Scheme_Manager.Symbol;
+using EquipmentItems = raldadex.Classes.EquipmentItems;
 
 namespace Scheme_Manager
 {
@@ -192,7 +192,7 @@ namespace Scheme_Manager
             Properties.Settings.Default.Save();
             ctvm.CableTraceUpdate(new List<string>());
             crvm.CableRouteUpdate(new List<string>());
-            svm.SmSymbolUpdate(new List<EquipmentList.EquipmentItems>(), new List<string>());
+            svm.SmSymbolUpdate(new List<EquipmentItems>(), new List<string>());
         }
         private void CheckSymbols()
         {

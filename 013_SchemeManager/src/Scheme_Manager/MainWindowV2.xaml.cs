@@ -10,7 +10,7 @@ using ZwSoft.ZwCAD.Geometry;
 using ZwSoft.ZwCAD.EditorInput;
 using Essy.Tools.InputBox;
 using System.Linq;
-using Scheme_Manager.EquipmentList;
+using EquipmentItems = raldadex.Classes.EquipmentItems;
 using Scheme_Manager.CableList;
 using DocumentFormat.OpenXml.Spreadsheet;
 using SpreadsheetLight;
@@ -191,11 +191,11 @@ namespace Scheme_Manager
                             string outLocation = t1.Split(new char[] { '|' }).ElementAt(4);
                             string outCableMarks = t1.Split(new char[] { '|' }).ElementAt(5);
 
-                            string outLoc = "";
+                            string outLoc = outLocation;
                             try
                             {
                                 // A sysname with no matching equipment makes First throw; the
-                                // catch leaves the location empty rather than keeping the old one.
+                                // catch keeps the end's own location.
                                 outLoc = items.Where(x => x.Sysname == outSysname).First().Location;
                             }
                             catch (Exception exept)
@@ -214,7 +214,7 @@ namespace Scheme_Manager
                             string inLocation = t2.Split(new char[] { '|' }).ElementAt(4);
                             string inCableMarks = t2.Split(new char[] { '|' }).ElementAt(5);
 
-                            string inLoc = "";
+                            string inLoc = inLocation;
                             try
                             {
                                 inLoc = items.Where(x => x.Sysname == inSysname).First().Location;
@@ -360,9 +360,9 @@ namespace Scheme_Manager
                                     bool found = false;
                                     foreach (TypedValue xtype in xdata)
                                     {
-                                        // Contains matches any value holding the cable number as a
-                                        // substring, so "C1" also matches values containing "C10".
-                                        if (xtype.Value.ToString().Contains(item.CableNumber))
+                                        // The whole value must be the cable number, so renaming
+                                        // "C1" leaves "C10" and "C11" alone.
+                                        if (xtype.Value.ToString() == item.CableNumber)
                                         {
                                             found = true;
                                         }

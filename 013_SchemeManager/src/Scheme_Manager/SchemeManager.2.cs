@@ -8,11 +8,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZwSoft.ZwCAD.Colors;
-using ZwSoft.ZwCAD.Internal;
-using ZwSoft.ZwCAD.Windows;
-using Scheme_Manager.Excel;
 using System.Text.RegularExpressions;
+using Scheme_Manager.Excel;
 using Scheme_Manager.CableList;
+using EquipmentItems = raldadex.Classes.EquipmentItems;
 
 namespace Scheme_Manager
 {
@@ -375,7 +374,7 @@ namespace Scheme_Manager
                 }
 
                 // The result is not used further in this method.
-                List<Scheme_Manager.EquipmentList.EquipmentItems> foundItems = getListOfItems(doc, db).Distinct().ToList();
+                List<EquipmentItems> foundItems = getListOfItems(doc, db).Distinct().ToList();
 
                 var items1 = CableLinesMethods.GetAllCableLabels("BELDAVIOMarkCablesReport");
 

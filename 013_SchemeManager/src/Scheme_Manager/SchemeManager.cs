@@ -1,38 +1,27 @@
 using System.Windows;
 using ZwSoft.ZwCAD.Runtime;
-using ZwSoft.ZwCAD.Windows;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Colors;
 using ZwSoft.ZwCAD.Geometry;
 using AcApp = ZwSoft.ZwCAD.ApplicationServices.Application;
 using ZwSoft.ZwCAD.EditorInput;
-using ZwSoft.ZwCAD.Internal;
-using Scheme_Manager.Property_Changer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using System.Collections.Concurrent;
 using System.Xaml;
-using Scheme_Manager.Excel;
 using System.Windows.Controls.Primitives;
-using static Scheme_Manager.Update_Drawing.UpdateCableLabels;
-using Scheme_Manager.Equipment;
-using Scheme_Manager.Patching_Info;
 using Scheme_Manager.Floorplans;
-using ZwSoft.ZwCAD.PlottingServices;
 using Scheme_Manager.CableList;
-using BetterDataGrid;
-using Scheme_Manager.Remove_Labels;
-using Scheme_Manager.Hardware;
-using Scheme_Manager.EquipmentList;
-using Scheme_Manager.CSVControl;
+using Scheme_Manager.Excel;
+using EquipmentItems = raldadex.Classes.EquipmentItems;
+using Assignment = raldadex.Classes.Assignment;
 using System.ComponentModel;
 using Scheme_Manager.Racks;
-using System.Windows.Input;
-using Scheme_Manager.Assignment;
 using Scheme_Manager.Assignments;
+using System.Windows.Input;
 using DataGrid = System.Windows.Controls.DataGrid;
 
 namespace Scheme_Manager
@@ -75,9 +64,8 @@ namespace Scheme_Manager
 
             Dictionary<String, String> lengthFeetDict = new Dictionary<String, String>();
             foreach (var item in ctvm.CableTraceItems) {
-                // Dictionary.Add throws on a repeated Model, so each cable trace model must be
-                // unique or the export stops here.
-                lengthFeetDict.Add(item.Model, item.Length);
+                // Traces that share a model keep the last one's length.
+                lengthFeetDict[item.Model] = item.Length;
             }
 
             // The attribute list sets the column order of the sheet. It has 13 entries, matching
@@ -399,7 +387,7 @@ namespace Scheme_Manager
             System.Collections.IList items = Assignment_Datagrid.SelectedItems;
             // Each selected row is deleted in turn. The list is refreshed afterwards, so the grid
             // selection is not changed during the loop.
-            foreach (Scheme_Manager.Assignment.Assignment a in items) { 
+            foreach (Assignment a in items) { 
                 Scheme_Manager.Assignments.AssignmentMethods.DeleteAssignment(a, "GALRIRIOEquipmentAssignment");
             }
             // Assignments are reloaded before the general rescan, so both views reflect the
@@ -413,7 +401,7 @@ namespace Scheme_Manager
             acDoc = AcApp.DocumentManager.MdiActiveDocument;
             if (acDoc == null) return;
             System.Collections.IList items = Assignment_Datagrid.SelectedItems;
-            foreach (Scheme_Manager.Assignment.Assignment a in items)
+            foreach (Assignment a in items)
             {
                 // Each selected assignment is written to the drawing as text; the grid is not
                 // refreshed afterwards.
@@ -440,7 +428,7 @@ namespace Scheme_Manager
             {
                 // A non-Assignment selection becomes null here, and any failure in GoToAssignment
                 // is caught and ignored.
-                Scheme_Manager.Assignment.Assignment currAssignment = Assignment_Datagrid.SelectedItem as Scheme_Manager.Assignment.Assignment;
+                Assignment currAssignment = Assignment_Datagrid.SelectedItem as Assignment;
                 AssignmentMethods.GoToAssignment(currAssignment);
 
             }

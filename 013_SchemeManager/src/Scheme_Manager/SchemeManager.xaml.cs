@@ -16,6 +16,7 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using DocumentFormat.OpenXml.Packaging;
 
 using SpreadsheetLight;
+using EquipmentItems = raldadex.Classes.EquipmentItems;
 using System.Data;
 
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
@@ -27,6 +28,158 @@ namespace Scheme_Manager
     /// </summary>
     public partial class SchemeManager : Window
     {
+        Document acDoc;
+        Database acCurDb;
+        CableList.CableListViewModel clvm;
+        Floorplans.CableTraceViewModel ctvm;
+        Floorplans.CableRouteViewModel crvm;
+        Symbol.SmSymbolViewModel svm;
+        Assignments.AssignmentViewModel asvm;
+        /// <summary>
+        /// The equipment rows of the drawing, as the Equipment tab lists them.
+        /// </summary>
+        List<EquipmentItems> source = new List<EquipmentItems>();
+        /// <summary>
+        /// Set when the drawing gained or lost an object; the rescan runs when the command ends.
+        /// </summary>
+        bool drawingChanged;
+
+        public SchemeManager()
+        {
+            InitializeComponent();
+            acDoc = Application.DocumentManager.MdiActiveDocument;
+            acCurDb = acDoc.Database;
+            var floorPlans = new List<string>();
+            foreach (string filePath in Properties.Settings.Default.floor_plans) floorPlans.Add(filePath);
+            clvm = new CableList.CableListViewModel();
+            ctvm = new Floorplans.CableTraceViewModel(floorPlans);
+            crvm = new Floorplans.CableRouteViewModel(floorPlans);
+            svm = new Symbol.SmSymbolViewModel(source, floorPlans);
+            asvm = new Assignments.AssignmentViewModel();
+            CableList_Datagrid.DataContext = clvm;
+            CableTracesDataGrid.DataContext = ctvm;
+            ConduitsDataGrid.DataContext = crvm;
+            SymbolDatagrid.DataContext = svm;
+            Assignment_Datagrid.DataContext = asvm;
+            ScanAgain();
+            SubscribeToDoc(acCurDb);
+            acDoc.CommandEnded += AcDoc_CommandEnded;
+            Closed += (s, e) => { UnSubscribeToDoc(acCurDb); acDoc.CommandEnded -= AcDoc_CommandEnded; };
+        }
+
+        /// <summary>
+        /// Rereads the equipment of the active drawing into the Equipment tab, and the cable list,
+        /// the symbols and the assignments with it.
+        /// </summary>
+        private void ScanAgain()
+        {
+            acDoc = Application.DocumentManager.MdiActiveDocument;
+            if (acDoc == null) return;
+            acCurDb = acDoc.Database;
+            source = getListOfItems(acDoc, acCurDb).Distinct().ToList();
+            Equipment_Datagrid.ItemsSource = source;
+            clvm.CableListUpdate();
+            var floorPlans = new List<string>();
+            foreach (string filePath in Properties.Settings.Default.floor_plans) floorPlans.Add(filePath);
+            svm.SmSymbolUpdate(source, floorPlans);
+            asvm.UpdateAssignments();
+        }
+
+        /// <summary>
+        /// One equipment row for each device, panel and rack view of the drawing's model space.
+        /// </summary>
+        private List<EquipmentItems> getListOfItems(Document doc, Database db)
+        {
+            return GalririoItemsMethods.GetAllItems().Select(item => new EquipmentItems
+            {
+                Type = item.Type,
+                Sysname = item.Sysname,
+                Manufacturer = item.Manufacturer,
+                Model = item.Model,
+                Description = item.Description,
+                Quantity = "1",
+                Power = item.Power,
+                Location = item.Location,
+                IP = item.IP
+            }).ToList();
+        }
+
+        /// <summary>
+        /// Shows the summed POWER of the selected rows; a power that is no number counts as 0.
+        /// </summary>
+        private void GetAllPower(IList selectedItems)
+        {
+            double power = 0;
+            foreach (EquipmentItems item in selectedItems) power += GetDouble(item.Power ?? "", 0);
+            PowerLabel.Content = $"Power: {power}";
+        }
+
+        private void SubscribeToDoc(Database db)
+        {
+            db.ObjectAppended += Db_ObjectChanged;
+            db.ObjectErased += Db_ObjectChanged;
+        }
+
+        private void UnSubscribeToDoc(Database db)
+        {
+            db.ObjectAppended -= Db_ObjectChanged;
+            db.ObjectErased -= Db_ObjectChanged;
+        }
+
+        private void Db_ObjectChanged(object sender, EventArgs e)
+        {
+            drawingChanged = true;
+        }
+
+        private void AcDoc_CommandEnded(object sender, EventArgs e)
+        {
+            if (!drawingChanged) return;
+            drawingChanged = false;
+            ScanAgain();
+        }
+
+        /// <summary>
+        /// Frames the chosen outline around the labels of the selected cables.
+        /// </summary>
+        private void SetBoundingBox_Click(object sender, RoutedEventArgs e)
+        {
+            if (Application.DocumentManager.MdiActiveDocument == null) return;
+            var boxDialog = new GUI.BoundingBox();
+            if (boxDialog.ShowDialog() != true) return;
+            foreach (CableList.CableListItem item in CableList_Datagrid.SelectedItems)
+            {
+                CableList.CableLinesMethods.SetBoundingBox(boxDialog.ReturnBoxType(), item.CableNumber);
+            }
+        }
+
+        /// <summary>
+        /// Lists the blocks of the selected row's sysname by the connector types they hold, to zoom
+        /// to each.
+        /// </summary>
+        private void FindVersions_Click(object sender, RoutedEventArgs e)
+        {
+            acDoc = Application.DocumentManager.MdiActiveDocument;
+            if (acDoc == null || !(Equipment_Datagrid.SelectedItem is EquipmentItems item)) return;
+            var blocks = new Dictionary<ObjectId, Extents3d>();
+            using (Transaction tr = acDoc.Database.TransactionManager.StartTransaction())
+            {
+                BlockTable bt = tr.GetObject(acDoc.Database.BlockTableId, OpenMode.ForRead) as BlockTable;
+                BlockTableRecord ms = tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead) as BlockTableRecord;
+                foreach (ObjectId id in ms)
+                {
+                    if (id.ObjectClass.Name != "AcDbBlockReference") continue;
+                    BlockReference br = (BlockReference)tr.GetObject(id, OpenMode.ForRead);
+                    foreach (ObjectId attId in br.AttributeCollection)
+                    {
+                        if (((AttributeReference)tr.GetObject(attId, OpenMode.ForRead)).TextString == item.Sysname) blocks[id] = br.GeometricExtents;
+                    }
+                }
+                tr.Commit();
+            }
+            if (blocks.Count == 0) return;
+            new SelectFilter(blocks, FindVersionsOfBlock(blocks), item.Sysname).Show();
+        }
+
         /// <summary>
         /// Builds a connector-type label for each given block reference from the layers of its
         /// definition's entities. The Extents3d values are not used. Equal labels are then numbered
@@ -157,7 +310,7 @@ namespace Scheme_Manager
             {               
                 // Any exception stops processing of the remaining selected items without notice.
                 // The screen is still refreshed.
-                foreach (EquipmentList.EquipmentItems item in sellist)
+                foreach (EquipmentItems item in sellist)
                 {
                     string str = item.Sysname;
                     SetVisibleAttribute(str, "MODEL");
@@ -186,7 +339,7 @@ namespace Scheme_Manager
                 return;
             }
             IList sellist = Equipment_Datagrid.SelectedItems;
-            foreach (EquipmentList.EquipmentItems item in sellist)
+            foreach (EquipmentItems item in sellist)
             {
                 string str1 = item.Sysname;
                 string str2 = item.Manufacturer + " " + item.Model;

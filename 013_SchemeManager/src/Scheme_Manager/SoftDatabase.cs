@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using Scheme_Manager.BELDAVIOLight.Additional;
-using Scheme_Manager.EquipmentList;
 using System.Data.SQLite;
 using System.Data.OleDb;
 using Scheme_Manager.Attributes.Classes;

@@ -61,6 +61,15 @@ namespace ZwSoft.ZwCAD.ApplicationServices
         public TransactionManager TransactionManager => Database.TransactionManager;
         public Windows.Window Window { get; } = new Windows.Window();
         public DocumentLock LockDocument() => new DocumentLock();
+        public event CommandEventHandler CommandEnded;
+        internal void EndCommand(string name) => CommandEnded?.Invoke(this, new CommandEventArgs(name));
+    }
+
+    public delegate void CommandEventHandler(object sender, CommandEventArgs e);
+    public class CommandEventArgs : EventArgs
+    {
+        public CommandEventArgs(string globalCommandName) { GlobalCommandName = globalCommandName; }
+        public string GlobalCommandName { get; }
     }
 
     public class DocumentLock : IDisposable
@@ -140,6 +149,7 @@ namespace ZwSoft.ZwCAD.ApplicationServices
             if (!m.IsStatic && !instances.TryGetValue(m.DeclaringType, out target))
                 instances[m.DeclaringType] = target = Activator.CreateInstance(m.DeclaringType);
             m.Invoke(target, null);
+            Application.DocumentManager.MdiActiveDocument?.EndCommand(m.GetCustomAttribute<CommandMethodAttribute>().GlobalName);
         }
     }
 }

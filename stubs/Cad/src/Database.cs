@@ -28,6 +28,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public static ObjectId Null => new ObjectId(null);
         public bool IsNull => Object == null;
         public Handle Handle => new Handle(Object?.HandleValue ?? 0);
+        public Database Database => Object?.Database;
         public RXClass ObjectClass => Object == null ? null : new RXClass(Object.ClassName);
         /// <summary>Opens the object in the top transaction of its drawing, as the real API does.</summary>
         public DBObject GetObject(OpenMode mode)
@@ -64,6 +65,12 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
 
         public TransactionManager TransactionManager { get; }
+
+        // Object events, raised as the drawing gains an entity or loses (or regains) an object.
+        public event ObjectEventHandler ObjectAppended;
+        public event ObjectErasedEventHandler ObjectErased;
+        internal void OnAppended(DBObject o) => ObjectAppended?.Invoke(this, new ObjectEventArgs(o));
+        internal void OnErased(DBObject o, bool erased) => ObjectErased?.Invoke(this, new ObjectErasedEventArgs(o, erased));
         public ObjectId BlockTableId => BlockTable.ObjectId;
         public ObjectId LayerTableId => LayerTable.ObjectId;
         public ObjectId RegAppTableId => RegAppTable.ObjectId;
@@ -140,6 +147,19 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             o.Database = null;
             o.Owner = null;
         }
+    }
+
+    public delegate void ObjectEventHandler(object sender, ObjectEventArgs e);
+    public delegate void ObjectErasedEventHandler(object sender, ObjectErasedEventArgs e);
+    public class ObjectEventArgs : EventArgs
+    {
+        public ObjectEventArgs(DBObject o) { DBObject = o; }
+        public DBObject DBObject { get; }
+    }
+    public class ObjectErasedEventArgs : ObjectEventArgs
+    {
+        public ObjectErasedEventArgs(DBObject o, bool erased) : base(o) { Erased = erased; }
+        public bool Erased { get; }
     }
 
     public class TransactionManager : RXObject
@@ -241,6 +261,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             if (Database == null) throw new Runtime.Exception("eNotInDatabase");
             Touch();
             IsErased = erasing;
+            Database.OnErased(this, erasing);
         }
 
         /// <summary>Every regapp's data, each part starting with its 1001 group; null when there is none.</summary>
@@ -379,6 +400,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             Touch();
             Entities.Add(entity);
             if (Database != null) Database.Register(entity, this);
+            Database?.OnAppended(entity);
             return entity.ObjectId;
         }
 
@@ -456,6 +478,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
     public static class SymbolUtilityServices
     {
+        public static string BlockModelSpaceName => BlockTableRecord.ModelSpace;
         public static void ValidateSymbolName(string name, bool allowVerticalBar)
         {
             if (string.IsNullOrEmpty(name) || name.IndexOfAny("<>/\\\":;?*,=`".ToCharArray()) >= 0 || (!allowVerticalBar && name.Contains("|")))

@@ -12,10 +12,15 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
     public struct Extents3d
     {
-        public Extents3d(Point3d min, Point3d max) { MinPoint = min; MaxPoint = max; }
+        public Extents3d(Point3d min, Point3d max) { MinPoint = min; MaxPoint = max; valid = true; }
         public Point3d MinPoint { get; }
         public Point3d MaxPoint { get; }
         public void AddPoint(Point3d point) => this = Of(new[] { MinPoint, MaxPoint, point });
+        readonly bool valid;
+
+        /// <summary>Grows to hold the other extents; new Extents3d() holds nothing yet.</summary>
+        public void AddExtents(Extents3d src) =>
+            this = valid ? Of(new[] { MinPoint, MaxPoint, src.MinPoint, src.MaxPoint }) : src;
 
         /// <summary>Becomes the extents of its eight corners transformed.</summary>
         public void TransformBy(Matrix3d mat)
@@ -350,6 +355,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public string Contents { get; set; } = "";
         public Point3d Location { get; set; }
         public double TextHeight { get; set; } = 2.5;
+        /// <summary>The contents without formatting codes; each paragraph (\P) a line.</summary>
+        public string Text => System.Text.RegularExpressions.Regex.Replace((Contents ?? "").Replace("\\P", "\n"), @"\\[A-Za-z][^;\\]*;|[{}]", "");
         public AttachmentPoint Attachment { get; set; } = AttachmentPoint.TopLeft;
 
         internal override IEnumerable<Point3d> ExtentPoints()

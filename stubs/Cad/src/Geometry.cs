@@ -11,6 +11,7 @@ namespace ZwSoft.ZwCAD.Geometry
         public Point2d(double x, double y) { X = x; Y = y; }
         public double X { get; }
         public double Y { get; }
+        public double GetDistanceTo(Point2d point) => Math.Sqrt((point.X - X) * (point.X - X) + (point.Y - Y) * (point.Y - Y));
         public override string ToString() => Point3d.Format(X) + "," + Point3d.Format(Y);
         public Vector2d GetVectorTo(Point2d point) => new Vector2d(point.X - X, point.Y - Y);
         public static Point2d operator +(Point2d p, Vector2d v) => new Point2d(p.X + v.X, p.Y + v.Y);

@@ -360,7 +360,7 @@ namespace Scheme_Manager.CableList
                                 tr.AddNewlyCreatedDBObject(MtxtEn, true);
 
                                 //Наш jig - предпросмотр
-                                Additional.TextPlacementJig jig = new Additional.TextPlacementJig(tr, db, MtxtEn);
+                                raldadex.Additional.TextPlacementJig jig = new raldadex.Additional.TextPlacementJig(tr, db, MtxtEn);
                                 // The entity is already in the database, so the drag edits it
                                 // directly inside this transaction.
                                 PromptResult promptResult = ed.Drag(jig);

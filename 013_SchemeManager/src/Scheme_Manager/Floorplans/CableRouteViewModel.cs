@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Scheme_Manager.Cables;
 
 namespace Scheme_Manager.Floorplans
 {

@@ -6,7 +6,7 @@ using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.EditorInput;
 using ZwSoft.ZwCAD.Geometry;
-using Scheme_Manager.CableRoutes.XData;
+using CableRoutes.XData;
 using System.ComponentModel;
 using System.Windows;
 

@@ -20,7 +20,7 @@ namespace Scheme_Manager.GUI
             // the type stays "".
             if (NoneOutRBTN.IsChecked == true) _boxType = "None";
             if (RectangleOutRBTN.IsChecked == true) _boxType = "Rectangle";
-            if (CuboidOutRBTN.IsChecked == true) _boxType = "Cuboid";
+            if (CuboidOutRBTN.IsChecked == true) _boxType = "Parallelogram";
             if (HexagonOutRBTN.IsChecked == true) _boxType = "Hexagon";
             DialogResult = true;
             Close();

@@ -5,7 +5,6 @@ using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Colors;
 using ZwSoft.ZwCAD.Geometry;
 using Scheme_Manager.Symbol;
-using Scheme_Manager.EquipmentList;
 
 namespace Scheme_Manager.Notes
 {
@@ -40,7 +39,7 @@ namespace Scheme_Manager.Notes
                         btr_modelspace.AppendEntity(mtext);
                         acTrans.AddNewlyCreatedDBObject(mtext, true);
 
-                        Additional.TextPlacementJig jig = new Additional.TextPlacementJig(acTrans, db, mtext);
+                        raldadex.Additional.TextPlacementJig jig = new raldadex.Additional.TextPlacementJig(acTrans, db, mtext);
                         PromptResult dragRes = ed.Drag(jig);
                         // Only a cancel erases the text; any other drag result keeps it where it
                         // was left.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.EditorInput;
 using ZwSoft.ZwCAD.DatabaseServices;
-using Scheme_Manager.EquipmentList;
+using EquipmentItems = raldadex.Classes.EquipmentItems;
 using System.Collections.ObjectModel;
 
 namespace Scheme_Manager.Notes

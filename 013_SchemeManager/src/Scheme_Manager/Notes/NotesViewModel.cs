@@ -1,4 +1,4 @@
-using Scheme_Manager.EquipmentList;
+using EquipmentItems = raldadex.Classes.EquipmentItems;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

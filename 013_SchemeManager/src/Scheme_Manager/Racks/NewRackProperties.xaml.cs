@@ -122,10 +122,9 @@ namespace Scheme_Manager.Racks
                         {
                             notStringDepth = rr.Depth.Remove(rr.Depth.Length - 1);
                         }
-                        // The current radio button decides the conversion, not the unit of the old
-                        // label, so an old millimetre label is still multiplied by 25.4 when
-                        // Inches is selected.
-                        if ((bool)inches_RBTN.IsChecked)
+                        // The old label's own unit decides the conversion: an inch label is
+                        // turned into millimetres, a millimetre label is kept.
+                        if (rr.Depth.EndsWith("\""))
                         {
                             notStringDepth = (Convert.ToDouble(notStringDepth) * 25.4).ToString();                            
                         }                        

@@ -3,6 +3,7 @@ using Geometry = ZwSoft.ZwCAD.Geometry;
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 using EditorInput = ZwSoft.ZwCAD.EditorInput;
 using System;
+using Scheme_Manager.BELDAVIOLight.Additional;
 
 namespace Scheme_Manager.Racks
 {

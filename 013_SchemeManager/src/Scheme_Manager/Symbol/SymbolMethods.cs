@@ -4,8 +4,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.DatabaseServices;
-using Scheme_Manager.EquipmentList;
+using EquipmentItems = raldadex.Classes.EquipmentItems;
 using System.Windows;
+using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 
 namespace Scheme_Manager.Symbol
 {

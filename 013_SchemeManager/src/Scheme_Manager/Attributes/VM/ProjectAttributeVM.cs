@@ -1,5 +1,5 @@
 using Scheme_Manager.Attributes.Classes;
-using Scheme_Manager.EquipmentList;
+using EquipmentItems = raldadex.Classes.EquipmentItems;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
