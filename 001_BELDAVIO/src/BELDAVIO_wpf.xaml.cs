@@ -703,9 +703,9 @@ namespace BELDAVIO
                     ObjectId btrId = table.Add(btr);
                     tr.AddNewlyCreatedDBObject(btr, true);
                     // GetConnectors reads _typeOfSignal, so the filters must be stored before
-                    // BlockEntities is called.
+                    // BlockEntities is called. With no filters every connector is kept.
                     _typeOfSignal = filters;
-                    DBObjectCollection ents = BlockEntities(16, btrId, "Chosen");
+                    DBObjectCollection ents = BlockEntities(16, btrId, filters.Count() == 0 ? "Full" : "Chosen");
                     foreach (Entity ent in ents)
                     {
                         btr.AppendEntity(ent);
@@ -1677,8 +1677,9 @@ namespace BELDAVIO
 
                         int quantity = Convert.ToInt32(nm.ReturnQuantity());
 
-                        // The number of blocks comes from the spreadsheet row's Quantity.
-                        for (int k = 0; k < Convert.ToInt32(item.Quantity); k++)
+                        // The number of blocks is the dialog's quantity, which starts at the
+                        // spreadsheet row's Quantity.
+                        for (int k = 0; k < quantity; k++)
                         {
                             // Defaults to "01", so the suffix still counts up when the dialog
                             // returns no usable number: k = 2 gives 03.
@@ -1832,7 +1833,7 @@ namespace BELDAVIO
 
         private void ExternalSourcesCheckExcelSMBTN_Click(object sender, RoutedEventArgs e)
         {
-
+            seivm.ExcelItemUpdate(_excelFileSM);
         }
 
         private void GalririoBmBTN_Click(object sender, RoutedEventArgs e)

@@ -1,8 +1,14 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using BELDAVIO;
+using BELDAVIO.BELDAVIO.Excel;
+using BELDAVIO.BELDAVIO.Floorplans;
+using DrawRack;
+using SpreadsheetLight;
 using Xunit;
 using ZwSoft.ZwCAD.DatabaseServices;
-using DrawRack;
+using ZwSoft.ZwCAD.Geometry;
 
 namespace Scientific.Tests
 {
@@ -12,6 +18,122 @@ namespace Scientific.Tests
     /// </summary>
     public class BeldavioImportsTests
     {
+        /// <summary>An .xlsx with the header row and the rows given, as a spreadsheet program saves it.</summary>
+        static string Workbook(string file, string sheet, params string[][] rows)
+        {
+            SLDocument sl = new SLDocument();
+            sl.AddWorksheet(sheet);
+            for (int r = 0; r < rows.Length; r++)
+                for (int c = 0; c < rows[r].Length; c++)
+                    sl.SetCellValue(r + 1, c + 1, rows[r][c]);
+            sl.SaveAs(file);
+            return Path.GetFullPath(file);
+        }
+
+        [Fact]
+        public void GetExcelItems_ComparesTheListWithTheDrawingCountingEachSysnameOnce()
+        {
+            SharedLibrary.Catalogue("Acme", ("X1", 480, 44, 300, "10"), ("X2", 480, 44, 300, "10"), ("X3", 480, 44, 300, "10"));
+            var doc = Cad.NewDrawing();
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                // B's rack view carries its SYSNAME and MODEL too: B is one device.
+                foreach (var (sysname, model) in new[] { ("A", "Acme X1"), ("B", "Acme X1"), ("B", "Acme X1"), ("C", "Acme X2"), ("D", "Acme X2"), ("E", "Acme X3") })
+                    Cad.Insert(tr, "DEVICE", 0, 0, "SYSNAME", sysname, "MODEL", model);
+                tr.Commit();
+            }
+            string file = Workbook("equipment.xlsx", "List", new[] { "Manufacturer", "Model", "Quantity" },
+                new[] { "Acme", "X1", "2" }, new[] { "Acme", "X2", "1" }, new[] { "Acme", "X3", "2" }, new[] { "Acme", "X9", "1" });
+
+            var items = ExcelItemViewModel.GetExcelItems(file);
+
+            Assert.Equal(new[] { ("Acme X1", "OK"), ("Acme X2", "More than in Excel"), ("Acme X3", "Less than in Excel"), ("Acme X9", "Not In Database") },
+                items.Select(i => (i.Model, i.State)));
+        }
+
+        [Fact]
+        public void FloorPlanSymbols_AreReadFromTheSideDrawing()
+        {
+            // GetAllFpSymbols reads each plan through GetAllSymbolsFromExternalFile, whose catch names
+            // a WPF MessageBox, so Mono can't run either: the plan is read here as that method
+            // opens it, through the attribute reader it calls.
+            using (Transaction tr = Cad.NewDrawing().Database.TransactionManager.StartTransaction())
+            {
+                Cad.Insert(tr, "GALRIRIOSymbols_cameras_0001", 10, 20, "SYSNAME", "CAM01", "FULL MODEL", "Acme X1", "LOCATION", "Hall", "SCALE", "1:50");
+                tr.Commit();
+            }
+            string plan = Path.GetFullPath("floor1.dwg");
+            Cad.Save(plan);
+            Cad.NewDrawing();
+
+            using (Database side = new Database(false, true))
+            {
+                side.ReadDwgFile(plan, FileShare.ReadWrite, false, "");
+                using (Transaction tr = side.TransactionManager.StartTransaction())
+                {
+                    var ms = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(side.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                    ObjectId symbol = ms.Cast<ObjectId>().Single();
+                    Assert.Equal(new[] { "CAM01", "Acme X1", "Hall", "", "1:50" },
+                        new[] { "SYSNAME", "FULL MODEL", "LOCATION", "NOTE", "SCALE" }.Select(tag => Floorplans.GetAttributeFromBlock(side, symbol, tag)));
+                }
+            }
+        }
+
+        [Fact]
+        public void GetVisioData_ReadsTheCoordinatesExport()
+        {
+            string file = Workbook("coordinates.xlsx", "Coordinates",
+                new[] { "Type", "Counter", "Sysname", "Manufacturer", "Model", "Description", "Filters", "X", "Y", "Location" },
+                new[] { "Device", "1", "SW01", "Acme", "Switch 24", "", "LAN,PWR", "116.5", "-74", "R1, Unit 11, Front" },
+                new[] { "Hard Option", "2", "", "Acme", "PSU", "", "", "0", "0", "" },
+                new[] { "Cable", "3", "001", "", "", "00", "", "10", "20.25", "" });
+
+            var items = BELDAVIO.Visio.Visio.GetVisioData(file);
+
+            Assert.Equal(new[] { ("Device", "1", "SW01", "Acme", "Switch 24", 116.5, -74.0, "R1, Unit 11, Front"), ("Hard Option", "2", "", "Acme", "PSU", 0, 0, ""), ("Cable", "3", "001", "", "", 10, 20.25, "") },
+                items.Select(i => (i.Type, i.Counter, i.Sysname, i.Manufacturer, i.Model, i.X, i.Y, i.Location)));
+            Assert.Equal(new[] { "LAN", "PWR" }, items[0].Filters);
+            Assert.Empty(items[1].Filters);
+        }
+
+        [Fact]
+        public void RackFrontAndRear_DrawTheirViewsAtThePointWithTheRackProperties()
+        {
+            Cad.NewDrawing();
+
+            new RackFront(42, "R1", 4.4, 48.3, 800, false, "800", 10, 20);
+            new RackRear(42, "R1", 4.4, 48.3, 800, true, "31.5", 100, 20);
+
+            var racks = Cad.References();
+            Assert.Equal(new[] { ("R1_1", new Point3d(10, 20, 0)), ("R1_2", new Point3d(100, 20, 0)) }, racks.Select(r => (r.reference.Name, r.reference.Position)));
+            Assert.Equal(new[] { ("R1", "FRONT", "42", "800"), ("R1", "REAR", "42", "31.5\"") },
+                racks.Select(r => (r.attributes["RACKNAME"].TextString, r.attributes["RACKVIEW"].TextString, r.attributes["SIZE"].TextString, r.attributes["DEPTH"].TextString)));
+            // The outline hangs from the point: 48.3 wide and 42 units of 4.4 deep.
+            DBObjectCollection parts = new DBObjectCollection();
+            racks[0].reference.Explode(parts);
+            var outline = parts.OfType<Line>().Where(l => l.Layer == "RackBorder").SelectMany(l => new[] { l.StartPoint, l.EndPoint }).ToList();
+            Assert.Equal((10 - 24.15, 10 + 24.15, 20 - 42 * 4.4, 20.0), (outline.Min(p => p.X), outline.Max(p => p.X), outline.Min(p => p.Y), outline.Max(p => p.Y)));
+        }
+
+        [Fact]
+        public void CreatePatch_DrawsTheExportedRowAtItsPoint()
+        {
+            Cad.NewDrawing();
+            var row = new GalririoItemCoordinates { Type = "Patch Panel", Sysname = "PP01|||12|||RJ45", Model = "Width 480, Depth 50, Height 88", Description = "Size is 24, connectors type RJ45", Location = "R1, Unit 20, Front", X = 100, Y = 50 };
+
+            BELDAVIO.Visio.Visio.CreatePatch(row, "A", "B");
+
+            var (panel, attributes) = Cad.References().Single();
+            Assert.Equal(("PP01_1", new Point3d(100, 50, 0)), (panel.Name, panel.Position));
+            Assert.Equal(new[] { "PATCHNAME=PP01", "TYPE=RJ45", "LOCATION=R1, Unit 20, Front", "PATCHHEIGHT=2", "PATCHWIDTH=480", "PATCHDEPTH=50", "QUANTITY=24" },
+                attributes.Values.Select(a => a.Tag + "=" + a.TextString));
+            DBObjectCollection parts = new DBObjectCollection();
+            panel.Explode(parts);
+            Assert.Equal(new[] { "12", "12", "A", "B" }, parts.OfType<MText>().Select(t => t.Contents));
+            // The divider the export finds the row by: 8 long, 11 left of the point's X and 2 below it.
+            Assert.Contains(parts.OfType<Line>(), l => l.StartPoint.IsEqualTo(new Point3d(103, 48, 0)) && l.EndPoint.IsEqualTo(new Point3d(95, 48, 0)));
+        }
+
         [Fact]
         public void BlockItself_PlacesASchematicItemIntoItsRackView()
         {

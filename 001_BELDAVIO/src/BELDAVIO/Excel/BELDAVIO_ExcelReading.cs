@@ -90,8 +90,8 @@ namespace BELDAVIO.BELDAVIO.Excel
         }
 
         /// <summary>
-        /// Counts drawing devices per MODEL value. Only the Sysname that first creates a model's
-        /// entry is recorded in counted. For example, (A,M1), (B,M1), (C,M2) gives M1=2 and M2=1.
+        /// Counts drawing devices per MODEL value, each Sysname once (a device's rack views carry
+        /// its SYSNAME too). For example, (A,M1), (B,M1), (B,M1), (C,M2) gives M1=2 and M2=1.
         /// </summary>
         private static Dictionary<string, int> GetQuantityDict(List<DrawingDevice> list)
         {
@@ -111,6 +111,7 @@ namespace BELDAVIO.BELDAVIO.Excel
                 if (result.ContainsKey(row.Model) && !counted.Contains(row.Sysname))
                 {
                     result[row.Model] += 1;
+                    counted.Add(row.Sysname);
                 }
             }
 
@@ -369,6 +370,7 @@ namespace BELDAVIO.BELDAVIO.Excel
                 if (result.ContainsKey(row.Model) && !counted.Contains(row.Sysname))
                 {
                     result[row.Model] += 1;
+                    counted.Add(row.Sysname);
                 }
             }
 
