@@ -46,9 +46,30 @@ namespace Scheme_Manager
             CheckSymbols();
         }
 
+        private void AddDWGsBTN_Click(object sender, RoutedEventArgs e)
+        {
+            // The chosen drawings are added to the stored floor plans, which sync then reads.
+            var dlg = new OpenFileDialog();
+            dlg.Title = "Select floor plan drawings";
+            dlg.Filter = "Drawings (.dwg)|*.dwg";
+            dlg.Multiselect = true;
+            if (dlg.ShowDialog() != true) return;
+            foreach (string file in dlg.FileNames)
+            {
+                if (!Properties.Settings.Default.floor_plans.Contains(file))
+                    Properties.Settings.Default.floor_plans.Add(file);
+            }
+            Properties.Settings.Default.Save();
+        }
+
         private void ExportCableRoutesBTN_Click(object sender, RoutedEventArgs e)
         {
-
+            // The cable routes (traces) are written as the conduits are, in the grid's order,
+            // with no periodic parts.
+            var liRoutes = new List<CableRoute>();
+            foreach (CableTrace trace in CableTracesDataGrid.Items)
+            { liRoutes.Add(new CableRoute { UniqueId = trace.UniqueId, Model = trace.Model, Length = trace.Length, File = trace.File }); }
+            Excel.WorkWithExcel.SaveExcel(liRoutes, new List<string>());
         }
         private void ExportConduitsBTN_Click(object sender, RoutedEventArgs e)
         {

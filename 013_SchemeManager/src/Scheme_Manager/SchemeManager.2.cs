@@ -390,14 +390,14 @@ namespace Scheme_Manager
 
                         var xdataArray = xdata.AsArray();
 
-                        // The labels' xdata is read by position: entry 2 is the cable type and
-                        // entry 3 is the description. Fewer than four entries would throw outside
-                        // any catch.
+                        // The labels' xdata is read by position: entry 1 is the label, entry 2
+                        // the out end and entry 3 the in end. Fewer than four entries would throw
+                        // outside any catch.
                         var cablever = xdataArray[0];
                         var cabletype = xdataArray[1];
 
-                        var type = xdataArray[2].Value.ToString();
-                        var descr = xdataArray[3].Value.ToString();
+                        var type = xdataArray[3].Value.ToString();
+                        var descr = xdataArray[2].Value.ToString();
 
                         GalririoItemCoordinates CadItem1 = new GalririoItemCoordinates();
                         GalririoItem newItem = new GalririoItem();

@@ -35,6 +35,8 @@ namespace Scheme_Manager
         Floorplans.CableRouteViewModel crvm;
         Symbol.SmSymbolViewModel svm;
         Assignments.AssignmentViewModel asvm;
+        Notes.NotesViewModel nvm;
+        Attributes.VM.ProjectAttributeVM pavm;
         /// <summary>
         /// The equipment rows of the drawing, as the Equipment tab lists them.
         /// </summary>
@@ -56,11 +58,16 @@ namespace Scheme_Manager
             crvm = new Floorplans.CableRouteViewModel(floorPlans);
             svm = new Symbol.SmSymbolViewModel(source, floorPlans);
             asvm = new Assignments.AssignmentViewModel();
+            nvm = new Notes.NotesViewModel(source);
+            pavm = new Attributes.VM.ProjectAttributeVM(source);
             CableList_Datagrid.DataContext = clvm;
             CableTracesDataGrid.DataContext = ctvm;
             ConduitsDataGrid.DataContext = crvm;
             SymbolDatagrid.DataContext = svm;
             Assignment_Datagrid.DataContext = asvm;
+            NotesDatagrid.DataContext = nvm;
+            ProjectAttributesDataGrid.DataContext = pavm;
+            ParametersDataGrid.DataContext = pavm;
             ScanAgain();
             SubscribeToDoc(acCurDb);
             acDoc.CommandEnded += AcDoc_CommandEnded;
@@ -69,7 +76,7 @@ namespace Scheme_Manager
 
         /// <summary>
         /// Rereads the equipment of the active drawing into the Equipment tab, and the cable list,
-        /// the symbols and the assignments with it.
+        /// the symbols, the assignments, the notes and the project attributes with it.
         /// </summary>
         private void ScanAgain()
         {
@@ -83,6 +90,8 @@ namespace Scheme_Manager
             foreach (string filePath in Properties.Settings.Default.floor_plans) floorPlans.Add(filePath);
             svm.SmSymbolUpdate(source, floorPlans);
             asvm.UpdateAssignments();
+            nvm.NotesViewModelUpdate(source);
+            pavm.ProjectAttributeVMUpdate(source);
         }
 
         /// <summary>

@@ -110,9 +110,13 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             return BlockTable.Add(copy);
         }
 
+        /// <summary>The file the drawing was read from; "" for a new drawing.</summary>
+        public string Filename { get; private set; } = "";
+
         /// <summary>Reads a drawing that the host's SAVE wrote (the stand-in's own text format).</summary>
         public void ReadDwgFile(string fileName, FileShare shareMode, bool allowCPConversion, string password)
         {
+            Filename = fileName;
             using (var reader = new StreamReader(fileName))
                 DrawingFile.Read(this, reader);
             AddDefaults();

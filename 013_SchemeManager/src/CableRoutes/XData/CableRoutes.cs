@@ -48,7 +48,7 @@ namespace CableRoutes.XData
         public static CableRoute GetXData(string appName, Entity ent)
         {
             var cableRoute = new CableRoute();
-            TypedValue[] array = ent.XData.AsArray();
+            TypedValue[] array = ent.GetXDataForApplication(appName).AsArray();
             for (int _ = 0; _ < (from item in array select item).Count(); _++)
             {
                 if (_ == 1)

@@ -52,7 +52,7 @@ namespace CableTraces.XData
         public static CableTrace GetXData(string appName, Entity ent)
         {
             var cableRoute = new CableTrace();
-            TypedValue[] array = ent.XData.AsArray();
+            TypedValue[] array = ent.GetXDataForApplication(appName).AsArray();
             for (int _ = 0; _ < (from item in array select item).Count(); _++)
             {
                 if (_ == 1)

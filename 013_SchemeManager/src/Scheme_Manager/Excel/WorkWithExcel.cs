@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Color = System.Drawing.Color;
 using System.Globalization;
+using System.Windows;
 using DocumentFormat.OpenXml.Spreadsheet;
 using SpreadsheetLight;
 using Scheme_Manager.CableList;
@@ -84,10 +85,139 @@ namespace Scheme_Manager.Excel
             style.Border.BottomBorder.BorderStyle = BorderStyleValues.Thin;
         }
 
-        // The floor-plan and coordinates exports: the window's handlers call these, their sheets
-        // are not written yet.
-        public static void SaveExcel(List<CableRoute> routes, List<string> xmls) => throw new NotSupportedException("The conduits export is not written yet.");
-        public static void SaveExcel(List<SmSymbol> symbols) => throw new NotSupportedException("The symbols export is not written yet.");
-        public static void ExportCoordinatesSpreadSheet(List<GalririoItemCoordinates> rows, List<string> columns, string sheetName) => throw new NotSupportedException("The coordinates export is not written yet.");
+        /// <summary>
+        /// Writes each route (conduit) followed by its periodic parts, as found in each conduit xml.
+        /// </summary>
+        public static void SaveExcel(List<CableRoute> crs, List<string> xmls)
+        {
+            string path = AskPath();
+            if (path == null) return;
+
+            SLDocument sl = NewSheet("CableRoutes", out SLStyle dataStyle, "UniqueId", "Model", "Quantity", "File");
+            int row = 2;
+            foreach (CableRoute c in crs)
+            {
+                SetCells(sl, row++, dataStyle, c.UniqueId, c.Model, c.Length, c.File);
+                // Part rows go straight under their conduit and leave column 1 empty.
+                foreach (string xml in xmls)
+                {
+                    foreach (PeriodicComponentClass p in CableRoutesMethods.GetPeriodicComponents(xml, c))
+                    {
+                        // A part of a period still counts as a whole part: length 25, period 10
+                        // and quantity 2 give ceil(2.5 × 2) = 5.
+                        string quantity = Math.Ceiling(Convert.ToDouble(c.Length) / Convert.ToDouble(p.Period) * Convert.ToDouble(p.Quantity)).ToString();
+                        SetCells(sl, row++, dataStyle, null, p.Model, quantity);
+                    }
+                }
+            }
+            sl.AutoFitColumn(1, 4);
+            sl.SaveAs(path);
+            MessageBox.Show("File has been saved");
+        }
+
+        /// <summary>
+        /// Writes one row per schematic item with its floor-plan symbol and status.
+        /// </summary>
+        public static void SaveExcel(List<SmSymbol> symbols)
+        {
+            string path = AskPath();
+            if (path == null) return;
+
+            SLDocument sl = NewSheet("Symbols", out SLStyle dataStyle, "Schematic Sysname", "Schematic Model", "Schematic Location",
+                "Floor plan Sysname", "Floor plan Model", "Floor plan Location", "Floor plan File", "Status");
+            int row = 2;
+            foreach (SmSymbol s in symbols)
+            {
+                SetCells(sl, row++, dataStyle, s.SchematicSysname, s.SchematicFullModel, s.SchematicLocation,
+                    s.FloorplanSysname, s.FloorplanFullModel, s.FloorplanLocation, s.FloorplanFile, s.Status);
+            }
+            sl.AutoFitColumn(1, 8);
+            sl.SaveAs(path);
+            MessageBox.Show("File has been saved");
+        }
+
+        /// <summary>
+        /// Asks where to save the items with their coordinates, then writes them.
+        /// </summary>
+        public static void ExportCoordinatesSpreadSheet(List<GalririoItemCoordinates> items, List<string> columns, string sheetName)
+        {
+            string path = AskPath();
+            if (path == null) return;
+            WriteCoordinatesSpreadSheet(items, columns, sheetName, path);
+            MessageBox.Show("File has been saved");
+        }
+
+        /// <summary>
+        /// One row per item under the given column names, in the items' order. Counter is the
+        /// row's place in the list (1 for the first item), so a device's options, which follow it,
+        /// start at its Counter; Filters are the layer names joined by commas.
+        /// </summary>
+        public static void WriteCoordinatesSpreadSheet(List<GalririoItemCoordinates> items, List<string> columns, string sheetName, string path)
+        {
+            SLDocument sl = NewSheet(sheetName, out SLStyle dataStyle, columns.ToArray());
+            for (int i = 0; i < items.Count; i++)
+            {
+                GalririoItemCoordinates c = items[i];
+                var values = new Dictionary<string, string>
+                {
+                    ["Type"] = c.Item.Type,
+                    ["Counter"] = (i + 1).ToString(),
+                    ["Sysname"] = c.Item.Sysname,
+                    ["Manufacturer"] = c.Item.Manufacturer,
+                    ["Model"] = c.Item.Model,
+                    ["Description"] = c.Item.Description,
+                    ["Filters"] = string.Join(",", c.Filters),
+                    ["X"] = c.X.ToString(CultureInfo.InvariantCulture),
+                    ["Y"] = c.Y.ToString(CultureInfo.InvariantCulture),
+                    ["Location"] = c.Item.Location,
+                };
+                for (int j = 0; j < columns.Count; j++)
+                {
+                    sl.SetCellValue(i + 2, j + 1, values[columns[j]]);
+                    sl.SetCellStyle(i + 2, j + 1, dataStyle);
+                }
+            }
+            sl.AutoFitColumn(1, columns.Count);
+            sl.SaveAs(path);
+        }
+
+        /// <summary>
+        /// The .xlsx file the user chooses, or null when the dialog is closed without one.
+        /// </summary>
+        private static string AskPath()
+        {
+            Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog();
+            saveFileDialog.Filter = "Excel file (*.xlsx)|*.xlsx";
+            return saveFileDialog.ShowDialog() == true ? saveFileDialog.FileName : null;
+        }
+
+        /// <summary>
+        /// A workbook on a new worksheet whose first row holds the headers.
+        /// </summary>
+        private static SLDocument NewSheet(string sheetName, out SLStyle dataStyle, params string[] headers)
+        {
+            SLDocument sl = new SLDocument();
+            sl.AddWorksheet(sheetName);
+            SLStyle headerStyle = sl.CreateStyle();
+            headerStyle.Fill.SetPattern(PatternValues.Solid, Color.SkyBlue, Color.DarkSalmon);
+            SetThinBorders(headerStyle);
+            dataStyle = sl.CreateStyle();
+            SetThinBorders(dataStyle);
+            SetCells(sl, 1, headerStyle, headers);
+            return sl;
+        }
+
+        /// <summary>
+        /// Writes the values from column 1 on; a null value leaves its cell empty.
+        /// </summary>
+        private static void SetCells(SLDocument sl, int row, SLStyle style, params string[] values)
+        {
+            for (int j = 0; j < values.Length; j++)
+            {
+                if (values[j] == null) continue;
+                sl.SetCellValue(row, j + 1, values[j]);
+                sl.SetCellStyle(row, j + 1, style);
+            }
+        }
     }
 }
