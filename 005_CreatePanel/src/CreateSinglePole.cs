@@ -87,9 +87,8 @@ namespace CreatePanel
                     acBlkTbl = acTrans.GetObject(db.BlockTableId,
                                                     OpenMode.ForRead) as BlockTable;
                     string blockName = "";
-                    // The name is split on '_'. Part 0 is kept and part 1 is parsed and
-                    // incremented, e.g. "P1_1" and "P1_2" exist, so the result is "P1_3". A part 1
-                    // that is not an integer makes Convert.ToInt32 throw.
+                    // The number after the last '_' is parsed and incremented, e.g. "P1_1" and
+                    // "P1_2" exist, so the result is "P1_3"; a sysname may hold '_' itself.
                     do
                     {
                         // With false the name is checked as a symbol name, and an invalid one
@@ -97,10 +96,10 @@ namespace CreatePanel
                         SymbolUtilityServices.ValidateSymbolName(md, false);
                         if (acBlkTbl.Has(md))
                         {
-                            string[] NameOfBlock = md.Split('_');
-                            int number = Convert.ToInt32(NameOfBlock[1]);
+                            int separator = md.LastIndexOf('_');
+                            int number = Convert.ToInt32(md.Substring(separator + 1));
                             number++;
-                            md = NameOfBlock[0] + "_" + number;
+                            md = md.Substring(0, separator) + "_" + number;
                             blockName = md;
                         }
                         else
@@ -231,10 +230,10 @@ namespace CreatePanel
                             SymbolUtilityServices.ValidateSymbolName(md, false);
                             if (acBlkTbl1.Has(md1))
                             {
-                                string[] NameOfBlock = md1.Split('_');
-                                int number = Convert.ToInt32(NameOfBlock[1]);
+                                int separator = md1.LastIndexOf('_');
+                                int number = Convert.ToInt32(md1.Substring(separator + 1));
                                 number++;
-                                md1 = NameOfBlock[0] + "_" + number;
+                                md1 = md1.Substring(0, separator) + "_" + number;
                                 termBlockName = md1;
                             }
                             else

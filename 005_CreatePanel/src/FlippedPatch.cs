@@ -81,13 +81,15 @@ namespace CreatePanel
                     blockId = acBlkTbl.Add(acBlkTblRec);
                     acTrans.AddNewlyCreatedDBObject(acBlkTblRec, true);
 
-                    // The first mtlist entry is the port number. Convert.ToInt16 throws on text
-                    // that is not a number or is outside the short range.
-                    int MultipleConnectorCount = Convert.ToInt16(mtlist.ElementAt(0).Text);
+                    // The first mtlist entry is the port number, drawn 1 below its row's top; the
+                    // row n (from 1) is taken from there, and StartNumber is how far the port
+                    // number is ahead of it. Convert.ToInt16 throws on text that is not a number.
+                    int MultipleConnectorCount = 1 - (int)Math.Round((mtlist.ElementAt(0).Y + 1) / 4);
+                    StartNumber = Convert.ToInt16(mtlist.ElementAt(0).Text) - MultipleConnectorCount;
                     DBObjectCollection acColl0 = new DBObjectCollection();
-                    // The row's top edge is at y = 4 - 4n, so port 1 sits at y 0 and port 3 at y
-                    // -8. The number drawn is n + StartNumber, and since StartNumber is 0 this is
-                    // the port number itself.
+                    // The row's top edge is at y = 4 - 4n, as the creators place row n, so row 1
+                    // sits at y 0 and row 3 at y -8. The number drawn is n + StartNumber, the port
+                    // number itself.
                     MultipleConnector(_NameOfPatch, _RackWidth, acColl0, 4 - (MultipleConnectorCount * 4), (MultipleConnectorCount + StartNumber -1), Direction, mtlist.ElementAt(1).Text, mtlist.ElementAt(2).Text);
 
 

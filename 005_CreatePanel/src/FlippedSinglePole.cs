@@ -70,8 +70,10 @@ namespace CreatePanel
                     blockId = acBlkTbl.Add(acBlkTblRec);
                     acTrans.AddNewlyCreatedDBObject(acBlkTblRec, true);
 
-                    // The port number must parse as a short value. The row top is at y = 4 - 4n.
-                    int MultipleConnectorCount = Convert.ToInt16(mtlist.ElementAt(0).Text);
+                    // The port number must parse as a short value. The row n (from 1) is where the
+                    // number sits, 1 below the row top at y = 4 - 4n, as the creators place it.
+                    int MultipleConnectorCount = 1 - (int)Math.Round((mtlist.ElementAt(0).Y + 1) / 4);
+                    StartNumber = Convert.ToInt16(mtlist.ElementAt(0).Text) - MultipleConnectorCount;
                     DBObjectCollection acColl0 = new DBObjectCollection();
                     MultipleConnector(_NameOfPatch, _RackWidth, acColl0, 4 - (MultipleConnectorCount * 4), (MultipleConnectorCount + StartNumber -1), Direction);
 

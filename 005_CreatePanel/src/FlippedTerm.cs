@@ -16,7 +16,7 @@ namespace CreatePanel
    class FlippedTerm
     {
         /// <summary>
-        /// StartNumber is shared by every instance and offsets the port number.
+        /// StartNumber is shared by every instance and offsets the port number from the row.
         /// </summary>
         private static int StartNumber = 0;
         public FlippedTerm(string[,] tagInfo, List<MTextData> mtlist, ZwGe.Point3d _blkRefPosition, string Direction)
@@ -36,10 +36,9 @@ namespace CreatePanel
                 ZwDb.BlockTable acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, ZwDb.OpenMode.ForRead) as ZwDb.BlockTable;
                 string newName = "";
 
-                // This loop makes the definition name unique. It bumps the number after the first
+                // This loop makes the definition name unique. It bumps the number after the last
                 // underscore, so "X_1" becomes "X_2", and so on until no block by that name
-                // exists. The loop relies on the text after the first underscore being an integer.
-                // A blockName that already contains an underscore makes Convert.ToInt32 throw.
+                // exists.
                 do
                 {
                     // ValidateSymbolName throws when the candidate name is not a legal symbol
@@ -50,12 +49,12 @@ namespace CreatePanel
 
                     if (acBlkTbl.Has(_blockName))
                     {
-                        String[] nameNew = _blockName.Split('_');
+                        int separator = _blockName.LastIndexOf('_');
 
-                        int cpt = Convert.ToInt32(nameNew[1]);
+                        int cpt = Convert.ToInt32(_blockName.Substring(separator + 1));
                         cpt++;
 
-                        _blockName = nameNew[0] + "_" + cpt;
+                        _blockName = _blockName.Substring(0, separator) + "_" + cpt;
                         newName = _blockName;
                     }
                     else
@@ -79,16 +78,18 @@ namespace CreatePanel
                 acTrans.AddNewlyCreatedDBObject(btr, true);
 
 
-                // The first entry of mtlist must hold the connector count as text. Convert.ToInt16
-                // throws on text that is not numeric or that exceeds the Int16 range.
-                int NumOfConnector = Convert.ToInt16(mtlist.ElementAt(0).Text);
+                // The row n (from 1) is where the port's number sits in its block, 1 below the row's
+                // top at 4 - 4n, as the creators place row n; the first entry of mtlist must hold
+                // the port number as text, which is StartNumber ahead of n.
+                int NumOfConnector = 1 - (int)Math.Round((mtlist.ElementAt(0).Y + 1) / 4);
+                StartNumber = Convert.ToInt16(mtlist.ElementAt(0).Text) - NumOfConnector;
 
                 ZwDb.DBObjectCollection ents = new ZwDb.DBObjectCollection();
 
 
                 // Each connector is 4 units tall and the block grows downward, so the connector's
                 // top edge sits at 4 - 4n. For n = 3 that is -8. The port number passed is n +
-                // StartNumber - 1, which is 2 when StartNumber is 0.
+                // StartNumber - 1, one less than the number drawn.
                 ents = MultipleConnector(blockName, RackWidth, ents, (4 - NumOfConnector * 4), (NumOfConnector + StartNumber - 1), Direction, mtlist.ElementAt(1).Text, mtlist.ElementAt(2).Text);
 
                 foreach (ZwDb.Entity ent in ents)

@@ -26,6 +26,8 @@ namespace ZwSoft.ZwCAD.ApplicationServices
         /// <summary>The host signs no one in, so ONLINEUSERID is empty; other names are unknown.</summary>
         public static object GetSystemVariable(string name) =>
             name.Equals("ONLINEUSERID", StringComparison.OrdinalIgnoreCase) ? "" : throw new Runtime.Exception("eInvalidInput");
+        /// <summary>The host has no screen: the alert is written to the command line.</summary>
+        public static void ShowAlertDialog(string message) => Console.WriteLine(message);
     }
 
     public class DocumentCollection

@@ -106,17 +106,21 @@ namespace ZwSoft.ZwCAD.EditorInput
         public override ObjectId[] GetObjectIds() => (ObjectId[])ids.Clone();
     }
 
-    /// <summary>Group 0 keeps entities of the listed types (DXF names, comma separated, * as a wildcard);
-    /// group 1001 keeps entities that carry XData of that regapp. All groups must hold.</summary>
+    /// <summary>Group 0 keeps entities of the listed types (DXF names); group 1001 keeps entities that
+    /// carry XData of that regapp; group 1000 those with an XData string that matches. Patterns are
+    /// comma separated, * as a wildcard. All groups must hold.</summary>
     public class SelectionFilter
     {
         readonly TypedValue[] values;
         public SelectionFilter(TypedValue[] value) { values = value; }
         internal bool Matches(Entity e) => values.All(v =>
-            v.TypeCode == 0 ? v.Value.ToString().Split(',').Any(t => System.Text.RegularExpressions.Regex.IsMatch(e.DxfName,
-                                  "^" + System.Text.RegularExpressions.Regex.Escape(t.Trim()).Replace("\\*", ".*") + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            v.TypeCode == 0 ? Wildcard(v.Value.ToString(), e.DxfName)
             : v.TypeCode == 1001 ? e.GetXDataForApplication(v.Value.ToString()) != null
+            : v.TypeCode == 1000 ? (e.XData?.AsArray() ?? new TypedValue[0]).Any(x => x.TypeCode == 1000 && Wildcard(v.Value.ToString(), x.Value.ToString()))
             : throw new NotSupportedException("selection filter group " + v.TypeCode));
+
+        static bool Wildcard(string patterns, string text) => patterns.Split(',').Any(t => System.Text.RegularExpressions.Regex.IsMatch(text,
+            "^" + System.Text.RegularExpressions.Regex.Escape(t.Trim()).Replace("\\*", ".*") + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
     }
 
     public enum CursorType { Crosshair = 0, RectangularCursor = 1, RubberBand = 2, NoSpecialCursor = -1 }
