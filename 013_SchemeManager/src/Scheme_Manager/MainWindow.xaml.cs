@@ -64,12 +64,7 @@ namespace Scheme_Manager
 
         private void ExportCableRoutesBTN_Click(object sender, RoutedEventArgs e)
         {
-            // The cable routes (traces) are written as the conduits are, in the grid's order,
-            // with no periodic parts.
-            var liRoutes = new List<CableRoute>();
-            foreach (CableTrace trace in CableTracesDataGrid.Items)
-            { liRoutes.Add(new CableRoute { UniqueId = trace.UniqueId, Model = trace.Model, Length = trace.Length, File = trace.File }); }
-            Excel.WorkWithExcel.SaveExcel(liRoutes, new List<string>());
+
         }
         private void ExportConduitsBTN_Click(object sender, RoutedEventArgs e)
         {
