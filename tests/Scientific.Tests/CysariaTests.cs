@@ -79,6 +79,7 @@ namespace Scientific.Tests
 
             RasterImage image = Cad.Entities<RasterImage>().Single();
             Assert.True(image.GeometricExtents.MaxPoint.IsEqualTo(new Point3d(10, 5, 0)));
+            Assert.Equal("254x127", Values(image, "CysaRiaGroups")[3]); // millimetres, as Replace hands it back
             // On a metric drawing: labels at (127, -13.7) and (127, 140.7), 12.7 high; here the same in inches.
             var labels = Cad.Entities<MText>().OrderBy(t => t.Location.Y).ToList();
             Assert.True(labels[0].Location.IsEqualTo(new Point3d(5, -13.7 / 25.4, 0)));
@@ -92,9 +93,8 @@ namespace Scientific.Tests
             Cad.NewDrawing();
             Cad.Answers("10,20");
             InsertImage.AttachRasterImage("pump.png", "Acme Pump", "P01", "1", false, 40, 30, false);
-            cysaria.Properties.Settings.Default.IsSimple = true;
 
-            // As the manager's Replace does with the chosen row, after removing its labels.
+            // As the manager's Replace does with the chosen row (its RemoveText, a window method, erases the old labels first).
             StructuralGroup old = Structural.GetAssignments("CysaRiaGroups").Single();
             InsertImage.AttachRasterImage("valve.png", "Acme Valve", old.Sysname, old.Quantity, 40, 30, old.ID);
 

@@ -78,6 +78,7 @@ namespace cysaria
             var db = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
             var ed = doc.Editor;
             // Sizes are given in millimetres; an imperial drawing takes them in inches, the labels and the drag rectangle as the image.
+            // The group data's "WxH" keeps the millimetres, as the manager's Replace hands it back here as the size.
             var unit = db.Measurement == ZwSoft.ZwCAD.DatabaseServices.MeasurementValue.English ? 25.4 : 1;
 
             using (doc.LockDocument())
