@@ -16,7 +16,7 @@ namespace CSharpJExcel.Jxl.Write
 
     public abstract class WritableSheet
     {
-        public abstract void addCell(WritableCell cell);
+        public abstract void addCell(Label cell);
         /// <summary>The number of rows, up to the last one that holds a cell.</summary>
         public abstract int getRows();
         /// <summary>Removes the row; the rows below it move up one.</summary>
@@ -25,18 +25,13 @@ namespace CSharpJExcel.Jxl.Write
         public abstract void setColumnView(int col, CellView view);
     }
 
-    public abstract class WritableCell
+    /// <summary>A text cell at column c, row r (both from 0).</summary>
+    public class Label
     {
         internal readonly int Column, Row;
-        internal readonly WritableCellFormat Format;
-        protected WritableCell(int c, int r, WritableCellFormat st) { Column = c; Row = r; Format = st; }
-    }
-
-    /// <summary>A text cell at column c, row r (both from 0).</summary>
-    public class Label : WritableCell
-    {
         internal readonly string Contents;
-        public Label(int c, int r, string cont, WritableCellFormat st) : base(c, r, st) { Contents = cont; }
+        internal readonly WritableCellFormat Format;
+        public Label(int c, int r, string cont, WritableCellFormat st) { Column = c; Row = r; Contents = cont; Format = st; }
     }
 
     public class WritableCellFormat

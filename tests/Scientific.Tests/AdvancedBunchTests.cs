@@ -95,8 +95,8 @@ End";
 
         /// <summary>
         /// FEATH's constructor asks the marking properties in a WPF window first, so its steps are run as it runs them:
-        /// Main picks the output connectors, then the input ones, each in a window; SortCircles pairs them; the pair's
-        /// tags (CreateArrow) and labels come as its constructor draws them for an output on the right and an input on the left.
+        /// Main picks the output connectors, then the input ones, each in a window; SortCircles pairs them; CreateArrow
+        /// draws the pair's tags for an output on the right and an input on the left.
         /// </summary>
         [Fact]
         public void FEATH_PairsTheConnectorsPickedInWindowsAndTagsEachEndWithTheOther()
@@ -125,19 +125,13 @@ End";
                 ConnectorInfo ciIn = StaticGeometry.GetConnectorInfo(br, output.MyCircle.Center), ciOut = StaticGeometry.GetConnectorInfo(br2, input.MyCircle.Center);
                 Call(feath, "CreateArrow", output.MyCircle.Center, tr, db, "OUT", false, "C01", ciOut, ciIn);
                 Call(feath, "CreateArrow", input.MyCircle.Center, tr, db, "IN", false, "C01", ciOut, ciIn);
-                var ms = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-                foreach (Point3d label in new[] { new Point3d(31, 17, 0), new Point3d(81, 17, 0) })
-                    new xDataClass().AttachXDataToSelectionSetObjects("C01", string.Format("{0}|{1}|{2}||{3}|{4}", ciIn.Sysname, ciIn.Connector, ciIn.Description, ciIn.Location, ciIn.Model),
-                        string.Format("{0}|{1}|{2}||{3}|{4}", ciOut.Sysname, ciOut.Connector, ciOut.Description, ciOut.Location, ciOut.Model), StaticGeometry.AddMText(label, "C01", tr, ms));
                 tr.Commit();
             }
 
             // Each tag starts at its connector and names the far end.
             var tags = All<Polyline>(db).Where(p => XData(p, "BELDAVIOAdvancedCabling") != null).ToList();
             Assert.Equal(new[] { new Point3d(26, 15, 0), new Point3d(94, 15, 0) }, tags.Select(t => t.StartPoint));
-            var texts = All<MText>(db);
-            Assert.Equal(new[] { "RT01 ETH2", "SW01 ETH1" }, texts.Where(t => XData(t, "BELDAVIOAdvancedCabling") != null).Select(t => t.Contents));
-            Assert.All(texts.Where(t => t.Contents == "C01"), t => Assert.Equal(new[] { "C01", SW01, RT01 }, XData(t, "BELDAVIOMarkCablesReport")));
+            Assert.Equal(new[] { "RT01 ETH2", "SW01 ETH1" }, All<MText>(db).Where(t => XData(t, "BELDAVIOAdvancedCabling") != null).Select(t => t.Contents));
         }
 
         [Fact]

@@ -58,11 +58,11 @@ namespace CSharpJExcel.Jxl.Write.Biff
         readonly ISheet sheet;
         internal WritableSheetImpl(WritableWorkbookImpl workbook, ISheet sheet) { this.workbook = workbook; this.sheet = sheet; }
 
-        public override void addCell(WritableCell cell)
+        public override void addCell(Label cell)
         {
             IRow row = sheet.GetRow(cell.Row) ?? sheet.CreateRow(cell.Row);
             ICell c = row.GetCell(cell.Column) ?? row.CreateCell(cell.Column);
-            c.SetCellValue(((Label)cell).Contents);
+            c.SetCellValue(cell.Contents);
             c.CellStyle = workbook.Style(cell.Format);
         }
 
