@@ -26,6 +26,8 @@ namespace raldadex.GUI
 
         private void SubmitBTN_Click(object sender, RoutedEventArgs e)
         {
+            // Hiding ends the modal dialog (no DialogResult can be set after it) and frees the
+            // drawing for the drag.
             Hide();
             Document doc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             string[] header = { "Block Name", "Sysname", "Model", "Note", "Location", "Scale" };
@@ -58,7 +60,6 @@ namespace raldadex.GUI
                     }
                 }
             }
-            DialogResult = true;
             Close();
         }
 
