@@ -107,7 +107,6 @@ End";
             FieldInfo Field(string name) => typeof(FEATH).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (FieldInfo f in typeof(FEATH).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.FieldType.Name.StartsWith("List")))
                 f.SetValue(feath, Activator.CreateInstance(f.FieldType));
-            Field("BlockWidth").SetValue(feath, 10);
 
             foreach (var side in new[] { ("firstSide", "\nChoose OUTPUTs connectors"), ("secondSide", "\nChoose INPUTs connectors") })
                 Assert.True((bool)Call(feath, "Main", doc, db, doc.Editor, Matrix3d.Identity, (byte)0, (byte)255, Field(side.Item1).GetValue(feath), Field(side.Item1 + "BR").GetValue(feath), side.Item2));
