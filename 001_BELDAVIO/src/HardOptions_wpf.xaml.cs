@@ -9,7 +9,8 @@ namespace BELDAVIO
     /// <summary>
     /// Lists the device's hard options (the Options_Hard rows of its model). The chosen ones go
     /// where the block code reads them: their names to ToList (HARD OPTION n), their connectors
-    /// joined to the device's through Change_In_Out, their power added up in ChangeVariable.
+    /// joined to the device's through Change_In_Out, their power added up in ChangeVariable, and
+    /// there the first Mod among them, the model name of a device whose own Mod is "No".
     /// Closed without a choice, the device keeps its own connectors and no extra power.
     /// </summary>
     public partial class HardOptions_wpf : Window
@@ -25,6 +26,7 @@ namespace BELDAVIO
             ToList.purgeList();
             Change_In_Out.setConn(ins, outs, "No", "No");
             ChangeVariable.setValueDouble(0);
+            ChangeVariable.purgeValueString();
             OptionsListBox.ItemsSource = SQLite.GetHardOptions(database, model);
         }
 
@@ -40,6 +42,8 @@ namespace BELDAVIO
                 outs = Change_In_Out.getConn_Out();
                 power += SQLite.GetDouble(option.Power, 0);
                 ToList.getList().Add(option.OptName);
+                if (ChangeVariable.getValueString() == "No")
+                    ChangeVariable.setValueString(option.Mod);
             }
             ChangeVariable.setValueDouble(power);
             DialogResult = true;

@@ -15,5 +15,7 @@ namespace BELDAVIO.Additional
       public string INs { get; set; }
       public string OUTs { get; set; }
       public string Power { get; set; }
+      /// <summary>The model name the option gives a device whose own Mod is "No".</summary>
+      public string Mod { get; set; }
    }
 }

@@ -195,7 +195,8 @@ namespace BELDAVIO.Additional
                      OUTs = reader["OUTs"].ToString(),
                      Comment = reader["Comment"].ToString(),
                      Power = reader["Power"].ToString(),
-                     OptName = reader["OptName"].ToString()
+                     OptName = reader["OptName"].ToString(),
+                     Mod = reader["Mod"].ToString()
                   };
                   HardOptions.Add(tempOpt);
                }
