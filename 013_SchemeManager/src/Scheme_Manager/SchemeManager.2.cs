@@ -8,8 +8,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZwSoft.ZwCAD.Colors;
-using System.Text.RegularExpressions;
 using Scheme_Manager.Excel;
+using System.Text.RegularExpressions;
 using Scheme_Manager.CableList;
 using EquipmentItems = raldadex.Classes.EquipmentItems;
 

@@ -12,16 +12,16 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Collections.Concurrent;
 using System.Xaml;
+using Scheme_Manager.Excel;
 using System.Windows.Controls.Primitives;
 using Scheme_Manager.Floorplans;
 using Scheme_Manager.CableList;
-using Scheme_Manager.Excel;
 using EquipmentItems = raldadex.Classes.EquipmentItems;
 using Assignment = raldadex.Classes.Assignment;
 using System.ComponentModel;
 using Scheme_Manager.Racks;
-using Scheme_Manager.Assignments;
 using System.Windows.Input;
+using Scheme_Manager.Assignments;
 using DataGrid = System.Windows.Controls.DataGrid;
 
 namespace Scheme_Manager
