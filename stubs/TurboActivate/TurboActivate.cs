@@ -7,14 +7,11 @@ namespace wyDay.TurboActivate
 {
     public class TurboActivate
     {
-        public TurboActivate(string vGUID) : this(vGUID, null) { }
-        public TurboActivate(string vGUID, string pdetsFilename) { }
+        public TurboActivate(string vGUID) { }
 
         public bool IsActivated() => false;
         public IsGenuineResult IsGenuine(uint daysBetweenChecks, uint graceDaysOnInetErr, bool skipOffline) => IsGenuineResult.NotGenuine;
-        public IsGenuineResult IsGenuine(uint daysBetweenChecks, uint graceDaysOnInetErr, bool skipOffline, bool offlineShowInetErr) => IsGenuineResult.NotGenuine;
-        public void UseTrial(TA_Flags flags) => UseTrial(flags, null);
-        public void UseTrial(TA_Flags flags, string extraData) => throw new TrialExpiredException();
+        public void UseTrial(TA_Flags flags) => throw new TrialExpiredException();
         public uint TrialDaysRemaining(TA_Flags useTrialFlags) => 0;
     }
 
@@ -23,9 +20,6 @@ namespace wyDay.TurboActivate
         public TrialExpiredException() : base("The trial has expired.") { }
     }
 
-    public class StatusArgs : EventArgs
-    {
-        public StatusArgs(TA_TrialStatus status) { Status = status; }
-        public TA_TrialStatus Status { get; }
-    }
+    /// <summary>Named by the project's TrialCallbackHandler, which nothing raises here.</summary>
+    public class StatusArgs : EventArgs { }
 }

@@ -64,15 +64,12 @@ namespace ZwSoft.ZwCAD.ApplicationServices
         public Windows.Window Window { get; } = new Windows.Window();
         public DocumentLock LockDocument() => new DocumentLock();
         public event CommandEventHandler CommandEnded;
-        internal void EndCommand(string name) => CommandEnded?.Invoke(this, new CommandEventArgs(name));
+        internal void EndCommand() => CommandEnded?.Invoke(this, new CommandEventArgs());
     }
 
+    // The plug-ins' handlers read nothing of the events' arguments, so these carry nothing.
     public delegate void CommandEventHandler(object sender, CommandEventArgs e);
-    public class CommandEventArgs : EventArgs
-    {
-        public CommandEventArgs(string globalCommandName) { GlobalCommandName = globalCommandName; }
-        public string GlobalCommandName { get; }
-    }
+    public class CommandEventArgs : EventArgs { }
 
     public class DocumentLock : IDisposable
     {
@@ -151,7 +148,7 @@ namespace ZwSoft.ZwCAD.ApplicationServices
             if (!m.IsStatic && !instances.TryGetValue(m.DeclaringType, out target))
                 instances[m.DeclaringType] = target = Activator.CreateInstance(m.DeclaringType);
             m.Invoke(target, null);
-            Application.DocumentManager.MdiActiveDocument?.EndCommand(m.GetCustomAttribute<CommandMethodAttribute>().GlobalName);
+            Application.DocumentManager.MdiActiveDocument?.EndCommand();
         }
     }
 }

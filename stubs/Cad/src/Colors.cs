@@ -5,7 +5,8 @@ namespace Autodesk.AutoCAD.Colors
 namespace ZwSoft.ZwCAD.Colors
 #endif
 {
-    public enum ColorMethod { ByLayer = 192, ByBlock = 193, ByColor = 194, ByAci = 195 }
+    /// <summary>Named in an alias (007) and used nowhere, so it holds no values.</summary>
+    public enum ColorMethod { }
     public class Color : RXObject
     {
         Color(byte red, byte green, byte blue) { Red = red; Green = green; Blue = blue; }

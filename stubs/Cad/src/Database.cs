@@ -7,8 +7,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 namespace ZwSoft.ZwCAD.DatabaseServices
 #endif
 {
-    public enum OpenMode { ForRead = 0, ForWrite = 1, ForNotify = 2 }
-    public enum UnitsValue { Undefined = 0, Inches = 1, Feet = 2, Millimeters = 4, Centimeters = 5, Meters = 6 }
+    public enum OpenMode { ForRead = 0, ForWrite = 1 }
+    public enum UnitsValue { Undefined = 0, Inches = 1, Millimeters = 4, Centimeters = 5 }
     public enum MeasurementValue { English = 0, Metric = 1 }
     /// <summary>Named in an alias (001) and used nowhere, so it holds no values.</summary>
     public enum FontStyle { }
@@ -69,18 +69,17 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         // Object events, raised as the drawing gains an entity or loses (or regains) an object.
         public event ObjectEventHandler ObjectAppended;
         public event ObjectErasedEventHandler ObjectErased;
-        internal void OnAppended(DBObject o) => ObjectAppended?.Invoke(this, new ObjectEventArgs(o));
-        internal void OnErased(DBObject o, bool erased) => ObjectErased?.Invoke(this, new ObjectErasedEventArgs(o, erased));
+        internal void OnAppended() => ObjectAppended?.Invoke(this, new ObjectEventArgs());
+        internal void OnErased() => ObjectErased?.Invoke(this, new ObjectErasedEventArgs());
         public ObjectId BlockTableId => BlockTable.ObjectId;
         public ObjectId LayerTableId => LayerTable.ObjectId;
         public ObjectId RegAppTableId => RegAppTable.ObjectId;
-        /// <summary>The current text style; the stand-in keeps no text styles, so it is null.</summary>
+        /// <summary>The current text and table styles; the stand-in keeps no styles, so they are null.</summary>
         public ObjectId Textstyle => ObjectId.Null;
+        public ObjectId Tablestyle => ObjectId.Null;
         public ObjectId GroupDictionaryId => NamedObjects.Entries["ACAD_GROUP"].ObjectId;
         /// <summary>The drawing's units: English (inches) or Metric (millimetres).</summary>
         public MeasurementValue Measurement { get; set; } = MeasurementValue.Metric;
-        /// <summary>The current table style; the stand-in's drawings hold no table styles, so it is null until set.</summary>
-        public ObjectId Tablestyle { get; set; }
         internal BlockTableRecord ModelSpace => (BlockTableRecord)BlockTable[BlockTableRecord.ModelSpace].Object;
 
         // 003: the space the user draws in (model space: the host has no layouts), objects by
@@ -155,16 +154,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
     public delegate void ObjectEventHandler(object sender, ObjectEventArgs e);
     public delegate void ObjectErasedEventHandler(object sender, ObjectErasedEventArgs e);
-    public class ObjectEventArgs : EventArgs
-    {
-        public ObjectEventArgs(DBObject o) { DBObject = o; }
-        public DBObject DBObject { get; }
-    }
-    public class ObjectErasedEventArgs : ObjectEventArgs
-    {
-        public ObjectErasedEventArgs(DBObject o, bool erased) : base(o) { Erased = erased; }
-        public bool Erased { get; }
-    }
+    // The plug-in's handler reads nothing of the events' arguments, so these carry nothing.
+    public class ObjectEventArgs : EventArgs { }
+    public class ObjectErasedEventArgs : ObjectEventArgs { }
 
     public class TransactionManager : RXObject
     {
@@ -190,7 +182,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         bool committed;
 
         internal Transaction(TransactionManager manager) { this.manager = manager; }
-        public TransactionManager TransactionManager => manager;
 
         public DBObject GetObject(ObjectId id, OpenMode mode) => GetObject(id, mode, false, false);
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => GetObject(id, mode, openErased, false);
@@ -265,7 +256,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             if (Database == null) throw new Runtime.Exception("eNotInDatabase");
             Touch();
             IsErased = erasing;
-            Database.OnErased(this, erasing);
+            Database.OnErased();
         }
 
         /// <summary>Every regapp's data, each part starting with its 1001 group; null when there is none.</summary>
@@ -378,9 +369,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Point2d CenterPoint { get; set; }
         public double Width { get; set; } = 1;
         public double Height { get; set; } = 1;
-        public Point3d Target { get; set; }
-        public Vector3d ViewDirection { get; set; } = Vector3d.ZAxis;
-        public double ViewTwist { get; set; }
+        public Point3d Target { get; }
+        public Vector3d ViewDirection { get; } = Vector3d.ZAxis;
+        public double ViewTwist { get; }
         internal AbstractViewTableRecord Copy() => (AbstractViewTableRecord)MemberwiseClone();
     }
     public class ViewTableRecord : AbstractViewTableRecord { }
@@ -404,7 +395,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             Touch();
             Entities.Add(entity);
             if (Database != null) Database.Register(entity, this);
-            Database?.OnAppended(entity);
+            Database?.OnAppended();
             return entity.ObjectId;
         }
 

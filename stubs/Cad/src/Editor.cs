@@ -8,10 +8,10 @@ namespace Autodesk.AutoCAD.EditorInput
 namespace ZwSoft.ZwCAD.EditorInput
 #endif
 {
-    public enum PromptStatus { Other = -5999, Keyword = -5005, Error = -5001, Cancel = -5002, None = 5000, Modeless = 5027, OK = 5100 }
+    public enum PromptStatus { Keyword = -5005, Error = -5001, Cancel = -5002, None = 5000, OK = 5100 }
     public enum SamplerStatus { OK = 0, NoChange = 1, Cancel = 2 }
     [Flags]
-    public enum UserInputControls { NoZeroResponseAccepted = 1, NoNegativeResponseAccepted = 2, NoDwgLimitsChecking = 4, Accept3dCoordinates = 128, GovernedByUCSDetect = 256 }
+    public enum UserInputControls { NoZeroResponseAccepted = 1, NoNegativeResponseAccepted = 2, NoDwgLimitsChecking = 4, Accept3dCoordinates = 128 }
 
     public abstract class PromptOptions
     {
@@ -123,7 +123,7 @@ namespace ZwSoft.ZwCAD.EditorInput
             "^" + System.Text.RegularExpressions.Regex.Escape(t.Trim()).Replace("\\*", ".*") + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
     }
 
-    public enum CursorType { Crosshair = 0, RectangularCursor = 1, RubberBand = 2, NoSpecialCursor = -1 }
+    public enum CursorType { RectangularCursor = 1, RubberBand = 2 }
 
     public abstract class JigPromptOptions : PromptOptions
     {

@@ -5,20 +5,20 @@ namespace Autodesk.AutoCAD.DatabaseServices
 namespace ZwSoft.ZwCAD.DatabaseServices
 #endif
 {
-    public enum LineWeight { ByLineWeightDefault = -3, ByBlock = -2, ByLayer = -1, LineWeight030 = 30 }
+    public enum LineWeight { ByLayer = -1, LineWeight030 = 30 }
     public enum Intersect { OnBothOperands = 0 }
-    public enum AttachmentPoint { TopLeft = 1, TopCenter = 2, TopRight = 3, MiddleLeft = 4, MiddleCenter = 5, MiddleRight = 6, BottomLeft = 7, BottomCenter = 8, BottomRight = 9 }
-    public enum TextHorizontalMode { TextLeft = 0, TextCenter = 1, TextRight = 2, TextAlign = 3, TextMid = 4, TextFit = 5 }
+    public enum AttachmentPoint { TopLeft = 1, MiddleCenter = 5 }
+    public enum TextHorizontalMode { TextLeft = 0, TextCenter = 1, TextRight = 2 }
 
     public struct Extents3d
     {
         public Extents3d(Point3d min, Point3d max) { MinPoint = min; MaxPoint = max; valid = true; }
         public Point3d MinPoint { get; }
         public Point3d MaxPoint { get; }
-        public void AddPoint(Point3d point) => this = Of(new[] { MinPoint, MaxPoint, point });
         readonly bool valid;
 
-        /// <summary>Grows to hold the other extents; new Extents3d() holds nothing yet.</summary>
+        /// <summary>Grows to hold the point or the other extents; new Extents3d() holds nothing yet.</summary>
+        public void AddPoint(Point3d point) => this = valid ? Of(new[] { MinPoint, MaxPoint, point }) : new Extents3d(point, point);
         public void AddExtents(Extents3d src) =>
             this = valid ? Of(new[] { MinPoint, MaxPoint, src.MinPoint, src.MaxPoint }) : src;
 
@@ -60,8 +60,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             Transform(transform);
         }
         internal abstract void Transform(Matrix3d m);
-
-        public virtual void Explode(DBObjectCollection entitySet) => throw new Runtime.Exception("eNotApplicable");
 
         /// <summary>The straight segments the entity is drawn with (arcs by their chords); none where it has no such.</summary>
         internal virtual IEnumerable<(Point3d start, Point3d end)> Segments() => Enumerable.Empty<(Point3d, Point3d)>();
@@ -117,7 +115,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             new[] { Center - new Vector3d(Radius, Radius, 0), Center + new Vector3d(Radius, Radius, 0) };
         internal override void Transform(Matrix3d m)
         {
-            Radius *= new Vector3d(1, 0, 0).TransformBy(m).Length;
+            Radius *= Vector3d.XAxis.TransformBy(m).Length;
             Center = Center.TransformBy(m);
         }
     }
@@ -395,7 +393,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         /// <summary>The scale along the block's own axes; setting it scales the block about its insertion point.</summary>
         public Scale3d ScaleFactors
         {
-            get => new Scale3d(Vector3d.XAxis.TransformBy(Transformation).Length, Vector3d.YAxis.TransformBy(Transformation).Length, new Vector3d(0, 0, 1).TransformBy(Transformation).Length);
+            get => new Scale3d(Vector3d.XAxis.TransformBy(Transformation).Length, Vector3d.YAxis.TransformBy(Transformation).Length, Vector3d.ZAxis.TransformBy(Transformation).Length);
             set
             {
                 Scale3d old = ScaleFactors;
@@ -416,7 +414,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         BlockTableRecord Definition => BlockId.Object as BlockTableRecord;
 
         /// <summary>The block's own entities, placed as this reference shows them; attribute references are not part of it.</summary>
-        public override void Explode(DBObjectCollection entitySet)
+        public void Explode(DBObjectCollection entitySet)
         {
             foreach (Entity e in Definition.Entities.Where(e => !e.IsErased))
             {
@@ -449,7 +447,6 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     {
         readonly BlockReference owner;
         internal AttributeCollection(BlockReference owner) { this.owner = owner; }
-        public int Count => owner.Attributes.Count(a => !a.IsErased);
 
         public ObjectId AppendAttribute(AttributeReference attributeReference)
         {
@@ -533,7 +530,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
     }
 
-    public enum CellAlignment { TopLeft = 1, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
+    public enum CellAlignment { TopLeft = 1, MiddleCenter = 5 }
 
     public class Cell
     {

@@ -145,23 +145,17 @@ namespace ZwSoft.ZwCAD.Geometry
         }
 
         /// <summary>From the coordinates of the plane with that normal (its axes by the arbitrary axis rule) to the world's.</summary>
-        public static Matrix3d PlaneToWorld(Vector3d normal)
-        {
-            Vector3d n = normal * (1 / normal.Length);
-            Vector3d x = (Math.Abs(n.X) < 1.0 / 64 && Math.Abs(n.Y) < 1.0 / 64 ? Vector3d.YAxis : Vector3d.ZAxis).CrossProduct(n);
-            x = x * (1 / x.Length);
-            Vector3d y = n.CrossProduct(x);
-            return new Matrix3d(new double[] { x.X, y.X, n.X, 0, x.Y, y.Y, n.Y, 0, x.Z, y.Z, n.Z, 0, 0, 0, 0, 1 });
-        }
+        public static Matrix3d PlaneToWorld(Vector3d normal) => PlaneToWorld(new Plane(Point3d.Origin, normal));
+        static Matrix3d PlaneToWorld(Plane plane) => new Matrix3d(new double[] {
+            plane.XAxis.X, plane.YAxis.X, plane.Normal.X, plane.Origin.X,
+            plane.XAxis.Y, plane.YAxis.Y, plane.Normal.Y, plane.Origin.Y,
+            plane.XAxis.Z, plane.YAxis.Z, plane.Normal.Z, plane.Origin.Z,
+            0, 0, 0, 1 });
         internal static Matrix3d Scaling(double x, double y, double z) =>
             new Matrix3d(new double[] { x, 0, 0, 0, 0, y, 0, 0, 0, 0, z, 0, 0, 0, 0, 1 });
 
         /// <summary>From world coordinates to the plane's (its origin, axes and normal as X, Y, Z).</summary>
-        public static Matrix3d WorldToPlane(Plane plane) => new Matrix3d(new double[] {
-            plane.XAxis.X, plane.YAxis.X, plane.Normal.X, plane.Origin.X,
-            plane.XAxis.Y, plane.YAxis.Y, plane.Normal.Y, plane.Origin.Y,
-            plane.XAxis.Z, plane.YAxis.Z, plane.Normal.Z, plane.Origin.Z,
-            0, 0, 0, 1 }).Inverse();
+        public static Matrix3d WorldToPlane(Plane plane) => PlaneToWorld(plane).Inverse();
 
         /// <summary>The world's origin and axes as this matrix places them.</summary>
         public CoordinateSystem3d CoordinateSystem3d =>

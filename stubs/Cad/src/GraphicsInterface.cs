@@ -1,5 +1,5 @@
-// CAD host stand-in: the drawing interface a DrawJig draws through. The stand-in has no screen,
-// so drawing only answers that it was done.
+// CAD host stand-in: the drawing interface a DrawJig draws through, and block thumbnails. The
+// stand-in has no screen, so drawing only answers that it was done.
 #if AUTOCAD
 namespace Autodesk.AutoCAD.GraphicsInterface
 #else
