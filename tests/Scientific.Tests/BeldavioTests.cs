@@ -109,8 +109,8 @@ namespace Scientific.Tests
         public void GetInfoSQLite_GivesNothingForADeviceMissingFromTheCatalogue()
         {
             // Change filters reads the device's Manuf this way and lists the device as missing when it gets "".
-            SharedLibrary.Sql("Beldavio", "DROP TABLE IF EXISTS Full_Table", "CREATE TABLE Full_Table (Manufacturer TEXT, Model TEXT, Manuf TEXT, Mod TEXT)",
-                "INSERT INTO Full_Table VALUES ('Beldavio', 'Switcher 8', 'Beld', 'Sw8')");
+            SharedLibrary.Table("Beldavio", "Full_Table (Manufacturer TEXT, Model TEXT, Manuf TEXT, Mod TEXT)",
+                new object[] { "Beldavio", "Switcher 8", "Beld", "Sw8" });
             string query = "select Manuf from Full_Table WHERE upper(Manufacturer) = 'BELDAVIO' AND upper(Model) = '{0}'";
 
             Assert.Equal("Beld", SQLite.GetInfoSQLite("Beldavio", string.Format(query, "SWITCHER 8")));

@@ -10,44 +10,10 @@ namespace Scientific.Tests
     /// </summary>
     static class SharedLibrary
     {
-        /// <summary>Runs the statements on the maker's catalogue (for tables of other layouts).</summary>
-        public static void Sql(string maker, params string[] statements)
-        {
-            using (var connection = new SQLiteConnection(@"Data Source=C:\Users\Public\SharedLibrary\" + maker + ".xml;Version=3"))
-            {
-                connection.Open();
-                foreach (string statement in statements)
-                    using (var command = new SQLiteCommand(statement, connection))
-                        command.ExecuteNonQuery();
-            }
-        }
-
-        public static void Catalogue(string maker, params (string model, double width, double height, double depth, string power)[] devices)
-        {
-            using (var connection = new SQLiteConnection(@"Data Source=C:\Users\Public\SharedLibrary\" + maker + ".xml;Version=3"))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = "DROP TABLE IF EXISTS Full_Table";
-                    command.ExecuteNonQuery();
-                    command.CommandText = "CREATE TABLE Full_Table (Manufacturer TEXT, Model TEXT, Width REAL, Height REAL, Depth REAL, Power TEXT)";
-                    command.ExecuteNonQuery();
-                    command.CommandText = "INSERT INTO Full_Table VALUES (@maker, @model, @width, @height, @depth, @power)";
-                    foreach (var d in devices)
-                    {
-                        command.Parameters.Clear();
-                        command.Parameters.AddWithValue("@maker", maker);
-                        command.Parameters.AddWithValue("@model", d.model);
-                        command.Parameters.AddWithValue("@width", d.width);
-                        command.Parameters.AddWithValue("@height", d.height);
-                        command.Parameters.AddWithValue("@depth", d.depth);
-                        command.Parameters.AddWithValue("@power", d.power);
-                        command.ExecuteNonQuery();
-                    }
-                }
-            }
-        }
+        /// <summary>The maker's Full_Table, the devices' sizes and power.</summary>
+        public static void Catalogue(string maker, params (string model, double width, double height, double depth, string power)[] devices) =>
+            Table(maker, "Full_Table (Manufacturer TEXT, Model TEXT, Width REAL, Height REAL, Depth REAL, Power TEXT)",
+                devices.Select(d => new object[] { maker, d.model, d.width, d.height, d.depth, d.power }).ToArray());
 
         /// <summary>Makes a table of the maker's catalogue anew ("Name (columns)" as CREATE TABLE takes it) with the given rows.</summary>
         public static void Table(string maker, string table, params object[][] rows)
