@@ -203,7 +203,8 @@ namespace ZwSoft.ZwCAD.EditorInput
         Database Db => document.Database;
 
         public void WriteMessage(string message) => Console.Out.Write(message);
-        public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
+        /// <summary>The user draws in the world's coordinates: the host has no other UCS.</summary>
+        public Matrix3d CurrentUserCoordinateSystem => Matrix3d.Identity;
         public void UpdateScreen() { }
         public void Regen() { }
 
