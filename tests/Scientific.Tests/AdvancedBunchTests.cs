@@ -175,6 +175,9 @@ End", "20", "30");
                     ((Button)form.AcceptButton).PerformClick();
                 }
             };
+            // Mono's save dialog opens in the last folder kept in ~/.mono/mwf_config and refuses every name while
+            // that folder is gone: it starts from the working folder here.
+            typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("RemoveClassValue", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, new object[] { "FileDialog", "LastFolder" });
             System.Windows.Forms.Application.Idle += answer;
             try { new xDataClass().ViewXData(); }
             finally { System.Windows.Forms.Application.Idle -= answer; }
