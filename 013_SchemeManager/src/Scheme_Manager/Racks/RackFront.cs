@@ -14,6 +14,14 @@ namespace Scheme_Manager.Racks
     class RackFront
     {
         public RackFront(double NumberOfUnits, string NameOfRack, double UnitSize,double RackWidth, double DepthOfRack,bool inches, string tempInches, Geometry.Point3d locationPoint)
+            : this("FRONT", NumberOfUnits, NameOfRack, UnitSize, RackWidth, DepthOfRack, inches, tempInches, locationPoint)
+        {
+        }
+
+        /// <summary>
+        /// The same block for another view ("REAR", "SIDE"), named in its caption and RACKVIEW.
+        /// </summary>
+        protected RackFront(string view, double NumberOfUnits, string NameOfRack, double UnitSize, double RackWidth, double DepthOfRack, bool inches, string tempInches, Geometry.Point3d locationPoint)
         {
             using (Application.DocumentManager.MdiActiveDocument.LockDocument())
             {
@@ -61,7 +69,7 @@ namespace Scheme_Manager.Racks
                     DatabaseServices.DBObjectCollection frontRack = new DatabaseServices.DBObjectCollection();
                     // The collection is filled in place; the return values of the three helpers
                     // are ignored.
-                    FrontRack(NameOfRack, RackHeight, RackWidth, frontRack); //Front of Rack
+                    FrontRack(view, RackHeight, RackWidth, frontRack); //Front of Rack
                     Lines_Square_Ins(frontRack, NumberOfUnits, RackWidth); //Surrounding Lines                  
                     Numbers(frontRack, NumberOfUnits, RackWidth); //Numbering and Attributes
                     foreach (DatabaseServices.Entity ent in frontRack)
@@ -84,7 +92,7 @@ namespace Scheme_Manager.Racks
                     DatabaseServices.AttributeDefinition attDef2 = new DatabaseServices.AttributeDefinition();
                     // RACKVIEW, SIZE and DEPTH share one position below the frame and are created
                     // with the flag that differs from the name label.
-                    var rackView = new AttributeAdd(attDef2, 2, "RACKVIEW", "FRONT", "RackProperties", new Geometry.Point3d(0, -RackHeight - 2, 0), true, block, acTrans, blockReferenceToModelSpace);
+                    var rackView = new AttributeAdd(attDef2, 2, "RACKVIEW", view, "RackProperties", new Geometry.Point3d(0, -RackHeight - 2, 0), true, block, acTrans, blockReferenceToModelSpace);
                     DatabaseServices.AttributeDefinition attDef3 = new DatabaseServices.AttributeDefinition();
                     var sizeOfRack = new AttributeAdd(attDef3, 2, "SIZE", NumberOfUnits.ToString(), "RackProperties", new Geometry.Point3d(0, -RackHeight - 2, 0), true, block, acTrans, blockReferenceToModelSpace);
                     DatabaseServices.AttributeDefinition attDef4 = new DatabaseServices.AttributeDefinition();
@@ -106,7 +114,7 @@ namespace Scheme_Manager.Racks
         }
                 
         //Method making Rack Front Shape
-        private DatabaseServices.DBObjectCollection FrontRack(string NameOfRack, double RackHeight,double RackWidth, DatabaseServices.DBObjectCollection ents)
+        private DatabaseServices.DBObjectCollection FrontRack(string view, double RackHeight,double RackWidth, DatabaseServices.DBObjectCollection ents)
         {//RackBorder perimeter lines construction
             Geometry.Point3d[] pts;
             //Constructs point collection of rack block shape
@@ -125,7 +133,7 @@ namespace Scheme_Manager.Racks
             mt.Location = new Geometry.Point3d(-5,-RackHeight-1,0);
             mt.TextHeight = 1.8;
             mt.Layer = "RackProperties";
-            mt.Contents = "FRONT VIEW";
+            mt.Contents = view + " VIEW";
             ents.Add(mt);
             return ents;
         }
