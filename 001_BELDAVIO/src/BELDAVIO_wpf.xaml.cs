@@ -376,6 +376,7 @@ namespace BELDAVIO
                     // combo box is switched to that library.
                     var manuf = _searchEverywhere[value];
                     ManufacturerComboBox.SelectedItem = manuf;
+                    Database = manuf;
                     _dv = SQLite.GetDeviceInfo(manuf, "Full_Table", manuf, DevicesListBox.SelectedItem.ToString());
                     DescriptionTextBox.Text = _dv.Comment;
                 }
@@ -422,6 +423,7 @@ namespace BELDAVIO
 
                 for (int k = 0; k < quantity; k++)
                 {
+                    _dv = SQLite.GetDeviceInfo(ManufacturerComboBox.SelectedItem.ToString(), "Full_Table", ManufacturerComboBox.SelectedItem.ToString(), DevicesListBox.SelectedItem.ToString());
                     string num_0 = "";
                     try
                     {
@@ -1493,6 +1495,7 @@ namespace BELDAVIO
                 {
                     try
                     {
+                        Database = manufacturer;
                         _dv = SQLite.GetDeviceInfo(manufacturer, "Full_Table", manufacturer, model);
                         _dv.Sysname = item.Sysname;
 
@@ -1663,6 +1666,7 @@ namespace BELDAVIO
                 {
                     try
                     {
+                        Database = manufacturer;
                         _dv = SQLite.GetDeviceInfo(manufacturer, "Full_Table", manufacturer, model);
                         string sysname = _dv.Sysname;
                         CheckUniqueNameMultiple nm = new CheckUniqueNameMultiple(sysname, Unique_Checkbox.IsChecked.Value, item.Quantity.ToString());
@@ -1681,6 +1685,7 @@ namespace BELDAVIO
                         // spreadsheet row's Quantity.
                         for (int k = 0; k < quantity; k++)
                         {
+                            _dv = SQLite.GetDeviceInfo(manufacturer, "Full_Table", manufacturer, model);
                             // Defaults to "01", so the suffix still counts up when the dialog
                             // returns no usable number: k = 2 gives 03.
                             string num_0 = "01";
@@ -1783,6 +1788,7 @@ namespace BELDAVIO
                 {
                     try
                     {
+                        Database = manufacturer;
                         _dv = SQLite.GetDeviceInfo(manufacturer, "Full_Table", manufacturer, model);
 
                         _dv.Sysname = item.Sysname;
@@ -1884,7 +1890,7 @@ namespace BELDAVIO
                 {
                     var bt = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
                     var btr = tr.GetObject(bt[BlockTableRecord.ModelSpace],
-                                   OpenMode.ForRead) as BlockTableRecord;
+                                   OpenMode.ForWrite) as BlockTableRecord;
                     List<string> sysnameCables = new List<string>();
                     foreach (var item in galririoItems)
                     {

@@ -76,6 +76,8 @@ namespace Scientific.Tests
             var doc = Cad.NewDrawing();
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
+                // The device's rack view (007's BlockItself) carries the same SYSNAME and stands first.
+                Cad.Insert(tr, "AcmeSwitcher_R1", 500, 0, "SYSNAME", "VS01", "RACK", "R1");
                 Device(tr, "AcmeSwitcher_1", 100, 50, "SYSNAME", "VS01", "MODEL", "Acme Switcher");
                 tr.Commit();
             }
@@ -89,7 +91,10 @@ namespace Scientific.Tests
 
             new BlockCreator().CreateBlock(new List<string> { "VideoD" }, dev, "Chosen", "Acme");
 
-            var (drawn, attributes) = Cad.References().Single();
+            var references = Cad.References();
+            Assert.Equal(new[] { "AcmeSwitcher_R1", "AcmeSwitcher_2" }, references.Select(r => r.reference.Name));
+            Assert.Equal(new Point3d(500, 0, 0), references[0].reference.Position);
+            var (drawn, attributes) = references[1];
             Assert.Equal(("AcmeSwitcher_2", new Point3d(100, 50, 0)), (drawn.Name, drawn.Position));
             Assert.Equal(("VS01", "Room 1", "10.0.0.5", "40 W", "Acme Switcher", "PSU"), (attributes["SYSNAME"].TextString, attributes["LOCATION"].TextString,
                 attributes["IP"].TextString, attributes["POWER"].TextString, attributes["MODEL"].TextString, attributes["HARD OPTION 1"].TextString));

@@ -12,8 +12,8 @@ namespace ChangeFilters
     /// <summary>
     /// Redraws a device for Change filters: a new definition from the catalogue's connector lists
     /// (all of them for "Full", else those on the chosen signal layers), drawn as the Devices tab
-    /// draws it, replaces the block that carries the device's SYSNAME, at its place and with its
-    /// attributes. The new reference is the drawing's last entity.
+    /// draws it, replaces the block that carries the device's SYSNAME (not a rack view, which
+    /// carries RACK), at its place and with its attributes. The new reference is the drawing's last entity.
     /// </summary>
     public class BlockCreator
     {
@@ -42,7 +42,8 @@ namespace ChangeFilters
 
                     BlockReference old = modelSpace.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>()
                         .FirstOrDefault(br => br.AttributeCollection.Cast<ObjectId>().Select(id => (AttributeReference)tr.GetObject(id, OpenMode.ForRead))
-                            .Any(att => att.Tag == "SYSNAME" && att.TextString == dev.Sysname));
+                            .Any(att => att.Tag == "SYSNAME" && att.TextString == dev.Sysname)
+                            && !br.AttributeCollection.Cast<ObjectId>().Any(id => ((AttributeReference)tr.GetObject(id, OpenMode.ForRead)).Tag == "RACK"));
                     if (old == null) return;
                     Point3d position = old.Position;
                     old.UpgradeOpen();
