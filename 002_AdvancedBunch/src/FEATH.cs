@@ -500,12 +500,14 @@ namespace AdvancedBunch
 
         /// <summary>
         /// Picking a connector that already has a marker toggles it off: the circle is erased and
-        /// the line is skipped. Returns false when a marker was removed.
+        /// the line is skipped. Returns false when a marker was removed. The circle leaves list,
+        /// and its block the side's block list at the same index.
         /// </summary>
         private bool CheckExistedCircles(SelectionSet selected, Transaction tr,
                                             Line ln, Matrix3d ucs2wcs, List<ObjectId> list)
         {
             bool allow = true;
+            List<ObjectId> listBR = list == firstSide ? firstSideBR : secondSideBR;
 
             if (DEVICE)
             {
@@ -525,6 +527,7 @@ namespace AdvancedBunch
                             {
                                 c.UpgradeOpen();
                                 c.Erase();
+                                if (list.Contains(c.ObjectId)) listBR.RemoveAt(list.IndexOf(c.ObjectId));
                                 list.Remove(c.ObjectId);
                                 allow = false;
                                 break;
@@ -557,6 +560,8 @@ namespace AdvancedBunch
                             {
                                 c.UpgradeOpen();
                                 c.Erase();
+                                if (list.Contains(c.ObjectId)) listBR.RemoveAt(list.IndexOf(c.ObjectId));
+                                list.Remove(c.ObjectId);
                                 allow = false;
                                 break;
                             }
@@ -682,6 +687,8 @@ namespace AdvancedBunch
 
                         foreach (SelectedObject obj in selected)
                         {
+                            // A marker its block's connector erased earlier in this pick is passed over.
+                            if (obj.ObjectId.IsErased) continue;
                             Entity entCurrent = tr.GetObject(obj.ObjectId,
                                                             OpenMode.ForRead) as Entity;
                             if (entCurrent is BlockReference)

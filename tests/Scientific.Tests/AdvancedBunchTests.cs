@@ -18,7 +18,8 @@ namespace Scientific.Tests
     public class AdvancedBunchTests
     {
         /// <summary>SW01 (a 20×30 box with a 6-unit connector ETH1 out of its right side, at 0,0), RT01 (ETH2 out of
-        /// its left side, at 100,0) and the two polylines of a cable between them, broken at 60,15.</summary>
+        /// its left side, at 100,0), RT02 (as RT01, at 100,50) and the two polylines of a cable between SW01 and RT01,
+        /// broken at 60,15.</summary>
         const string Devices = @"
 BlockTableRecord Name=DEVOUT
   Line StartPoint=0,0,0 EndPoint=20,0,0
@@ -45,6 +46,8 @@ BlockTableRecord Name=*Model_Space
     AttributeReference Tag=SYSNAME TextString=RT01 Invisible=True
     AttributeReference Tag=LOCATION TextString=R2 Invisible=True
     AttributeReference Tag=MODEL TextString=Router Invisible=True
+  BlockReference Handle=60 Block=DEVIN Position=100,50,0
+    AttributeReference Tag=SYSNAME TextString=RT02 Invisible=True
   Polyline Handle=40 Vertices=""26,15 60,15""
   Polyline Handle=50 Vertices=""60,15 94,15""
 End";
@@ -96,12 +99,15 @@ End";
         /// <summary>
         /// FEATH's constructor asks the marking properties in a WPF window first, so its steps are run as it runs them:
         /// Main picks the output connectors, then the input ones, each in a window; SortCircles pairs them; CreateArrow
-        /// draws the pair's tags for an output on the right and an input on the left.
+        /// draws the pair's tags for an output on the right and an input on the left. A window picked again over a marked
+        /// connector (RT02's) removes its marker and leaves the picks after it paired with their own blocks.
         /// </summary>
-        [Fact]
-        public void FEATH_PairsTheConnectorsPickedInWindowsAndTagsEachEndWithTheOther()
+        [Theory]
+        [InlineData("90,10", "98,20", "")]
+        [InlineData("90,60", "98,70", "90,10", "98,20", "90,60", "98,70", "")]
+        public void FEATH_PairsTheConnectorsPickedInWindowsAndTagsEachEndWithTheOther(params string[] inputPicks)
         {
-            Database db = Open(Devices, "22,10", "30,20", "", "90,10", "98,20", "");
+            Database db = Open(Devices, new[] { "22,10", "30,20", "" }.Concat(inputPicks).ToArray());
             var doc = AcadApplication.DocumentManager.MdiActiveDocument;
             var feath = (FEATH)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(FEATH));
             FieldInfo Field(string name) => typeof(FEATH).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);

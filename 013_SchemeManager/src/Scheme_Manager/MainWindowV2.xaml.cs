@@ -374,10 +374,10 @@ namespace Scheme_Manager
                                         using (ResultBuffer rb = new ResultBuffer())
                                         {
                                             // The cabling xdata is replaced by just the
-                                            // application name and the new tag; any other values
-                                            // it held are dropped.
+                                            // application name and this cable's new tag; any
+                                            // other values it held are dropped.
                                             rb.Add(new TypedValue((int)1001, "BELDAVIOAdvancedCabling"));
-                                            rb.Add(new TypedValue((int)1000, ttag));
+                                            rb.Add(new TypedValue((int)1000, index > 9 ? $"{tag}{index.ToString()}{suffix}" : $"{tag}0{index.ToString()}{suffix}"));
                                             poly.XData = rb;
                                         }
                                     }

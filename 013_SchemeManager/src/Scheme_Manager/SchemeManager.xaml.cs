@@ -95,14 +95,15 @@ namespace Scheme_Manager
         }
 
         /// <summary>
-        /// One equipment row for each device, panel and rack view of the drawing's model space.
+        /// One equipment row for each device, panel and rack view of the drawing's model space. A
+        /// panel's row takes the part of its sysname before "|||", the PATCHNAME its blocks carry.
         /// </summary>
         private List<EquipmentItems> getListOfItems(Document doc, Database db)
         {
             return GalririoItemsMethods.GetAllItems().Select(item => new EquipmentItems
             {
                 Type = item.Type,
-                Sysname = item.Sysname,
+                Sysname = item.Sysname.Split(new[] { "|||" }, StringSplitOptions.None).ElementAt(0),
                 Manufacturer = item.Manufacturer,
                 Model = item.Model,
                 Description = item.Description,
@@ -114,12 +115,13 @@ namespace Scheme_Manager
         }
 
         /// <summary>
-        /// Shows the summed POWER of the selected rows; a power that is no number counts as 0.
+        /// Shows the summed POWER of the selected rows, the number each POWER text starts with
+        /// ("150 W"); a power that is no number counts as 0.
         /// </summary>
         private void GetAllPower(IList selectedItems)
         {
             double power = 0;
-            foreach (EquipmentItems item in selectedItems) power += GetDouble(item.Power ?? "", 0);
+            foreach (EquipmentItems item in selectedItems) power += GetDouble((item.Power ?? "").Split(' ')[0], 0);
             PowerLabel.Content = $"Power: {power}";
         }
 

@@ -27,6 +27,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         internal ObjectId(DBObject o) { Object = o; }
         public static ObjectId Null => new ObjectId(null);
         public bool IsNull => Object == null;
+        public bool IsErased => Object != null && Object.IsErased;
         public Handle Handle => new Handle(Object?.HandleValue ?? 0);
         public Database Database => Object?.Database;
         public RXClass ObjectClass => Object == null ? null : new RXClass(Object.ClassName);
