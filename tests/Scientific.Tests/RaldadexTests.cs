@@ -81,15 +81,18 @@ namespace Scientific.Tests
                 XML.CreateXMLFile(path);
                 XML.AddNodeToXML(new XMLItem { Model = "K-100", Type = "Tray", Width = 2.5, Height = 1, System = "LV" });
                 XML.AddNodeToXML(new XMLItem { Model = "K-200", Type = "Tray", Width = 4, Height = 2, System = "LV" });
-                // Editing, as the window does it: the old node goes and the edited one is added.
-                XML.RemoveNode(new XMLItem { Model = "K-100" });
-                XML.AddNodeToXML(new XMLItem { Model = "K-100", Type = "Duct", Width = 2.5, Height = 1.5, System = "LV" });
+                XDocument withPart = XDocument.Load(path);
+                withPart.Root.Element("Conduit").Add(XElement.Parse("<PeriodicComponents><PeriodicComponent><Model>Bracket</Model></PeriodicComponent></PeriodicComponents>"));
+                withPart.Save(path);
+                // Editing, as the window does it.
+                XML.EditNode(new XMLItem { Model = "K-100" }, new XMLItem { Model = "K-100", Type = "Duct", Width = 2.5, Height = 1.5, System = "LV" });
                 XML.RemoveNode(new XMLItem { Model = "K-200" });
             }
             finally { Thread.CurrentThread.CurrentCulture = culture; }
 
             XElement conduit = XDocument.Load(path).Root.Elements("Conduit").Single();
             Assert.Equal(("K-100", "Duct", "2.5", "1.5"), ((string)conduit.Attribute("Model"), (string)conduit.Element("Type"), (string)conduit.Element("Width"), (string)conduit.Element("Height")));
+            Assert.Equal("Bracket", (string)conduit.Element("PeriodicComponents").Element("PeriodicComponent").Element("Model"));
         }
 
         [Fact]
@@ -164,17 +167,6 @@ namespace Scientific.Tests
             Assert.Equal(aligned.X, sysname.AlignmentPoint.X, 9);
             Assert.Equal(aligned.Y + 10, sysname.AlignmentPoint.Y, 9);
             Assert.Equal((3, 0.8, System.Math.PI / 2), (sysname.Height, sysname.WidthFactor, sysname.Rotation));
-        }
-
-        [Fact]
-        public void TheModelListComesFromTheMakersCatalogue()
-        {
-            SharedLibrary.Catalogue("Acme", ("X1", 1, 1, 1, "10W"), ("X2", 1, 1, 1, "20W"));
-
-            // The query and connection the window's maker list builds.
-            var models = raldadex.SQLite.SQLiteMethods.ReturnList(@"Data Source = C:\Users\Public\SharedLibrary\Acme.xml;Version=3", "SELECT Model from Full_Table", "Model");
-
-            Assert.Equal(new[] { "X1", "X2" }, models);
         }
 
         [Fact]

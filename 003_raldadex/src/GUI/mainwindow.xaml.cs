@@ -822,10 +822,9 @@ namespace raldadex.GUI
                 {
                     XML.XMLItem newItem = editItem.GetXMLItem();
 
-                    // Editing removes the old node and then adds the new one, so the edited item
-                    // may move within the XML file.
-                    XML.XML.RemoveNode(xMLItem);
-                    XML.XML.AddNodeToXML(newItem);
+                    // Editing writes the new values over the old node, which keeps its periodic
+                    // components.
+                    XML.XML.EditNode(xMLItem, newItem);
                     XML.XML.LoadXML(ModelsTreeView, Properties.Settings.Default.PathToXMLRoutes);
                 }
             }

@@ -141,6 +141,24 @@ namespace raldadex.XML
             doc.Save(Settings.Default.PathToXMLRoutes);
         }
 
+        /// <summary>
+        /// Writes the edited fields over every Conduit of the old model, which keeps its place in
+        /// the file and its periodic components.
+        /// </summary>
+        public static void EditNode(XMLItem oldItem, XMLItem newItem)
+        {
+            XDocument doc = XDocument.Load(Settings.Default.PathToXMLRoutes);
+            foreach (XElement conduit in doc.Descendants("Conduit").Where(c => (string)c.Attribute("Model") == oldItem.Model))
+            {
+                conduit.SetAttributeValue("Model", newItem.Model);
+                conduit.SetElementValue("Type", newItem.Type);
+                conduit.SetElementValue("Width", newItem.Width);
+                conduit.SetElementValue("Height", newItem.Height);
+                conduit.SetElementValue("System", newItem.System);
+            }
+            doc.Save(Settings.Default.PathToXMLRoutes);
+        }
+
         public static void CreateXMLFile(string filePath)
         {
             XmlDocument doc = new XmlDocument();
