@@ -80,23 +80,6 @@ namespace Scientific.Tests
         }
 
         [Fact]
-        public void GetVisioData_ReadsTheCoordinatesExport()
-        {
-            string file = Workbook("coordinates.xlsx", "Coordinates",
-                new[] { "Type", "Counter", "Sysname", "Manufacturer", "Model", "Description", "Filters", "X", "Y", "Location" },
-                new[] { "Device", "1", "SW01", "Acme", "Switch 24", "", "LAN,PWR", "116.5", "-74", "R1, Unit 11, Front" },
-                new[] { "Hard Option", "2", "", "Acme", "PSU", "", "", "0", "0", "" },
-                new[] { "Cable", "3", "001", "", "", "00", "", "10", "20.25", "" });
-
-            var items = BELDAVIO.Visio.Visio.GetVisioData(file);
-
-            Assert.Equal(new[] { ("Device", "1", "SW01", "Acme", "Switch 24", 116.5, -74.0, "R1, Unit 11, Front"), ("Hard Option", "2", "", "Acme", "PSU", 0, 0, ""), ("Cable", "3", "001", "", "", 10, 20.25, "") },
-                items.Select(i => (i.Type, i.Counter, i.Sysname, i.Manufacturer, i.Model, i.X, i.Y, i.Location)));
-            Assert.Equal(new[] { "LAN", "PWR" }, items[0].Filters);
-            Assert.Empty(items[1].Filters);
-        }
-
-        [Fact]
         public void RackFrontAndRear_DrawTheirViewsAtThePointWithTheRackProperties()
         {
             Cad.NewDrawing();

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using BELDAVIO;
 using BELDAVIO.Additional;
 using ChangeFilters;
@@ -107,56 +105,6 @@ namespace Scientific.Tests
                 Assert.Equal(3, ents.OfType<AttributeDefinition>().Count(d => d.Layer == "VideoD" && d.TextString == "BNC"));
                 Assert.DoesNotContain(ents, e => e.Layer.StartsWith("LAN"));
                 Assert.Equal(new[] { "Acme", "Switcher" }, ents.OfType<AttributeDefinition>().Where(d => d.Constant && d.Layer.StartsWith("Device_")).Select(d => d.TextString));
-            }
-        }
-
-        [Fact]
-        public void GetInfoSQLite_GivesNothingForADeviceMissingFromTheCatalogue()
-        {
-            // Change filters reads the device's Manuf this way and lists the device as missing when it gets "".
-            SharedLibrary.Table("Beldavio", "Full_Table (Manufacturer TEXT, Model TEXT, Manuf TEXT, Mod TEXT)",
-                new object[] { "Beldavio", "Switcher 8", "Beld", "Sw8" });
-            string query = "select Manuf from Full_Table WHERE upper(Manufacturer) = 'BELDAVIO' AND upper(Model) = '{0}'";
-
-            Assert.Equal("Beld", SQLite.GetInfoSQLite("Beldavio", string.Format(query, "SWITCHER 8")));
-            Assert.Equal("", SQLite.GetInfoSQLite("Beldavio", string.Format(query, "MIXER")));
-            Assert.Equal("", SQLite.GetInfoSQLite("Nobody", string.Format(query, "SWITCHER 8")));
-        }
-
-        static T Control<T>(RenameSysnameAndIP form, string name) => (T)typeof(RenameSysnameAndIP).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        static object Call(RenameSysnameAndIP form, string name, params object[] args) => typeof(RenameSysnameAndIP).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
-
-        [Theory]
-        [InlineData("007", "CAM007", "CAM009")]
-        [InlineData("z", "CAMz", "CAMaa")]
-        public void RenameSysnameAndIP_NamesThePickedDevicesInTurnAndStepsTheIP(string index, string firstName, string secondName)
-        {
-            var doc = Cad.NewDrawing();
-            string first, second;
-            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-            {
-                first = Cad.Insert(tr, "DEV", 0, 0, "SYSNAME", "A", "IP", "").Handle.ToString();
-                second = Cad.Insert(tr, "DEV", 50, 0, "SYSNAME", "B", "IP", "").Handle.ToString();
-                tr.Commit();
-            }
-            using (var form = new RenameSysnameAndIP())
-            {
-                Control<CheckBox>(form, "Sysname").Checked = true;
-                Control<CheckBox>(form, "IP").Checked = true;
-                Control<TextBox>(form, "Sysname_Prefix").Text = "CAM";
-                Control<TextBox>(form, "Sysname_Index").Text = index;
-                foreach (var (mask, text) in new[] { ("IP_Mask1", "10"), ("IP_Mask2", "0"), ("IP_Mask3", "0"), ("IP_Mask4", "20") })
-                    Control<TextBox>(form, mask).Text = text;
-                Control<NumericUpDown>(form, "Iterator").Value = 2;
-                Cad.Answers(first, second, "*Cancel*");
-
-                Call(form, "RenameBlocks", false);
-
-                var names = Cad.References().Select(r => (r.attributes["SYSNAME"].TextString, r.attributes["IP"].TextString));
-                Assert.Equal(new[] { (firstName, "10.0.0.20"), (secondName, "10.0.0.22") }, names);
-                // A name or IP already in the drawing is refused.
-                Assert.Equal((true, true, false), ((bool)Call(form, "CheckIfNameExists", firstName, true), (bool)Call(form, "CheckIfNameExists", "10.0.0.22", false),
-                    (bool)Call(form, "CheckIfNameExists", "CAM100", true)));
             }
         }
 

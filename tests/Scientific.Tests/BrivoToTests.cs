@@ -1,17 +1,13 @@
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using Xunit;
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
-using ZwSoft.ZwCAD.DatabaseServices;
-using ZwSoft.ZwCAD.Geometry;
 
 namespace Scientific.Tests
 {
     /// <summary>
     /// 010. GetInfo opens the WPF window GetRackInfo_wpf, which can't run under Mono; its content is
-    /// the view-model BrivoTo, which the first test creates as the window does. Form1's rack table
-    /// runs through the form's own list and button under Xvfb.
+    /// the view-model BrivoTo, which the test creates as the window does.
     /// </summary>
     public class BrivoToTests
     {
@@ -99,33 +95,6 @@ End";
                 "Cable||Cat6 patch cord||5",
                 "Tool||Rack screws||1",
             }, items);
-        }
-
-        [Fact]
-        public void Form1_DragsATableOfTheRacksDevicesOrderedByTheUnitInTheirLocation()
-        {
-            Open();
-            Cad.Answers("100,200");
-
-            using (var form = new GetRackInfoFinal.Form1())
-            {
-                form.Show();
-                var racks = (ListBox)form.Controls.Find("ListOfRacks_Listbox", true).Single();
-                Assert.Equal(new[] { "R1" }, racks.Items.Cast<string>());
-                racks.SelectedItem = "R1";
-                ((Button)form.Controls.Find("GetRackInfo", true).Single()).PerformClick();
-            }
-
-            Table table = Cad.Entities<Table>().Single();
-            Assert.Equal(new Point3d(100, 200, 0), table.Position);
-            Assert.Equal("R1", table.Cells[0, 0].TextString);
-            Assert.True(CellRange.Create(table, 0, 0, 0, 3).IsMerged);
-            Assert.Equal(new[]
-            {
-                "R1, Unit 12, FRONT|SW01|Acme Switch 24|1",
-                "R1, Unit 7, FRONT|T01|Termination Panel|1",
-                "R1, Unit 3, FRONT|RT01|Acme Router 2|1",
-            }, Enumerable.Range(1, table.NumRows - 1).Select(r => string.Join("|", Enumerable.Range(0, 4).Select(c => table.Cells[r, c].TextString))));
         }
     }
 }

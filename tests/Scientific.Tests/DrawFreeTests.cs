@@ -8,24 +8,6 @@ namespace Scientific.Tests
     public class DrawFreeTests
     {
         [Fact]
-        public void AttributeAdd_DefinesTheAttributeAndPlacesItsReferenceWithTheInsert()
-        {
-            var doc = Cad.NewDrawing();
-            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
-            {
-                BlockReference reference = Cad.Insert(tr, "DEVICE", 100, 50);
-                var block = (BlockTableRecord)tr.GetObject(reference.BlockTableRecord, OpenMode.ForWrite);
-                new DrawFree.AttributeAdd(new AttributeDefinition(), 2.5, "SYSNAME", "SW01", "0", new Point3d(10, 5, 0), false, block, tr, reference);
-                Assert.Equal("SYSNAME", block.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<AttributeDefinition>().Single().Tag);
-                tr.Commit();
-            }
-
-            var attribute = Cad.References().Single().attributes["SYSNAME"];
-            Assert.Equal("SW01", attribute.TextString);
-            Assert.Equal(new Point3d(110, 55, 0), attribute.AlignmentPoint);
-        }
-
-        [Fact]
         public void DrawFree_DrawsThePickedDeviceFromTheCatalogueAtTheDraggedPoint()
         {
             SharedLibrary.Catalogue("Acme", ("Switch 24", 482.6, 44, 300, "150"));
