@@ -37,14 +37,17 @@ namespace BELDAVIO.Additional
                using (var command = con.CreateCommand())
                {
                   // All columns are joined into one string with "?" between them. A "?" inside a
-                  // value would shift the fields, and a NULL column makes the whole result NULL.
-                  command.CommandText = @"SELECT Manuf || '?' || Mod || '?' || Sysname || '?' || INs || '?' || OUTs || '?' || Power || '?' || Options || '?' || Type || '?' ||
-                  Options_Hard || '?' || User || '?' || Comment FROM '"+ table.Replace("'", "''") + "' WHERE upper(Model) = @model";
+                  // value would shift the fields. A NULL column is read as an empty string.
+                  command.CommandText = @"SELECT ifnull(Manuf, '') || '?' || ifnull(Mod, '') || '?' || ifnull(Sysname, '') || '?' || ifnull(INs, '') || '?' || ifnull(OUTs, '') || '?' || ifnull(Power, '') || '?' || ifnull(Options, '') || '?' || ifnull(Type, '') || '?' ||
+                  ifnull(Options_Hard, '') || '?' || ifnull(User, '') || '?' || ifnull(Comment, '') FROM '"+ table.Replace("'", "''") + "' WHERE upper(Model) = @model";
                   command.Parameters.AddWithValue("@model", model.ToUpper());
                   command.CommandType = CommandType.Text;
-                  // ExecuteScalar takes the first matching row only. When no row matches, the
-                  // result is null and ToString throws.
-                  var strDevInf = command.ExecuteScalar().ToString();
+                  // ExecuteScalar takes the first matching row only. When no row matches, an
+                  // empty Device is returned, as for a missing file.
+                  var scalar = command.ExecuteScalar();
+                  if (scalar == null)
+                     return dv;
+                  var strDevInf = scalar.ToString();
                   // Runs the query a second time without using the result.
                   command.ExecuteNonQuery();
 
