@@ -420,7 +420,7 @@ namespace BELDAVIO
             using (SQLiteConnection connection = new SQLiteConnection($@"Data Source=C:\Users\Public\SharedLibrary\{Database}.xml;Version=3"))
             {
                 connection.Open();
-                using (SQLiteDataAdapter adapter = new SQLiteDataAdapter($"select Manufacturer || ' ' || Model as FullDevice from '{Table.Replace("'", "''")}' ORDER BY Manufacturer", connection))
+                using (SQLiteDataAdapter adapter = new SQLiteDataAdapter($"select Manufacturer || ' ' || Model as FullDevice, Model from '{Table.Replace("'", "''")}' ORDER BY Manufacturer", connection))
                 {
                     DataTable table = new DataTable();
                     adapter.Fill(table);
@@ -585,6 +585,12 @@ namespace BELDAVIO
 
                         // Empties the hard option list so the next block starts with none.
                         list.RemoveRange(0, list.Count());
+                        ToList.purgeList();
+                    }
+                    else
+                    {
+                        // Nothing was placed, so drop this device's option power and hard options.
+                        full_power = 0;
                         ToList.purgeList();
                     }
                     tr.Commit();
