@@ -204,6 +204,12 @@ namespace BELDAVIO.BELDAVIO.Excel
                 return new ObservableCollection<SMExcelItem>();
             }
 
+            if (!headers.Contains("Sysname"))
+            {
+                System.Windows.Forms.MessageBox.Show("No Sysname header in Excel file. Operation stopped");
+                return new ObservableCollection<SMExcelItem>();
+            }
+
             int manufacturer_index = headers.IndexOf("Manufacturer");
             int sysname_index = headers.IndexOf("Sysname");
             int model_index = headers.IndexOf("Model");
