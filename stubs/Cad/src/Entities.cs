@@ -388,6 +388,8 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
 
         public ObjectId BlockTableRecord { get => BlockId; set { Touch(); BlockId = value; } }
+        /// <summary>The stand-in has no dynamic blocks, so this is the block the reference shows.</summary>
+        public ObjectId DynamicBlockTableRecord => BlockId;
         public string Name => (BlockId.Object as BlockTableRecord)?.Name;
         public Matrix3d BlockTransform => Transformation;
         /// <summary>The scale along the block's own axes; setting it scales the block about its insertion point.</summary>

@@ -147,9 +147,9 @@ namespace BELDAVIO.BELDAVIO.Floorplans
                             if (objid.ObjectClass.Name == "AcDbBlockReference")
                             {
                                 BlockReference br = (BlockReference)Tr.GetObject(objid, OpenMode.ForRead);
-                                // Dynamic blocks can have an anonymous Name, so both BlockName and
-                                // Name are checked for the prefix.
-                                if ((br.BlockName.StartsWith("GALRIRIOSymbols") || br.Name.StartsWith("GALRIRIOSymbols")))
+                                // Dynamic blocks can have an anonymous Name, so both the dynamic
+                                // definition name and Name are checked for the prefix.
+                                if ((((BlockTableRecord)Tr.GetObject(br.DynamicBlockTableRecord, OpenMode.ForRead)).Name.StartsWith("GALRIRIOSymbols") || br.Name.StartsWith("GALRIRIOSymbols")))
                                 {
                                     Symbol sym = new Symbol();
                                     // This ObjectId belongs to the side database, which is
