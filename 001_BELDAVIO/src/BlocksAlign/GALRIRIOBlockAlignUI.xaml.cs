@@ -28,6 +28,10 @@ namespace BELDAVIO.BlocksAlign
         {
             // The window closes before the command runs, so the user can pick entities in the
             // drawing.
+            if (!double.TryParse(DistanceTextBox.Text, out double distance))
+            {
+                return;
+            }
             this.Close();
             string alignmentType;
             if (InchesRadiobox.IsChecked == true)
@@ -39,7 +43,7 @@ namespace BELDAVIO.BlocksAlign
                 Settings.Default.GalririoAlignUnitsInches = false;
             }
 
-            Settings.Default.GalririoAlignDistance = Convert.ToDouble(DistanceTextBox.Text);
+            Settings.Default.GalririoAlignDistance = distance;
             Settings.Default.Save();
             if (VerticalAlignmentRadiobox.IsChecked == true)
             {
@@ -63,7 +67,7 @@ namespace BELDAVIO.BlocksAlign
             }
 
             // The unit string is passed along but is not used in the alignment maths.
-            BlocksAlign.BlockAlignVertically(alignmentType, Convert.ToDouble(DistanceTextBox.Text), units);
+            BlocksAlign.BlockAlignVertically(alignmentType, distance, units);
         }
 
         private void DistanceTextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
