@@ -172,8 +172,10 @@ namespace ChangeFilters
             {
                 HardOptions.Clear();
                 SoftOptions.Clear();
+                FullModel = null;
                 // attrBR only overwrites the fields whose tags it finds. A field with no matching
-                // attribute on this block keeps the previous block's value. The option lists are
+                // attribute on this block keeps the previous block's value, except FullModel,
+                // which is reset just above. The option lists are
                 // cleared just above because attrBR appends to them.
                 attrBR(SelectedBR_ID.ElementAt(i));
 
