@@ -194,8 +194,8 @@ namespace ChangeFilters
 
         /// <summary>
         /// While the cleaned name is already in the block table, the number after the last '_' is
-        /// raised by one. For example, "Pump_1" becomes "Pump_2". The name must end in '_' and an
-        /// integer, or Convert.ToInt32 throws. Middle parts are dropped, so "A_B_3" becomes "A_4".
+        /// raised by one. For example, "Pump_1" becomes "Pump_2". A name that does not end in '_'
+        /// and an integer gets "_1" appended. Middle parts are dropped, so "A_B_3" becomes "A_4".
         /// </summary>
         public static string GetBlockNameForInserting(BlockTable bt, string blockName)
         {           //check here if block exist
@@ -205,9 +205,13 @@ namespace ChangeFilters
                 if (bt.Has(resultName))
                 {
                     var split = blockName.Split('_');
-                    int lastIndex = Convert.ToInt32(split[split.Count() - 1]);
-                    lastIndex++;
-                    blockName = split[0] + "_" + lastIndex.ToString();
+                    int lastIndex;
+                    if (int.TryParse(split[split.Count() - 1], out lastIndex))
+                    {
+                        lastIndex++;
+                        blockName = split[0] + "_" + lastIndex.ToString();
+                    }
+                    else blockName = blockName + "_1";
                 }
                 else return blockName;
             }
