@@ -62,6 +62,11 @@ namespace BELDAVIO
                             rack.TransformBy(m);//reset any jig transforms                            
                             DisplacementJig dj = new DisplacementJig(rack, ResultRack.PickedPoint);
                             PromptResult pr = ed.Drag(dj);
+                            if (pr.Status != PromptStatus.OK)
+                            {
+                                trans.Abort();
+                                continue;
+                            }
                         }
                         trans.Commit();
                     }

@@ -217,6 +217,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             outer.Added.AddRange(Added);
         }
 
+        /// <summary>Ends the transaction and puts back what it changed.</summary>
+        public void Abort() => Dispose();
+
         protected override void DeleteUnmanagedObject()
         {
             if (!committed)
