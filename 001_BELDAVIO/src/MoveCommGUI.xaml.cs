@@ -524,6 +524,7 @@ namespace BELDAVIO
                         rvs2_temp = false;
                         rvs3_temp = false;
                         rvs4_temp = false;
+                        attRef_SYS = null;
                         foreach (ObjectId acObjIdAtt in acAttColl)
                         {
                             // Each attribute is opened for write because SetNewComm changes its
@@ -562,9 +563,9 @@ namespace BELDAVIO
                             }
                         }
 
-                        // The symbol is changed only if it has POWER, LOCATION and IP tags and no
-                        // RACK tag. Any other symbol is left as it was.
-                        if (rvs1_temp && rvs2_temp && rvs3_temp && !rvs4_temp)
+                        // The symbol is changed only if it has SYSNAME, POWER, LOCATION and IP tags
+                        // and no RACK tag. Any other symbol is left as it was.
+                        if (rvs1_temp && rvs2_temp && rvs3_temp && !rvs4_temp && attRef_SYS != null)
                         {
                             // This sort is what decides the vertical slots. The four original Y
                             // values are sorted in ascending order, so index 3 is the highest and
