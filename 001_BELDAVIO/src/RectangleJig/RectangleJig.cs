@@ -68,16 +68,16 @@ namespace RectangleJig
 
                             if (result.Status == PromptStatus.OK)
                             {
-                                // Vertices 0 and 2 are opposite corners. If the drag is not OK,
-                                // the stored corners keep their earlier values.
+                                // Vertices 0 and 2 are opposite corners. A keyword drags again;
+                                // any other status that is not OK cancels.
                                 _firstPoint = pline.GetPoint3dAt(0);
                                 _secondPoint = pline.GetPoint3dAt(2);
 
                                 break;
                             }
-                            else
+                            else if (result.Status != PromptStatus.Keyword)
                             {
-                                break;
+                                return "Cancel";
                             }
                         }
 
