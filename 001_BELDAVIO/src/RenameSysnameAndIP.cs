@@ -231,7 +231,7 @@ namespace BELDAVIO
                 peo.AllowObjectOnLockedLayer = true;
                 PromptEntityResult per = ed.GetEntity(peo);
 
-                if (per.Status == PromptStatus.Cancel)
+                if (per.Status != PromptStatus.OK)
                 {
                     ed.WriteMessage("Operation was cancelled by User");
                     this.Show();
