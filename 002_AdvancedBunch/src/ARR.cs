@@ -402,10 +402,9 @@ namespace AdvancedBunch
                             { 
                                     circ.UpgradeOpen();
                                     circ.Erase();
-                                    // Only the device branch removes the id from the list. A
-                                    // circle erased in the panel branch stays listed, and it is
-                                    // later reopened by SortCircles and RemoveCircles.
-                                    list.Remove(circ.ObjectId);
+                                    // The id and its paired block id are removed from the lists,
+                                    // so SortCircles and RemoveCircles do not reopen the circle.
+                                    RemoveCircleId(circ.ObjectId, list);
                                     check = false;
                                     break;                    
                             }
@@ -435,6 +434,7 @@ namespace AdvancedBunch
                             {
                                 circ.UpgradeOpen();
                                 circ.Erase();
+                                RemoveCircleId(circ.ObjectId, list);
                                 check = false;
                                 break;
                             }
@@ -447,6 +447,15 @@ namespace AdvancedBunch
                 }
             }
             return check;
+        }
+
+        private void RemoveCircleId(ObjectId id, List<ObjectId> list)
+        {
+            int index = list.IndexOf(id);
+            if (index < 0) return;
+            list.RemoveAt(index);
+            List<ObjectId> listBR = list == _firstSide ? _firstSideBR : _secondSideBR;
+            listBR.RemoveAt(index);
         }
 
 
@@ -464,7 +473,7 @@ namespace AdvancedBunch
                 Point3d compare = FindIntersection(dbObjCol, ln, "Device").TransformBy(ucs2wcs);
                 if(StaticGeometry.IsPointInsideExtends3d(compare, ext) && ln.Length == 6.0000)
                 {
-                    DrawCircle(ln.EndPoint.TransformBy(ucs2wcs), Red, Green, tr, ms, list, ln);
+                    DrawCircle(compare, Red, Green, tr, ms, list, ln);
                     listBR.Add(br.ObjectId);
                 }
             }
