@@ -124,15 +124,15 @@ namespace AdvancedBunch
             string type = CheckTypeOfBlockReference(br);
             if (type == "Device")
             {
-                // Positions are mapped from UCS to WCS before measuring, so circlePoint is
+                // Exploded positions are already in WCS, so circlePoint is
                 // expected in WCS. An empty list throws on ElementAt(0).
-                lstAd = lstAd.OrderBy(x => circlePoint.DistanceTo(x.Position.TransformBy(ucs2wcs))).ToList();
+                lstAd = lstAd.OrderBy(x => circlePoint.DistanceTo(x.Position)).ToList();
                 
                 connectorInfo.Connector = lstAd.ElementAt(0).TextString;
                 // The description is taken from the definition whose Y lies closest to one unit
                 // below the picked point, meaning the line under the connector label.
                 Point3d newPoint = new Point3d(circlePoint.X, circlePoint.Y - 1, 0);
-                lstAd = lstAd.OrderBy(x => Math.Abs(newPoint.Y - x.Position.TransformBy(ucs2wcs).Y)).ToList();
+                lstAd = lstAd.OrderBy(x => Math.Abs(newPoint.Y - x.Position.Y)).ToList();
                 connectorInfo.Description = lstAd.ElementAt(0).TextString;
                 connectorInfo.Sysname = GetAttributeReferenceValue(br, "SYSNAME");
                 connectorInfo.Location = GetAttributeReferenceValue(br, "LOCATION");
