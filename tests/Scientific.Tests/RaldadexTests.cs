@@ -136,7 +136,7 @@ namespace Scientific.Tests
             Assert.Equal("GALRIRIOSymbols_lamps_0001", symbol.Name);
             Assert.Equal((new Point3d(100, 50, 0), new Point3d(120, 70, 0)), (symbol.Position, new Point3d(40, 40, 0).TransformBy(symbol.BlockTransform)));
             Assert.Equal(new[] { "SYSNAME=S01", "FULL MODEL=Acme X1", "NOTE=spare", "LOCATION=Room 1", "SCALE=1:2" }, attributes.Values.Select(a => a.Tag + "=" + a.TextString));
-            Assert.Equal(new Point3d(100, 51.5, 0), attributes["SYSNAME"].AlignmentPoint);
+            Assert.Equal(new Point3d(100, 53, 0), attributes["SYSNAME"].AlignmentPoint);
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
                 Assert.True(((BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead)).Has("GALRIRIOSymbols_lamps_0002"));
 

@@ -286,9 +286,10 @@ namespace raldadex.CAD
                 attributeReference.Height = visible ? ((blockRef.GeometricExtents.MaxPoint.Y - blockRef.GeometricExtents.MinPoint.Y) / textHeightValue) : 0.1;
                 attributeReference.HorizontalMode = TextHorizontalMode.TextCenter;
                 // The point is set in block space and then moved by the block transform, so it
-                // follows the reference's position, scale and rotation. It relies on the position
-                // already being final.
-                attributeReference.AlignmentPoint = new Point3d(0, attributeReference.Height * attributeNumber, 0).TransformBy(blockRef.BlockTransform);
+                // follows the reference's position, scale and rotation. The height is already
+                // scaled, so the offset is divided by the scale to stay attributeNumber text heights.
+                // It relies on the position already being final.
+                attributeReference.AlignmentPoint = new Point3d(0, attributeReference.Height * attributeNumber / blockRef.ScaleFactors.Y, 0).TransformBy(blockRef.BlockTransform);
 
                 attributeReference.TextString = text;
                 attributeReference.Invisible = !visible;

@@ -116,7 +116,7 @@ namespace ZwSoft.ZwCAD.Geometry
         public Scale3d(double factor) : this(factor, factor, factor) { }
         internal Scale3d(double x, double y, double z) { X = x; Y = y; Z = z; }
         internal double X { get; }
-        internal double Y { get; }
+        public double Y { get; }
         internal double Z { get; }
     }
 
