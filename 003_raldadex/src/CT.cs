@@ -39,7 +39,7 @@ namespace raldadex
             PromptEntityResult res = ed.GetEntity(p);
 
             // EXIT IF PRESSED ESC OR ENTER
-            if (res.Status == PromptStatus.Cancel)
+            if (res.Status != PromptStatus.OK)
             {
                 return;
             }
