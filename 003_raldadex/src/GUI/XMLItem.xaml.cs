@@ -44,11 +44,17 @@ namespace raldadex.GUI
         /// </summary>
         private void SubmitBTN_Click(object sender, RoutedEventArgs e)
         {
+            double width, height;
+            if (!double.TryParse(WidthTextBox.Text, out width) || !double.TryParse(HeightTextBox.Text, out height))
+            {
+                MessageBox.Show("Width and Height must be numbers.");
+                return;
+            }
             xmlOut = new XML.XMLItem();
             xmlOut.Model = ModelTextBox.Text;
             xmlOut.Type = TypeTextBox.Text;
-            xmlOut.Width = Convert.ToDouble(WidthTextBox.Text);
-            xmlOut.Height = Convert.ToDouble(HeightTextBox.Text);
+            xmlOut.Width = width;
+            xmlOut.Height = height;
             xmlOut.System = SystemTextBox.Text;
             this.DialogResult = true;
             Close();
