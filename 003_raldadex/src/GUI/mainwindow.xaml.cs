@@ -673,6 +673,7 @@ namespace raldadex.GUI
         private void SymbolsDataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
             if (doc.IsDisposed) return;
+            if (e.EditAction == DataGridEditAction.Cancel) return;
             Symbol selectedItem = (Symbol)SymbolsDataGrid.SelectedItem;
             var column = e.Column as DataGridColumn;
             var textbox = e.EditingElement as System.Windows.Controls.TextBox;
@@ -1081,9 +1082,10 @@ namespace raldadex.GUI
 
         private void ReassignRoute_Click(object sender, RoutedEventArgs e)
         {
-            // SelectedItem is null when nothing is selected, and cableTrace.ObjectId then throws
+            // SelectedItem is null when nothing is selected, and the handler then returns
             // before any drawing change.
             CableTrace cableTrace = CableTracesDataGrid.SelectedItem as CableTrace;
+            if (cableTrace == null) return;
             this.Hide();
             using (doc.LockDocument())
             {
@@ -1137,9 +1139,10 @@ namespace raldadex.GUI
         }
         private void DeleteTrace_Click(object sender, RoutedEventArgs e)
         {
-            // With nothing selected cableTrace is null and the handler throws, since there is no
-            // try block here.
+            // With nothing selected cableTrace is null and the handler returns without any
+            // drawing change.
             CableTrace cableTrace = CableTracesDataGrid.SelectedItem as CableTrace;
+            if (cableTrace == null) return;
             using (doc.LockDocument())
             {
                 using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -1160,9 +1163,10 @@ namespace raldadex.GUI
         private void AddNoteToDrawing_Click(object sender, RoutedEventArgs e)
         {
             // This handler checks doc for null rather than IsDisposed. With no selection,
-            // selectedItem.Note throws.
+            // the handler returns.
             if (doc == null) return;
             Symbol selectedItem = (Symbol)SymbolsDataGrid.SelectedItem;
+            if (selectedItem == null) return;
 
             this.Hide();
             SymbolsMethods.AddNoteToDrawing(selectedItem.Note);
