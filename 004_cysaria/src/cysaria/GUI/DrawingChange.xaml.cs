@@ -140,15 +140,15 @@ namespace cysaria.GUI
         }
 
         /// <summary>
-        /// Each manufacturer is a SQLite version 3 file named after it with ".xml" in a fixed
-        /// shared folder. Any failure leaves an empty model list.
+        /// Each manufacturer is a SQLite version 3 file named after it with ".xml" in the
+        /// configured database folder. Any failure leaves an empty model list.
         /// </summary>
         private void GetModelsFromDatabase()
         {
             try
             {
                 string command = "SELECT Model from Full_Table";
-                string file = "Data Source = C:\\Users\\Public\\SharedLibrary\\" +
+                string file = "Data Source = " + Properties.Settings.Default.PathToDatabaseFolder + "\\" +
                               ManufacturerCombobox.SelectedItem.ToString() + ".xml;Version=3";
                 string select = "Model";
 
@@ -164,7 +164,7 @@ namespace cysaria.GUI
 
         /// <summary>
         /// Takes the typed text rather than the selected items, so free-typed values are kept. With
-        /// no tree selection, GetFullPath throws.
+        /// no tree selection, the dialog stays open.
         /// </summary>
         private void SubmitBTN_Click(object sender, RoutedEventArgs e)
         {
@@ -172,6 +172,7 @@ namespace cysaria.GUI
             _model = ModelCombobox.Text;
 
             TreeViewItem item = DevicesTreeView.SelectedItem as TreeViewItem;
+            if (item == null) return;
             string nodeItem = GetFullPath(item);
             _filePath = Properties.Settings.Default.PathToImageFolder + "\\" + nodeItem;
 
