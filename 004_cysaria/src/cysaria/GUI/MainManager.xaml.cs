@@ -364,7 +364,7 @@ namespace cysaria.GUI
                     sl.AutoFitColumn(1, 3);
 
                     Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
-                    dlg.Filter = "Excel file (*.xls)|*.xls";
+                    dlg.Filter = "Excel file (*.xlsx)|*.xlsx";
                     if (dlg.ShowDialog() == true)
                     {
                         sl.SaveAs(dlg.FileName);
@@ -407,7 +407,7 @@ namespace cysaria.GUI
                 TextBox editText = e.EditingElement as TextBox;
                 string sysnameText = editText.Text;
 
-                if (_oldSysname != sysnameText)
+                if (e.EditAction == DataGridEditAction.Commit && _oldSysname != sysnameText)
                 {
                     StructuralGroup structuralGroup = (StructuralGroup)StructuralDataGrid.SelectedItem;
                     var structuralID = structuralGroup.ID;
