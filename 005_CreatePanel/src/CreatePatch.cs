@@ -158,11 +158,12 @@ namespace CreatePanel
                 MyBlockJig MyBlkJig = new MyBlockJig();
 
                 Point3d InsPt;
-                // InsPt is kept in the static Position even when the drag is cancelled, and the
-                // loop below inserts the extra rows at Position either way. Only the first port's
-                // reference depends on the drag ending with OK.
+                // InsPt is kept in the static Position even when the drag is cancelled. If the
+                // drag does not end with OK, the transaction is left uncommitted and no row is
+                // inserted.
                 PromptResult pr = MyBlkJig.DragMe(btr.ObjectId, out InsPt);
                 Position = InsPt;
+                if (pr.Status != PromptStatus.OK) return;
 
                 if (pr.Status == PromptStatus.OK)
                 {
