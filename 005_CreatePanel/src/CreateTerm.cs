@@ -194,8 +194,8 @@ namespace CreatePanel
 
 
                         // Only a confirmed drag inserts the first reference. The loop over the
-                        // remaining types runs whatever the status is, and it uses the point the
-                        // jig returned.
+                        // remaining types also runs only after a confirmed drag, and it uses the
+                        // point the jig returned.
                         if (res.Status == PromptStatus.OK)
                         {
                             // Create and add block reference to Model space
@@ -270,7 +270,7 @@ namespace CreatePanel
                         // lower than the one before, inside its own definition, so every reference
                         // shares the same insertion point.
                         for (int i = 1;
-                            i < Types.Count();
+                            res.Status == PromptStatus.OK && i < Types.Count();
                             i++) //количество определений от второго параметра на сторону и блока
                         {
                             // The name search restarts at "_1" on every pass. Blocks added earlier
