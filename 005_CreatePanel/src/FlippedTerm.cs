@@ -30,7 +30,8 @@ namespace CreatePanel
             double RackWidth = 14;
             using (ACSM.Application.DocumentManager.MdiActiveDocument.LockDocument())
             {
-                ZwDb.Transaction acTrans = acCurDb.TransactionManager.StartTransaction();
+                using (ZwDb.Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
+                {
 
                 string _blockName = blockName + "_1";
                 ZwDb.BlockTable acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, ZwDb.OpenMode.ForRead) as ZwDb.BlockTable;
@@ -160,6 +161,7 @@ namespace CreatePanel
                 AttributeAdd atradd9 = new AttributeAdd(attdef9, 1.8, "TERMDEPTH", tagInfo[4, 1], "TermName", new ZwGe.Point3d(-1, -1.8, 0), true, btr, acTrans, acBlkRef);
 
                 acTrans.Commit();
+                }
             }
 
         }
