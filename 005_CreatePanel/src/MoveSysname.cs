@@ -56,11 +56,16 @@ namespace CreatePanel
 
                             DisplacementJig jig = new DisplacementJig(en, nsr.PickedPoint);
                             ZwEd.PromptResult pRes = acDocEd.Drag(jig);
+                            if (pRes.Status != ZwEd.PromptStatus.OK)
+                            {
+                                acTrans.Abort();
+                                continue;
+                            }
                         }
                     }
 
-                    // The transaction is committed after Drag. This means the moves made by the
-                    // jig are kept even when the drag result is not OK.
+                    // The transaction is committed after Drag. A drag whose result is not OK
+                    // aborts the transaction above, so its moves are undone.
                     acTrans.Commit();
 
                 }
