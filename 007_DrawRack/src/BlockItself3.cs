@@ -430,14 +430,14 @@ namespace DrawRack
                     {
                         continue;
                     }
-                    // Every block reference is opened for write, even ones that do not match.
-                    BlockReference acBlkRef = (BlockReference)trans.GetObject(item, OpenMode.ForWrite);
+                    // Every block reference is opened for read; only a matching attribute is upgraded to write.
+                    BlockReference acBlkRef = (BlockReference)trans.GetObject(item, OpenMode.ForRead);
                     AttributeCollection attributes = acBlkRef.AttributeCollection;
                     bool xSysname = false;
                     bool xLocation = false;
                     foreach (ObjectId objAttrRefId in attributes)
                     {
-                        AttributeReference objAttrRef = (AttributeReference)trans.GetObject(objAttrRefId, OpenMode.ForWrite);
+                        AttributeReference objAttrRef = (AttributeReference)trans.GetObject(objAttrRefId, OpenMode.ForRead);
                         if (objAttrRef.Tag.Equals("SYSNAME"))
                         {
                             if (objAttrRef.TextString.Equals(Sysname))
@@ -451,6 +451,7 @@ namespace DrawRack
 
                             if (objAttrRef.Tag.Equals("LOCATION"))
                             {
+                                objAttrRef.UpgradeOpen();
                                 objAttrRef.TextString = Location;
                             }
                         }
