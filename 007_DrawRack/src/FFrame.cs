@@ -233,9 +233,17 @@ namespace DrawRack
 
                 // XmlConvert parses with the invariant format, so the database values must use '.'
                 // as the decimal mark whatever the Windows locale is.
-                Width = XmlConvert.ToDouble(ModelRead_[0]);
-                Heigth = XmlConvert.ToDouble(ModelRead_[1]);
-                Depth = XmlConvert.ToDouble(ModelRead_[2]);
+                try
+                {
+                    Width = XmlConvert.ToDouble(ModelRead_[0]);
+                    Heigth = XmlConvert.ToDouble(ModelRead_[1]);
+                    Depth = XmlConvert.ToDouble(ModelRead_[2]);
+                }
+                catch (Exception)
+                {
+                    System.Windows.Forms.MessageBox.Show(FrameModel + " dimensions do not exist in your database");
+                    return;
+                }
 
                 // Same manufacturer/model split as for the frame, applied to the device's MODEL
                 // attribute read by attrBR.
@@ -377,6 +385,7 @@ namespace DrawRack
         /// Power.
         /// </summary>
         private void attrBR(ObjectId br_ObId) {
+            Ip_Address = null;
             Document doc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             Database db = doc.Database;
             using (Transaction trans = db.TransactionManager.StartTransaction())
