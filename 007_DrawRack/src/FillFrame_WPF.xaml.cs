@@ -245,9 +245,9 @@ namespace DrawRack
             }
             CB_Row.SelectedIndex = 0;
             CB_Slot.SelectedIndex = 0;
-            // With an empty combo box the text is "", and Convert.ToInt16 throws on it instead of
-            // returning false. Add is never disabled again once enabled.
-            if (Convert.ToInt16(CB_Row.Text) > 0 && Convert.ToInt16(CB_Slot.Text) > 0)
+            // With an empty combo box there is nothing to pick, so Add is left as it was.
+            // Add is never disabled again once enabled.
+            if (CB_Row.Items.Count > 0 && CB_Slot.Items.Count > 0)
             {
                 Add.IsEnabled = true;
             }
