@@ -47,6 +47,7 @@ namespace DrawRack
                     using (Transaction acTsTrns = acDoc.TransactionManager.StartTransaction())
                     {
                         dbg.WriteLine("acSSet.count " + acSSet.Count);
+                        HashSet<ObjectId> toggledBlocks = new HashSet<ObjectId>();
                         foreach (ObjectId acObjId in allImages)
                         {
                             if (acObjId.ObjectClass.Name != "AcDbBlockReference")
@@ -58,6 +59,9 @@ namespace DrawRack
                                 BlockReference acBlkRef = acTsTrns.GetObject(acObjId, OpenMode.ForWrite) as BlockReference;
                                 AttributeCollection attCol = acBlkRef.AttributeCollection;
                                 ObjectId acObjId2 = acBlkRef.BlockTableRecord;
+                                // A block is toggled once, however many of its references are
+                                // selected.
+                                if (!toggledBlocks.Add(acObjId2)) continue;
                                 // The change is made on the block definition, so every reference
                                 // to that block is affected, not just the selected ones.
                                 BlockTableRecord acBlkTblRec = (BlockTableRecord)acTsTrns.GetObject(acObjId2, OpenMode.ForWrite);
@@ -68,10 +72,9 @@ namespace DrawRack
                                     if (acObjIdAttDef.ObjectClass.Name == "AcDbAttributeDefinition")
                                     {
                                         AttributeDefinition aff = acTsTrns.GetObject(acObjIdAttDef, OpenMode.ForWrite) as AttributeDefinition;
-                                        // Tags are matched case-sensitively as "Slot" and "Row",
-                                        // in a different case from the upper-case tags read
-                                        // elsewhere.
-                                        if (aff.Tag.Equals("Slot") || aff.Tag.Equals("Row"))
+                                        // Tags are matched case-insensitively as "Slot" and "Row",
+                                        // so the upper-case tags stored in the drawing match.
+                                        if (aff.Tag.Equals("Slot", StringComparison.OrdinalIgnoreCase) || aff.Tag.Equals("Row", StringComparison.OrdinalIgnoreCase))
                                         {
                                             i++;
 
@@ -79,8 +82,6 @@ namespace DrawRack
                                             // is visible and Row hidden swaps the two states.
                                             if (aff.Invisible != true)
                                             {
-                                                // Selecting two references of the same block toggles
-                                                // the definition twice, which leaves it unchanged.
                                                 aff.Invisible = true;
                                             }
                                             else

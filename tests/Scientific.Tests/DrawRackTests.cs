@@ -113,6 +113,15 @@ namespace Scientific.Tests
             Cad.Answers(frame.Handle.ToString());
             new HUH_Slots();
             Assert.True(Hidden().All(hidden => !hidden));
+
+            // A copy of the frame shares its block: picking both toggles the numbers once.
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                Cad.Answers(frame.Handle + " " + Cad.Insert(tr, frame.Name, 300, 0).Handle);
+                tr.Commit();
+            }
+            new HUH_Slots();
+            Assert.True(Hidden().All(hidden => hidden));
         }
     }
 }
