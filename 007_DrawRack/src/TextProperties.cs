@@ -86,8 +86,8 @@ namespace DrawRack
                                     // Reopened for write because the loop opened it read-only.
                                     sysnameRef = (AttributeReference)acTsTrns.GetObject(sysnamereferenceId, OpenMode.ForWrite);
                                     // A value that fails to parse arrives here as 0.
-                                    sysnameRef.Height = _avctxtprpt.TextSize;
-                                    sysnameRef.WidthFactor = _avctxtprpt.WidthFactor;
+                                    if (_avctxtprpt.TextSize > 0) sysnameRef.Height = _avctxtprpt.TextSize;
+                                    if (_avctxtprpt.WidthFactor > 0) sysnameRef.WidthFactor = _avctxtprpt.WidthFactor;
                                 }
                             }
                         }
