@@ -26,7 +26,6 @@ namespace FillRack
                         // ExecuteScalar gives null when no row comes back, so null is passed
                         // through rather than converted.
                         scalarValue = result == null ? null : result.ToString();
-                        command.ExecuteNonQuery();
                     }
                     connection.Close();
                 }
