@@ -203,6 +203,10 @@ namespace FillRack
                         // split below into three parts.
                         var info = getInfoSQLite(Manufacter, "SELECT Width || '?' || Height || '?' || Depth from Full_Table WHERE upper(Manufacturer) = @manufacturer AND upper(Model) = @model", Manufacter.ToUpper(), Model.ToUpper());
                         words = info.Split('?');
+                        if (words.Length < 3)
+                        {
+                            throw new FormatException();
+                        }
 
                         // A POWER attribute read by checkTypeOfDevice takes precedence; the
                         // database is queried only when this block has none.

@@ -107,10 +107,13 @@ End";
             Assert.Equal(new[] { "R1, Unit 1, FRONT", "R1, Unit 3, FRONT" }, drawn.Select(d => d.attributes["LOCATION"]));
         }
 
-        [Fact]
-        public void FillRack_TellsTheUserOfADeviceMissingFromTheCatalogueAndDrawsNothingForIt()
+        /// <summary>RT01's Router 2 is left out of the catalogue, or listed with no depth (SQLite stores NaN as NULL).</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FillRack_TellsTheUserOfADeviceMissingFromTheCatalogueAndDrawsNothingForIt(bool listedWithoutDepth)
         {
-            SharedLibrary.Catalogue("Acme", ("Switch 24", 482.6, 44, 300, "150"));
+            SharedLibrary.Catalogue("Acme", new[] { ("Switch 24", 482.6, 44d, 300d, "150"), ("Router 2", 482.6, 88d, double.NaN, "300") }.Take(listedWithoutDepth ? 2 : 1).ToArray());
 
             Assert.Single(FillRack());
 
