@@ -278,15 +278,15 @@ namespace GetRackInfoFinal
                     // The LOCATION text is split on commas, then the second part on spaces, and
                     // its third token is used as the sort number. For example, "R1, U 7" gives " U
                     // 7", which splits to "", "U" and "7". A LOCATION with no comma, or with fewer
-                    // than three space-separated tokens after it, throws an index error here.
+                    // than three space-separated tokens after it, gets an empty sort number.
                     string[] sec = Se.Split(',');
                     string[] sec2 = Se2.Split(',');
-                    string firstSeg = sec[1];
-                    string secondSeg = sec2[1];
+                    string firstSeg = sec.Length > 1 ? sec[1] : "";
+                    string secondSeg = sec2.Length > 1 ? sec2[1] : "";
 
                     string[] newSec = firstSeg.Split(' ');
                     string[] newSec2 = secondSeg.Split(' ');
-                    string num1 = newSec[2]; string num2 = newSec2[2];
+                    string num1 = newSec.Length > 2 ? newSec[2] : ""; string num2 = newSec2.Length > 2 ? newSec2[2] : "";
                     // Single-digit numbers are padded so that an ordinal string compare orders
                     // them numerically. For example, "7" becomes "07", which sorts before "12".
                     // Numbers with three or more digits are not padded and will sort as text.
