@@ -52,6 +52,13 @@ namespace LocationChanger
 
             _slots = mform.ReturnSlots();
 
+            int slotsCount;
+            if (idx > 0 && !int.TryParse(_slots, out slotsCount))
+            {
+                ed.WriteMessage("\nSlots value must be a whole number");
+                return;
+            }
+
             using (Transaction tr = doc.TransactionManager.StartTransaction())
             {
                 bool contain = false;
@@ -101,9 +108,11 @@ namespace LocationChanger
                     return;
                 }
 
-                if (CheckLocation(sysnameWithType, idx.ToString("D3")))
+                int span = idx > 0 ? Math.Max(1, Convert.ToInt32(_slots)) : 1;
+                string busySlot = Enumerable.Range(idx, span).Select(s => s.ToString("D3")).FirstOrDefault(s => CheckLocation(sysnameWithType, s));
+                if (busySlot != null)
                 {
-                    MessageBox.Show(String.Format("Slot {0} is not empty!", idx.ToString("D3")));
+                    MessageBox.Show(String.Format("Slot {0} is not empty!", busySlot));
                     CL cl = new CL();
                     return;
                 }
@@ -185,11 +194,11 @@ namespace LocationChanger
                             {
                                 res = true;
                             }
-                            if (attRef.TextString.Contains("Full") && modifiedSlot.Contains(slot))
+                            if (attRef.TextString.StartsWith(_sysname + ",") && attRef.TextString.Contains("Full") && modifiedSlot.Contains(slot))
                             {
                                 res = true;
                             }
-                            if (frameName.Contains("Full") && modifiedSlot.Contains(slot))
+                            if (attRef.TextString.StartsWith(_sysname + ",") && frameName.Contains("Full") && modifiedSlot.Contains(slot))
                                 res = true;
                         }
                     }
