@@ -208,22 +208,27 @@ End", "20", "30");
             Assert.Equal(new[] { "Cable Number", "C05" }, ViewXData(path).Select(r => r[0]));
         }
 
-        [Fact]
-        public void ReversePolylineDirection_ReversesTheVerticesWithTheirBulgesAndWidths()
+        /// <summary>The last vertex's bulge is the closing segment's when the polyline is closed.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ReversePolylineDirection_ReversesTheVerticesWithTheirBulgesAndWidths(bool closed)
         {
             Database db = Open(@"
 BlockTableRecord Name=*Model_Space
-  Polyline Handle=20 Vertices=""0,0,0.5,1,2 10,0 10,10""
+  Polyline Handle=20 Vertices=""0,0,0.5,1,2 10,0 10,10,0.25""
 End");
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
-                PolylineReverse.ReversePolylineDirection((Polyline)tr.GetObject(All<Polyline>(db).Single().ObjectId, OpenMode.ForRead));
+                var polyline = (Polyline)tr.GetObject(All<Polyline>(db).Single().ObjectId, OpenMode.ForRead);
+                polyline.Closed = closed;
+                PolylineReverse.ReversePolylineDirection(polyline);
                 tr.Commit();
             }
 
             Polyline pl = All<Polyline>(db).Single();
             Assert.Equal(new[] { "10,10", "10,0", "0,0" }, Enumerable.Range(0, 3).Select(i => pl.GetPoint2dAt(i).ToString()));
-            Assert.Equal(new[] { 0, -0.5, 0 }, Enumerable.Range(0, 3).Select(pl.GetBulgeAt));
+            Assert.Equal(new[] { 0, -0.5, closed ? -0.25 : 0 }, Enumerable.Range(0, 3).Select(pl.GetBulgeAt));
             Assert.Equal((2, 1), (pl.GetStartWidthAt(1), pl.GetEndWidthAt(1)));
         }
     }

@@ -28,9 +28,9 @@ namespace AdvancedBunch
                         var pvd = new PerVertexData();
                         // Reading is finished before any write, because the second loop overwrites
                         // vertices whose original values are still needed.
-                        pvd.bulge = i > 0 ? pl.GetBulgeAt(i - 1) : 0.0;
-                        pvd.startWidth = i > 0 ? pl.GetStartWidthAt(i - 1) : 0.0;
-                        pvd.endWidth = i > 0 ? pl.GetEndWidthAt(i - 1) : 0.0;
+                        pvd.bulge = i > 0 ? pl.GetBulgeAt(i - 1) : pl.Closed ? pl.GetBulgeAt(pl.NumberOfVertices - 1) : 0.0;
+                        pvd.startWidth = i > 0 ? pl.GetStartWidthAt(i - 1) : pl.Closed ? pl.GetStartWidthAt(pl.NumberOfVertices - 1) : 0.0;
+                        pvd.endWidth = i > 0 ? pl.GetEndWidthAt(i - 1) : pl.Closed ? pl.GetEndWidthAt(pl.NumberOfVertices - 1) : 0.0;
                         pvd.pt = pl.GetPoint2dAt(i);
 
                         vertexData.Add(pvd);
