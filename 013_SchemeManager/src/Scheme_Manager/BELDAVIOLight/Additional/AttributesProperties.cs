@@ -190,6 +190,7 @@ namespace Scheme_Manager.BELDAVIOLight.Additional
                     rvs2_temp = false;
                     rvs3_temp = false;
                     rvs4_temp = false;
+                    attRef_SYS = null;
 
                     // Collects the current Y slots and references from this block, overwriting
                     // those left by an earlier read.
@@ -227,10 +228,9 @@ namespace Scheme_Manager.BELDAVIOLight.Additional
                         }
                     }
 
-                    // Runs only when POWER, LOCATION and IP are all present and there is no RACK.
-                    // SYSNAME is not checked, so a block without it leaves its slot and reference
-                    // from an earlier call.
-                    if (rvs1_temp && rvs2_temp && rvs3_temp && rvs4_temp == false)
+                    // Runs only when SYSNAME, POWER, LOCATION and IP are all present and there is
+                    // no RACK.
+                    if (attRef_SYS != null && rvs1_temp && rvs2_temp && rvs3_temp && rvs4_temp == false)
                     {
                         // Slots sorted descending, so slot 0 is the topmost Y. For Y values 10, 7,
                         // 4, 1 the slots become [10, 7, 4, 1] whatever tag they came from.
