@@ -21,11 +21,10 @@ namespace Scheme_Manager.BELDAVIOLight.Additional
                 using (var cmd = con.CreateCommand())
                 {
                     // Fields are joined with '?' and split apart again, so a value containing '?'
-                    // shifts the following fields. Any NULL column makes the whole concatenation
-                    // NULL, so the split yields one element and the index reads throw. The table
-                    // name is quoted with doubled single quotes; the model is bound as a
+                    // shifts the following fields. A NULL column is read as an empty string. The
+                    // table name is quoted with doubled single quotes; the model is bound as a
                     // parameter.
-                    cmd.CommandText = @"SELECT Manuf || '?' || Mod || '?' || Sysname || '?' || INs || '?' || OUTs || '?' || Power || '?' || Options || '?' || Type || '?' || Options_Hard || '?' || User || '?' || Comment FROM '" + table.Replace("'", "''") + "' WHERE upper(Model) = @model";
+                    cmd.CommandText = @"SELECT ifnull(Manuf, '') || '?' || ifnull(Mod, '') || '?' || ifnull(Sysname, '') || '?' || ifnull(INs, '') || '?' || ifnull(OUTs, '') || '?' || ifnull(Power, '') || '?' || ifnull(Options, '') || '?' || ifnull(Type, '') || '?' || ifnull(Options_Hard, '') || '?' || ifnull(User, '') || '?' || ifnull(Comment, '') FROM '" + table.Replace("'", "''") + "' WHERE upper(Model) = @model";
                     cmd.Parameters.AddWithValue("@model", model.ToUpper());
                     cmd.CommandType = System.Data.CommandType.Text;
                     // With no matching row ExecuteScalar returns null and this throws
