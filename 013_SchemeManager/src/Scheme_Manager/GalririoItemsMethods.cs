@@ -142,8 +142,8 @@ namespace Scheme_Manager
                 item.Location = StaticGeometry.GetAttributeReferenceValue(br, "LOCATION");
                 item.Manufacturer = "";
                 // Height attribute is in rack units and is multiplied by 44, so 2 units gives 88.
-                // Convert.ToInt32 throws on a non-numeric height.
-                item.Model = $"Width {StaticGeometry.GetAttributeReferenceValue(br, "PATCHWIDTH")}, Depth {StaticGeometry.GetAttributeReferenceValue(br, "PATCHDEPTH")}, Height {(Convert.ToInt32(StaticGeometry.GetAttributeReferenceValue(br, "PATCHHEIGHT")) * 44).ToString()}";
+                // A non-numeric height is treated as 0.
+                item.Model = $"Width {StaticGeometry.GetAttributeReferenceValue(br, "PATCHWIDTH")}, Depth {StaticGeometry.GetAttributeReferenceValue(br, "PATCHDEPTH")}, Height {UnitsToHeight(StaticGeometry.GetAttributeReferenceValue(br, "PATCHHEIGHT"))}";
                 item.Description = $"Size is {StaticGeometry.GetAttributeReferenceValue(br, "QUANTITY")}, connectors type {StaticGeometry.GetAttributeReferenceValue(br, "TYPE")}";
             }
 
@@ -154,7 +154,7 @@ namespace Scheme_Manager
                 item.Type = "Termination Panel";
                 item.Location = StaticGeometry.GetAttributeReferenceValue(br, "LOCATION");
                 item.Manufacturer = "";
-                item.Model = $"Width {StaticGeometry.GetAttributeReferenceValue(br, "TERMWIDTH")}, Depth {StaticGeometry.GetAttributeReferenceValue(br, "TERMDEPTH")}, Height {(Convert.ToInt32(StaticGeometry.GetAttributeReferenceValue(br, "TERMHEIGHT")) * 44).ToString()}";
+                item.Model = $"Width {StaticGeometry.GetAttributeReferenceValue(br, "TERMWIDTH")}, Depth {StaticGeometry.GetAttributeReferenceValue(br, "TERMDEPTH")}, Height {UnitsToHeight(StaticGeometry.GetAttributeReferenceValue(br, "TERMHEIGHT"))}";
                 var temp = StaticGeometry.GetAttributeReferenceValue(br, "FULL DESCRIPTION");
                 // A trailing comma would otherwise leave an empty last entry after the split.
                 if (temp.EndsWith(","))
@@ -225,6 +225,13 @@ namespace Scheme_Manager
                 item.Description = $"Rack, width {width.ToString()}, {StaticGeometry.GetAttributeReferenceValue(br, "SIZE")} units, depth {StaticGeometry.GetAttributeReferenceValue(br, "DEPTH")}";
             }
             return item;
+        }
+
+        private static string UnitsToHeight(string units)
+        {
+            int u;
+            int.TryParse(units, out u);
+            return (u * 44).ToString();
         }
     }
 }
