@@ -161,7 +161,6 @@ namespace Scheme_Manager
                                         while (enumerator.MoveNext())
                                             if (enumerator.Current.Value.ToString() == cableInfo.CableNumber)
                                             {
-                                                acEnt.UpgradeOpen();
                                                 acEnt.Erase();
                                             }
                                     }
@@ -230,6 +229,7 @@ namespace Scheme_Manager
             acDoc = Application.DocumentManager.MdiActiveDocument;
             if (acDoc == null) return;
             Note note = (Note)NotesDatagrid.SelectedItem;
+            if (note == null) return;
 
             // The window is hidden while the note is placed, so the drawing can take input, and
             // shown again afterwards.
