@@ -73,7 +73,7 @@ namespace Scheme_Manager.Notes
                     {
                         if (objectId.ObjectClass.Name == "AcDbBlockReference")
                         {
-                            BlockReference acBlkRef = (BlockReference)acTrans.GetObject(objectId, OpenMode.ForWrite);
+                            BlockReference acBlkRef = (BlockReference)acTrans.GetObject(objectId, OpenMode.ForRead);
                             foreach (ObjectId xObjectId in acBlkRef.AttributeCollection)
                             {
                                 AttributeReference acAttRef = (AttributeReference)acTrans.GetObject(xObjectId, OpenMode.ForRead);
