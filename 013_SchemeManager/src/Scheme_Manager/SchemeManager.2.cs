@@ -231,6 +231,7 @@ namespace Scheme_Manager
                     }
                     catch (Exception ex)
                     {
+                        ed.WriteMessage("\nItem " + item.Sysname + " was not exported: " + ex.Message);
                     }
                 }
 
@@ -279,14 +280,14 @@ namespace Scheme_Manager
                         if (rb != null)
                         {
                             // The length of the segment from vertex 2 to 3 tells arrows from
-                            // feathers: exactly 1.5 is an arrow, any other length is a feather.
-                            // This is an exact floating-point compare with no rounding, and a
+                            // feathers: 1.5 is an arrow, any other length is a feather.
+                            // The length is rounded to 5 decimals before comparing, and a
                             // polyline with fewer than four vertices throws here.
                             var linelen = poly.GetPoint2dAt(2).GetDistanceTo(poly.GetPoint2dAt(3));
 
                             string test = "";
 
-                            if (linelen == 1.5)
+                            if (Math.Round(linelen, 5) == 1.5)
                             {
                                 test = "Arrow";
                             }
