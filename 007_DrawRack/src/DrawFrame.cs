@@ -152,6 +152,10 @@ namespace DrawRack
                             // order.
                             string a = DatabaseMethods.getInfoSQLite(_brand_name, "SELECT Width || '?' || Height || '?' || Depth from Full_Table WHERE upper(Manufacturer) =  '" + _brand_name.ToUpper().Replace("'", "''") + "' AND upper(Model) = '" + _model.ToUpper().Replace("'", "''") + "'");
                             wordsModel = a.Split('?');
+                            if (wordsModel.Length < 3)
+                            {
+                                throw new FormatException();
+                            }
                             
                             // The database power is used only when the block had no POWER
                             // attribute. An empty POWER text is not null, so it is kept as it is.

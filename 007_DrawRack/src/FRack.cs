@@ -172,6 +172,10 @@ namespace DrawRack
                             // then throws into the catch below.
                             string objModel = getInfoSQLite(fManufacturer, "SELECT Width || '?' || Height || '?' || Depth from Full_Table WHERE upper(Manufacturer) =  @manufacturer AND upper(Model) = @model", fManufacturer.ToUpper(), sModel.ToUpper());
                             mass = objModel.Split('?');
+                            if (mass.Length < 3)
+                            {
+                                throw new FormatException();
+                            }
                             // A POWER attribute read in checkTypeOfDevice takes priority; the
                             // database is asked only when this block has none.
                             if(Power == null)
