@@ -101,7 +101,7 @@ namespace raldadex.Classes
                         BlockReference acBlkRef = acLckDoc.GetObject(acObjId, OpenMode.ForRead) as BlockReference;
 
                         // If the block name starts with "GALRIRIOSymbols", add it to the symbols list
-                        if (acBlkRef.BlockName.StartsWith("GALRIRIOSymbols") || acBlkRef.Name.StartsWith("GALRIRIOSymbols"))
+                        if (((BlockTableRecord)acLckDoc.GetObject(acBlkRef.DynamicBlockTableRecord, OpenMode.ForRead)).Name.StartsWith("GALRIRIOSymbols") || acBlkRef.Name.StartsWith("GALRIRIOSymbols"))
                         {
                             symbols.Add(acBlkRef.Id);
                         }

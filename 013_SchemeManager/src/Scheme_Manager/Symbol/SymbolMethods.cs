@@ -114,8 +114,9 @@ namespace Scheme_Manager.Symbol
                             if (objectId.ObjectClass.Name == "AcDbBlockReference")
                             {
                                 BlockReference blkRef = (BlockReference)acTrans.GetObject(objectId, OpenMode.ForRead);
-                                // Case-sensitive prefix test on either name property.
-                                if (blkRef.BlockName.StartsWith("GALRIRIOSymbols") || blkRef.Name.StartsWith("GALRIRIOSymbols"))
+                                // Case-sensitive prefix test on the dynamic definition's name and
+                                // on Name, which can be anonymous for a dynamic block.
+                                if (((BlockTableRecord)acTrans.GetObject(blkRef.DynamicBlockTableRecord, OpenMode.ForRead)).Name.StartsWith("GALRIRIOSymbols") || blkRef.Name.StartsWith("GALRIRIOSymbols"))
                                 {
                                     Symbol symbol = new Symbol();
                                     symbol.ObjectId = objectId;
