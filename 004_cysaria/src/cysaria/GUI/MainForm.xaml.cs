@@ -243,14 +243,15 @@ namespace cysaria.GUI
 
         /// <summary>
         /// Reads the Model column of Full_Table from the file named after the selected
-        /// manufacturer. Any failure, including no selection, leaves the model list empty.
+        /// manufacturer in the configured database folder. Any failure, including no selection,
+        /// leaves the model list empty.
         /// </summary>
         private void GetModelsFromDatabase()
         {
             try
             {
                 string sql = "SELECT Model from Full_Table";
-                string connectionString = @"Data Source = C:\Users\Public\SharedLibrary\" + ManufacturerCombobox.SelectedItem.ToString() + ".xml;Version=3";
+                string connectionString = "Data Source = " + Properties.Settings.Default.PathToDatabaseFolder + "\\" + ManufacturerCombobox.SelectedItem.ToString() + ".xml;Version=3";
                 string filed = "Model";
 
                 _models = SoftDatabase.ReturnList(connectionString, sql, filed);
