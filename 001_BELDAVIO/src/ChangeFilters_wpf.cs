@@ -201,9 +201,11 @@ namespace BELDAVIO
 
                 for (int i = 0; i < SelectedBR_ID.Count(); i++)
                 {
-                    // attrBR appends to the option lists, so each block starts them empty.
+                    // attrBR appends to the option lists, so each block starts them empty, and
+                    // it sets FullModel only from a MODEL tag, so each block starts with none.
                     HardOptions.Clear();
                     SoftOptions.Clear();
+                    FullModel = null;
                     attrBR(SelectedBR_ID.ElementAt(i));
                     // Sysnames already handled are skipped, so duplicate blocks of one device are
                     // redrawn only once.
