@@ -56,7 +56,7 @@ namespace RectangleJig
                     rectPoly.TransformBy(curUCSMatrix);
 
                     RectangleJig jigs = new RectangleJig(rectPoly, 0);
-                    // The loop always exits after one drag.
+                    // A keyword drags again; any other status that is not OK cancels.
                     while (true)
                     {
                         PromptResult pr = ed.Drag(jigs);
@@ -67,6 +67,8 @@ namespace RectangleJig
                             _firstPoint = rectPoly.GetPoint3dAt(0);
                             _secondPoint = rectPoly.GetPoint3dAt(2);
                         }
+                        else if (pr.Status == PromptStatus.Keyword) continue;
+                        else return "Cancel";
                         break;
                     }
 
