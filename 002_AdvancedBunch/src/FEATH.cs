@@ -592,11 +592,11 @@ namespace AdvancedBunch
                 Point3d devCenter = FindIntersection(dbObjCol, ln, "Device");
                 Point3d result = devCenter.TransformBy(ucs2wcs);
 
-                // Only 6-unit lines count as device connectors; the marker goes on the line's end
-                // point, not on the free end found above.
+                // Only 6-unit lines count as device connectors; the marker goes on the free end
+                // found above.
                 if (StaticGeometry.IsPointInsideExtends3d(result, ext) && ln.Length == 6)
                 {
-                    DrawCircle(ln.EndPoint.TransformBy(ucs2wcs),
+                    DrawCircle(result,
                                 Red, Green, tr, ms, list, ln);
                     listBR.Add(br.ObjectId);
                 }
