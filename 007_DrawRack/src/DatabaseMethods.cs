@@ -35,7 +35,6 @@ namespace DrawRack
                         command.CommandType = CommandType.Text;
                         // ExecuteScalar reads only the first column of the first row.
                         t = command.ExecuteScalar().ToString();
-                        command.ExecuteNonQuery();
                     }
                     connection.Close();
                 }

@@ -339,8 +339,6 @@ namespace DrawRack
                         // ExecuteScalar returns null when no row matches, so ToString throws and
                         // the catch returns null; callers must handle a null result.
                         result = command.ExecuteScalar().ToString();
-                        // Runs the same statement a second time after the scalar has been read.
-                        command.ExecuteNonQuery();
                     }
                     m_dbConnection.Close();
                 }
@@ -368,7 +366,6 @@ namespace DrawRack
                         command.CommandType = CommandType.Text;
                         command.Parameters.AddRange(parameters);
                         result = command.ExecuteScalar().ToString();
-                        command.ExecuteNonQuery();
                     }
                     m_dbConnection.Close();
                 }

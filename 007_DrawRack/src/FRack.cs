@@ -280,7 +280,6 @@ namespace DrawRack
                         // ExecuteScalar gives null when no row matches, and ToString on it throws;
                         // the catch below turns that into a null result.
                         obj = cmd.ExecuteScalar().ToString();
-                        cmd.ExecuteNonQuery();
                     }
                     connection.Close();
                 }

@@ -310,7 +310,6 @@ namespace FillRack
                         // ExecuteScalar returns null when no row matches, and ToString on it
                         // throws; the catch turns that into a null result.
                         result = command.ExecuteScalar().ToString();
-                        command.ExecuteNonQuery();
                     }
                     connection.Close();
 

@@ -48,8 +48,6 @@ namespace BELDAVIO.Additional
                   if (scalar == null)
                      return dv;
                   var strDevInf = scalar.ToString();
-                  // Runs the query a second time without using the result.
-                  command.ExecuteNonQuery();
 
                      //на выходе строка со значениями через "?"
 
@@ -112,7 +110,6 @@ namespace BELDAVIO.Additional
                      // A null result from ExecuteScalar gives the NullReferenceException caught
                      // below.
                      dbstr = command.ExecuteScalar().ToString();
-                     command.ExecuteNonQuery();
                   }
                   catch (SQLiteException)
                   {

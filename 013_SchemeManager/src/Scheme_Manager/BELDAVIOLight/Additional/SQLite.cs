@@ -30,7 +30,6 @@ namespace Scheme_Manager.BELDAVIOLight.Additional
                     // With no matching row ExecuteScalar returns null and this throws
                     // NullReferenceException. With several rows only the first is used.
                     string text = cmd.ExecuteScalar().ToString();
-                    cmd.ExecuteNonQuery();
                     string[] tempArr = text.Split('?');
 
                     fulname.Manufacturer = tempArr[0];
@@ -87,8 +86,6 @@ namespace Scheme_Manager.BELDAVIOLight.Additional
                         try
                         {
                             text = cmd.ExecuteScalar().ToString();
-                            // Executes the same command a second time.
-                            cmd.ExecuteNonQuery();
                         }
                         catch (SQLiteException)
                         { 
