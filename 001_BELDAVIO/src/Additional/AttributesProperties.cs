@@ -40,6 +40,7 @@ namespace BELDAVIO.Additional
                rvs2_temp = false;
                rvs3_temp = false;
                rvs4_temp = false;
+               attRef_SYS = null;
 
 
                foreach (ObjectId attID in attCol)
@@ -72,8 +73,6 @@ namespace BELDAVIO.Additional
                      attRef_IP = attRef;
                   }
 
-                  // SYSNAME sets no flag, so a block without it still passes the check below, and
-                  // _Ytemp[0] and attRef_SYS keep the values from an earlier block.
                   if (attRef.Tag.Equals(_sys))
                   {
                      _Ytemp[0] = attRef.AlignmentPoint.Y;
@@ -87,9 +86,9 @@ namespace BELDAVIO.Additional
                   }
                }
 
-               // Fields are moved only when POWER, LOCATION and IP are all present and RACK is
-               // absent.
-               if (rvs1_temp && rvs2_temp && rvs3_temp && !rvs4_temp)
+               // Fields are moved only when SYSNAME, POWER, LOCATION and IP are all present and
+               // RACK is absent.
+               if (rvs1_temp && rvs2_temp && rvs3_temp && !rvs4_temp && attRef_SYS != null)
                {
                   // Sorting ascending turns the four original Y values into slots, so the fields
                   // trade places without new coordinates. For example, Y values 10, 5, 0, 15 sort
