@@ -13,7 +13,7 @@ namespace GetRackInfoFinal
     /// Класс, реализующий команду GetInfo.
     /// Команда вызывает форму GetRackInfo_wpf
     /// </summary>
-    public class Class1
+    public class CommandClass
     {
         //Ссылка на блок, выбранный в чертеже
         private static BlockReference br = null;
