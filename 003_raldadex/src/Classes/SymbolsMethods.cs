@@ -84,11 +84,11 @@ namespace raldadex.Classes
             Database acCurDb = acDoc.Database;
 
             // Start a transaction
-            using (Transaction acLckDoc = acCurDb.TransactionManager.StartTransaction())
+            using (Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
             {
                 // Open the Block table record Model space for read
-                BlockTable acBlkTbl = acLckDoc.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
-                BlockTableRecord acBlkTblRec = acLckDoc.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForRead) as BlockTableRecord;
+                BlockTable acBlkTbl = acTrans.GetObject(acCurDb.BlockTableId, OpenMode.ForRead) as BlockTable;
+                BlockTableRecord acBlkTblRec = acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForRead) as BlockTableRecord;
 
                 // Loop through the entities in the model space
                 foreach (ObjectId acObjId in acBlkTblRec)
@@ -98,17 +98,17 @@ namespace raldadex.Classes
                     {
                         // The class-name test above ensures this cast yields a block reference, so
                         // the name checks below do not see null.
-                        BlockReference acBlkRef = acLckDoc.GetObject(acObjId, OpenMode.ForRead) as BlockReference;
+                        BlockReference acBlkRef = acTrans.GetObject(acObjId, OpenMode.ForRead) as BlockReference;
 
                         // If the block name starts with "GALRIRIOSymbols", add it to the symbols list
-                        if (((BlockTableRecord)acLckDoc.GetObject(acBlkRef.DynamicBlockTableRecord, OpenMode.ForRead)).Name.StartsWith("GALRIRIOSymbols") || acBlkRef.Name.StartsWith("GALRIRIOSymbols"))
+                        if (((BlockTableRecord)acTrans.GetObject(acBlkRef.DynamicBlockTableRecord, OpenMode.ForRead)).Name.StartsWith("GALRIRIOSymbols") || acBlkRef.Name.StartsWith("GALRIRIOSymbols"))
                         {
                             symbols.Add(acBlkRef.Id);
                         }
                     }
                 }
                 // The transaction is only read from; committing ends it without changes.
-                acLckDoc.Commit();
+                acTrans.Commit();
             }
 
             return symbols;
