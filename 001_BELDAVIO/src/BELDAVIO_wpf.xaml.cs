@@ -707,7 +707,7 @@ namespace BELDAVIO
                     // GetConnectors reads _typeOfSignal, so the filters must be stored before
                     // BlockEntities is called. With no filters every connector is kept.
                     _typeOfSignal = filters;
-                    DBObjectCollection ents = BlockEntities(16, btrId, filters.Count() == 0 ? "Full" : "Chosen");
+                    DBObjectCollection ents = BlockEntities(length, btrId, filters.Count() == 0 ? "Full" : "Chosen");
                     foreach (Entity ent in ents)
                     {
                         btr.AppendEntity(ent);
@@ -800,7 +800,7 @@ namespace BELDAVIO
                     ObjectId btrId = table.Add(btr);
                     tr.AddNewlyCreatedDBObject(btr, true);
 
-                    DBObjectCollection ents = BlockEntities(16, btrId, filterType);
+                    DBObjectCollection ents = BlockEntities(length, btrId, filterType);
                     foreach (Entity ent in ents)
                     {
                         btr.AppendEntity(ent);
@@ -1903,27 +1903,27 @@ namespace BELDAVIO
                                 // 10 the depth.
                                 Regex regex = new Regex(@"(.+)(, )(width )(\d+)(, )(\d+)( units)(, )(depth )(\d+)");
                                 var match = regex.Match(item.Description);
-                                double width = 4.4;
+                                double unitSize = 4.4;
                                 string sysname = item.Sysname;
 
-                                double height = Convert.ToDouble(match.Groups[4].Value);
+                                double rackWidth = Convert.ToDouble(match.Groups[4].Value);
                                 double units = Convert.ToDouble(match.Groups[6].Value);
                                 
                                 double depth = Convert.ToDouble(match.Groups[10].Value);
                                 string side = item.Model;
                                 if(side == "Front")
                                 {
-                                    RackFront rackFront = new RackFront(units, sysname, width, height/10, depth, false, depth.ToString(), item.X, item.Y);
+                                    RackFront rackFront = new RackFront(units, sysname, unitSize, rackWidth/10, depth, false, depth.ToString(), item.X, item.Y);
                                     
                                 }
                                 else if (side == "Rear")
                                 {
-                                    RackRear rackRear = new RackRear(units, sysname, width, height / 10, depth, false, depth.ToString(), item.X, item.Y);
+                                    RackRear rackRear = new RackRear(units, sysname, unitSize, rackWidth / 10, depth, false, depth.ToString(), item.X, item.Y);
 
                                 }
                                 else if (side == "Side")
                                 {
-                                    RackSide rackSide = new RackSide(units, sysname, width, depth/10, depth, false, depth.ToString(), item.X, item.Y);
+                                    RackSide rackSide = new RackSide(units, sysname, unitSize, depth/10, depth, false, depth.ToString(), item.X, item.Y);
 
                                 }
 
@@ -2149,8 +2149,8 @@ namespace BELDAVIO
                             side = System.Threading.Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(side.ToLower());
                             variable.Add(side);
 
-                            double lengthFirst = 0;
                             double widthFirst = 0;
+                            double depthFirst = 0;
                             double heightFirst = 0;
                             
                             if(item.Type == "Device")
@@ -2161,14 +2161,14 @@ namespace BELDAVIO
                                     continue;
                                 }
 
-                                // Fields are Width?Height?Depth. The first goes to lengthFirst and
-                                // the third to widthFirst; all three are divided by 10 when drawn.
+                                // Fields are Width?Height?Depth. The first goes to widthFirst and
+                                // the third to depthFirst; all three are divided by 10 when drawn.
                                 string deviceDimensions = SQLite.GetInfoSQLite(item.Manufacturer, "SELECT Width || '?' || Height || '?' || Depth from Full_Table WHERE upper(Manufacturer) = " +
                                         " '" + item.Manufacturer.ToUpper().Replace("'", "''") + "' AND upper(Model) = '" + item.Model.ToUpper().Replace("'", "''") + "'");
                                 string[] splitDevice = deviceDimensions.Split('?');
-                                lengthFirst = XmlConvert.ToDouble(splitDevice[0]);
+                                widthFirst = XmlConvert.ToDouble(splitDevice[0]);
                                 heightFirst = XmlConvert.ToDouble(splitDevice[1]);
-                                widthFirst = XmlConvert.ToDouble(splitDevice[2]);
+                                depthFirst = XmlConvert.ToDouble(splitDevice[2]);
 
                                 List<string> hardOptions = new List<string>();
                                 List<string> softOptions = new List<string>();
@@ -2204,7 +2204,7 @@ namespace BELDAVIO
                                 item.Power = power + " W";
 
 
-                                DrawRack.BlockItself blockItself = new DrawRack.BlockItself(heightFirst / 10, lengthFirst / 10, widthFirst / 10, item, row, unitFirst, side, "Device", softOptions, hardOptions);
+                                DrawRack.BlockItself blockItself = new DrawRack.BlockItself(heightFirst / 10, widthFirst / 10, depthFirst / 10, item, row, unitFirst, side, "Device", softOptions, hardOptions);
                             }
                             else if(item.Type == "Patch Panel" || item.Type == "Termination Panel")
                             {
@@ -2222,15 +2222,15 @@ namespace BELDAVIO
                                 Regex regexPatch = new Regex(pattern, options);
                                 var matchPatch = regexPatch.Match(item.Model);
 
-                                lengthFirst = XmlConvert.ToDouble(matchPatch.Groups[2].Value);
-                                widthFirst = XmlConvert.ToDouble(matchPatch.Groups[5].Value);
+                                widthFirst = XmlConvert.ToDouble(matchPatch.Groups[2].Value);
+                                depthFirst = XmlConvert.ToDouble(matchPatch.Groups[5].Value);
                                 heightFirst = XmlConvert.ToDouble(matchPatch.Groups[8].Value);
 
                                 item.Sysname = item.Sysname.Split(new[] { "|||" }, StringSplitOptions.None).ElementAt(0);
                                 List<string> hardOptions = new List<string>();
                                 List<string> softOptions = new List<string>();
 
-                                DrawRack.BlockItself blockItself = new DrawRack.BlockItself(heightFirst / 10, lengthFirst / 10, widthFirst / 10, item, row, unitFirst, side, item.Type, softOptions, hardOptions);
+                                DrawRack.BlockItself blockItself = new DrawRack.BlockItself(heightFirst / 10, widthFirst / 10, depthFirst / 10, item, row, unitFirst, side, item.Type, softOptions, hardOptions);
                             }
                             sysnames.Add(item.Sysname);
 

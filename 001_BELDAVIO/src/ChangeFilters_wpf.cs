@@ -216,13 +216,13 @@ namespace BELDAVIO
 
                     // The first word is the manufacturer and the rest is the model. For example,
                     // "Acme Pro X 2" gives "Acme" and "Pro X 2".
-                    string[] separator = FullModel.Split(' ');
-                    var Manuf = separator[0];
+                    string[] words = FullModel.Split(' ');
+                    var Manuf = words[0];
                     String Mod = "";
-                    for (int j = 1; j < separator.Count(); j++)
+                    for (int j = 1; j < words.Count(); j++)
                     {
-                        Mod += separator[j];
-                        if (j == separator.Count() - 1)
+                        Mod += words[j];
+                        if (j == words.Count() - 1)
                             break;
                         Mod += " ";
                     }
@@ -232,10 +232,10 @@ namespace BELDAVIO
                     String ManufSql = Manuf.ToUpper().Replace("'", "''");
                     String ModSql = Mod.ToUpper().Replace("'", "''");
 
-                    var BlockReferences = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Manuf from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
+                    var HSPart = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select Manuf from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
                     // An empty result means the catalogue has no such device, so it is listed for
                     // the user and not redrawn.
-                    if (BlockReferences.Equals(""))
+                    if (HSPart.Equals(""))
                     {
                         NotExistedDevices_spisok.Add(Sysname + " - " + Manuf + " " + Mod);
                         Sysnames.Add(Sysname);
@@ -258,7 +258,7 @@ namespace BELDAVIO
                         }
                         
                       // The block name is the Manuf value, then the Mod value, then "_1".
-                      BlockName = BlockReferences + temp + "_1";
+                      BlockName = HSPart + temp + "_1";
                       Ins = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select INs from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
                       Outs = global::BELDAVIO.Additional.SQLite.GetInfoSQLite(Manuf, "select OUTs from Full_Table WHERE upper(Manufacturer) =  '" + ManufSql + "' AND upper(Model) = '" + ModSql + "'");
 
@@ -309,7 +309,7 @@ namespace BELDAVIO
                       if (TypeOfSignal.Count() == 0)
                       {
                           BlockCreator bc = new BlockCreator();
-                          bc.CreateBlock(TypeOfSignal, dv, "Full", BlockReferences);
+                          bc.CreateBlock(TypeOfSignal, dv, "Full", HSPart);
 
                           try
                           {
@@ -333,7 +333,7 @@ namespace BELDAVIO
                       else
                       {
                           BlockCreator bc = new BlockCreator();
-                          bc.CreateBlock(TypeOfSignal, dv, "Chosen", BlockReferences);
+                          bc.CreateBlock(TypeOfSignal, dv, "Chosen", HSPart);
 
                           try
                           {
