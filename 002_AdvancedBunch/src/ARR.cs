@@ -209,12 +209,12 @@ namespace AdvancedBunch
         private void CreateArrow(Point3d closestPoint, Transaction tr, Database db, string side, bool mirror, string cableNumber)
         {
           
-            // These chevron sizes set how wide and tall the tip is. toothAngle shifts the inner
+            // These chevron sizes set how wide and tall the tip is. toothXOffset shifts the inner
             // notch along X.
             double wingXOffset = 1.5;
             double wingYOffset = 1.6;
            
-            double toothAngle = 1.6;
+            double toothXOffset = 1.6;
 
             BlockTable blckTbl = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
             BlockTableRecord btr1 = tr.GetObject(blckTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
@@ -227,23 +227,23 @@ namespace AdvancedBunch
                     if (mirror == true)
                     {
                         polyline.AddVertexAt(0, new Point2d(closestPoint.X, closestPoint.Y), 0, 0, 0);
-                        polyline.AddVertexAt(1, new Point2d(wingPoint.X - toothAngle, wingPoint.Y), 0, 0, 0);
+                        polyline.AddVertexAt(1, new Point2d(wingPoint.X - toothXOffset, wingPoint.Y), 0, 0, 0);
                         polyline.AddVertexAt(2, new Point2d(wingPoint.X, wingPoint.Y - wingYOffset), 0, 0, 0);
                         polyline.AddVertexAt(3, new Point2d(wingPoint.X + wingXOffset, wingPoint.Y - wingYOffset), 0, 0, 0);
-                        polyline.AddVertexAt(4, new Point2d(wingPoint.X + wingXOffset - toothAngle, wingPoint.Y), 0, 0, 0);
+                        polyline.AddVertexAt(4, new Point2d(wingPoint.X + wingXOffset - toothXOffset, wingPoint.Y), 0, 0, 0);
                         polyline.AddVertexAt(5, new Point2d(wingPoint.X + wingXOffset, wingPoint.Y + wingYOffset), 0, 0, 0);
                         polyline.AddVertexAt(6, new Point2d(wingPoint.X, wingPoint.Y + wingYOffset), 0, 0, 0);
-                        polyline.AddVertexAt(7, new Point2d(wingPoint.X - toothAngle, wingPoint.Y), 0, 0, 0);
+                        polyline.AddVertexAt(7, new Point2d(wingPoint.X - toothXOffset, wingPoint.Y), 0, 0, 0);
                     }
                     else
                     {
                         polyline.AddVertexAt(0, new Point2d(closestPoint.X, closestPoint.Y), 0, 0, 0);
                         polyline.AddVertexAt(1, new Point2d(wingPoint.X, wingPoint.Y), 0, 0, 0);
-                        polyline.AddVertexAt(2, new Point2d(wingPoint.X - toothAngle, wingPoint.Y - wingYOffset), 0, 0, 0);
-                        polyline.AddVertexAt(3, new Point2d(wingPoint.X + wingXOffset - toothAngle, wingPoint.Y - wingYOffset), 0, 0, 0);
+                        polyline.AddVertexAt(2, new Point2d(wingPoint.X - toothXOffset, wingPoint.Y - wingYOffset), 0, 0, 0);
+                        polyline.AddVertexAt(3, new Point2d(wingPoint.X + wingXOffset - toothXOffset, wingPoint.Y - wingYOffset), 0, 0, 0);
                         polyline.AddVertexAt(4, new Point2d(wingPoint.X + wingXOffset, wingPoint.Y), 0, 0, 0);
-                        polyline.AddVertexAt(5, new Point2d(wingPoint.X + wingXOffset - toothAngle, wingPoint.Y + wingYOffset), 0, 0, 0);
-                        polyline.AddVertexAt(6, new Point2d(wingPoint.X - toothAngle, wingPoint.Y + wingYOffset), 0, 0, 0);
+                        polyline.AddVertexAt(5, new Point2d(wingPoint.X + wingXOffset - toothXOffset, wingPoint.Y + wingYOffset), 0, 0, 0);
+                        polyline.AddVertexAt(6, new Point2d(wingPoint.X - toothXOffset, wingPoint.Y + wingYOffset), 0, 0, 0);
                         polyline.AddVertexAt(7, new Point2d(wingPoint.X, wingPoint.Y), 0, 0, 0);
                     }
 
@@ -266,23 +266,23 @@ namespace AdvancedBunch
                     {
                         polyline.AddVertexAt(0, new Point2d(closestPoint.X, closestPoint.Y), 0, 0, 0);
                         polyline.AddVertexAt(1, new Point2d(wingPoint.X, wingPoint.Y), 0, 0, 0);
-                        polyline.AddVertexAt(2, new Point2d(wingPoint.X + toothAngle, wingPoint.Y - wingYOffset), 0, 0, 0);
-                        polyline.AddVertexAt(3, new Point2d(wingPoint.X - wingXOffset + toothAngle, wingPoint.Y - wingYOffset), 0, 0, 0);
+                        polyline.AddVertexAt(2, new Point2d(wingPoint.X + toothXOffset, wingPoint.Y - wingYOffset), 0, 0, 0);
+                        polyline.AddVertexAt(3, new Point2d(wingPoint.X - wingXOffset + toothXOffset, wingPoint.Y - wingYOffset), 0, 0, 0);
                         polyline.AddVertexAt(4, new Point2d(wingPoint.X - wingXOffset, wingPoint.Y), 0, 0, 0);
-                        polyline.AddVertexAt(5, new Point2d(wingPoint.X - wingXOffset + toothAngle, wingPoint.Y + wingYOffset), 0, 0, 0);
-                        polyline.AddVertexAt(6, new Point2d(wingPoint.X + toothAngle, wingPoint.Y + wingYOffset), 0, 0, 0);
+                        polyline.AddVertexAt(5, new Point2d(wingPoint.X - wingXOffset + toothXOffset, wingPoint.Y + wingYOffset), 0, 0, 0);
+                        polyline.AddVertexAt(6, new Point2d(wingPoint.X + toothXOffset, wingPoint.Y + wingYOffset), 0, 0, 0);
                         polyline.AddVertexAt(7, new Point2d(wingPoint.X, wingPoint.Y), 0, 0, 0);
                     }
                     else
                     {
                         polyline.AddVertexAt(0, new Point2d(closestPoint.X, closestPoint.Y), 0, 0, 0);
-                        polyline.AddVertexAt(1, new Point2d(wingPoint.X + toothAngle, wingPoint.Y), 0, 0, 0);
+                        polyline.AddVertexAt(1, new Point2d(wingPoint.X + toothXOffset, wingPoint.Y), 0, 0, 0);
                         polyline.AddVertexAt(2, new Point2d(wingPoint.X, wingPoint.Y - wingYOffset), 0, 0, 0);
                         polyline.AddVertexAt(3, new Point2d(wingPoint.X - wingXOffset, wingPoint.Y - wingYOffset), 0, 0, 0);
-                        polyline.AddVertexAt(4, new Point2d(wingPoint.X - wingXOffset + toothAngle, wingPoint.Y), 0, 0, 0);
+                        polyline.AddVertexAt(4, new Point2d(wingPoint.X - wingXOffset + toothXOffset, wingPoint.Y), 0, 0, 0);
                         polyline.AddVertexAt(5, new Point2d(wingPoint.X - wingXOffset, wingPoint.Y + wingYOffset), 0, 0, 0);
                         polyline.AddVertexAt(6, new Point2d(wingPoint.X, wingPoint.Y + wingYOffset), 0, 0, 0);
-                        polyline.AddVertexAt(7, new Point2d(wingPoint.X + toothAngle, wingPoint.Y), 0, 0, 0);
+                        polyline.AddVertexAt(7, new Point2d(wingPoint.X + toothXOffset, wingPoint.Y), 0, 0, 0);
                     }
 
                    

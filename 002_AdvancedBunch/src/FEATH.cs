@@ -125,19 +125,19 @@ namespace AdvancedBunch
                             // Numbers below 10 get a leading zero: start 7 gives "07", "08", "09",
                             // then "10". The value is a double, so a fractional start such as 7.5
                             // gives "07.5".
-                            var strCount = (second + i > 9) ? string.Format("{0}",(second + i).ToString()) : string.Format("{0}{1}", "0", (second + i).ToString());
+                            var number = (second + i > 9) ? string.Format("{0}",(second + i).ToString()) : string.Format("{0}{1}", "0", (second + i).ToString());
 
 
                             if (inFirst && inSecond)
                             {
                                 ConnectorInfo ciIn = StaticGeometry.GetConnectorInfo(br2, c2.Center);
                                 ConnectorInfo ciOut = StaticGeometry.GetConnectorInfo(br, c.Center);
-                                CreateArrow(c.Center, tr, acCurDb, "IN", true, string.Format("{0}{1}{2}", first, strCount, suffix), ciIn, ciOut);
+                                CreateArrow(c.Center, tr, acCurDb, "IN", true, string.Format("{0}{1}{2}", first, number, suffix), ciIn, ciOut);
                                 // Labels on an "IN" (left-facing) connector sit 13 units left of
                                 // it so they clear the tag; "OUT" labels sit 5 units to the right.
-                                ObjectId mtFirst = StaticGeometry.AddMText(new Point3d(c.Center.X - 13, c.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, strCount, suffix), tr, ms);
-                                CreateArrow(c2.Center, tr, acCurDb, "IN", false, string.Format("{0}{1}{2}", first, strCount, suffix), ciIn, ciOut);
-                                ObjectId mtSecond = StaticGeometry.AddMText(new Point3d(c2.Center.X - 13, c2.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, strCount, suffix), tr, ms);
+                                ObjectId mtFirst = StaticGeometry.AddMText(new Point3d(c.Center.X - 13, c.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, number, suffix), tr, ms);
+                                CreateArrow(c2.Center, tr, acCurDb, "IN", false, string.Format("{0}{1}{2}", first, number, suffix), ciIn, ciOut);
+                                ObjectId mtSecond = StaticGeometry.AddMText(new Point3d(c2.Center.X - 13, c2.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, number, suffix), tr, ms);
 
                                 xDataClass xData = new xDataClass();
                                 // In the first two branches the IN/OUT roles were read from the
@@ -149,8 +149,8 @@ namespace AdvancedBunch
                                 // Both label texts carry the same cable number and both end
                                 // descriptions, so either end can be used to look up the whole
                                 // connection.
-                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, strCount, suffix), ciInStr, ciOutStr, mtFirst);
-                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, strCount, suffix), ciInStr, ciOutStr, mtSecond);
+                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, number, suffix), ciInStr, ciOutStr, mtFirst);
+                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, number, suffix), ciInStr, ciOutStr, mtSecond);
                             }
                             else if (!inFirst && !inSecond)
                             {
@@ -158,16 +158,16 @@ namespace AdvancedBunch
                                 ConnectorInfo ciIn = StaticGeometry.GetConnectorInfo(br2, c2.Center);
 
 
-                                CreateArrow(c.Center, tr, acCurDb, "OUT", false, string.Format("{0}{1}{2}", first, strCount, suffix), ciIn, ciOut);
-                                ObjectId mtFirst = StaticGeometry.AddMText(new Point3d(c.Center.X + 5, c.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, strCount, suffix), tr, ms);
-                                CreateArrow(c2.Center, tr, acCurDb, "OUT", true, string.Format("{0}{1}{2}", first, strCount, suffix), ciIn, ciOut);
-                                ObjectId mtSecond = StaticGeometry.AddMText(new Point3d(c2.Center.X + 5, c2.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, strCount, suffix), tr, ms);
+                                CreateArrow(c.Center, tr, acCurDb, "OUT", false, string.Format("{0}{1}{2}", first, number, suffix), ciIn, ciOut);
+                                ObjectId mtFirst = StaticGeometry.AddMText(new Point3d(c.Center.X + 5, c.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, number, suffix), tr, ms);
+                                CreateArrow(c2.Center, tr, acCurDb, "OUT", true, string.Format("{0}{1}{2}", first, number, suffix), ciIn, ciOut);
+                                ObjectId mtSecond = StaticGeometry.AddMText(new Point3d(c2.Center.X + 5, c2.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, number, suffix), tr, ms);
 
                                 xDataClass xData = new xDataClass();
                                 string ciInStr = string.Format("{0}|{1}|{2}||{3}|{4}", ciOut.Sysname, ciOut.Connector, ciOut.Description, ciOut.Location, ciOut.Model);
                                 string ciOutStr = string.Format("{0}|{1}|{2}||{3}|{4}", ciIn.Sysname, ciIn.Connector, ciIn.Description, ciIn.Location, ciIn.Model);
-                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, strCount, suffix), ciInStr, ciOutStr, mtFirst);
-                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, strCount, suffix), ciInStr, ciOutStr, mtSecond);
+                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, number, suffix), ciInStr, ciOutStr, mtFirst);
+                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, number, suffix), ciInStr, ciOutStr, mtSecond);
 
                             }
                             else if (inFirst && !inSecond)
@@ -176,32 +176,32 @@ namespace AdvancedBunch
                                 ConnectorInfo ciIn = StaticGeometry.GetConnectorInfo(br, c.Center);
                                 ConnectorInfo ciOut = StaticGeometry.GetConnectorInfo(br2, c2.Center);
 
-                                CreateArrow(c.Center, tr, acCurDb, "IN", true, string.Format("{0}{1}{2}", first, strCount, suffix), ciOut, ciIn);
-                                ObjectId mtFirst = StaticGeometry.AddMText(new Point3d(c.Center.X - 13, c.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, strCount, suffix), tr, ms);
-                                CreateArrow(c2.Center, tr, acCurDb, "OUT", true, string.Format("{0}{1}{2}", first, strCount, suffix), ciOut, ciIn);
-                                ObjectId mtSecond = StaticGeometry.AddMText(new Point3d(c2.Center.X + 5, c2.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, strCount, suffix), tr, ms);
+                                CreateArrow(c.Center, tr, acCurDb, "IN", true, string.Format("{0}{1}{2}", first, number, suffix), ciOut, ciIn);
+                                ObjectId mtFirst = StaticGeometry.AddMText(new Point3d(c.Center.X - 13, c.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, number, suffix), tr, ms);
+                                CreateArrow(c2.Center, tr, acCurDb, "OUT", true, string.Format("{0}{1}{2}", first, number, suffix), ciOut, ciIn);
+                                ObjectId mtSecond = StaticGeometry.AddMText(new Point3d(c2.Center.X + 5, c2.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, number, suffix), tr, ms);
 
                                 xDataClass xData = new xDataClass();
                                 string ciInStr = string.Format("{0}|{1}|{2}||{3}|{4}", ciIn.Sysname, ciIn.Connector, ciIn.Description, ciIn.Location, ciIn.Model);
                                 string ciOutStr = string.Format("{0}|{1}|{2}||{3}|{4}", ciOut.Sysname, ciOut.Connector, ciOut.Description, ciOut.Location, ciOut.Model);
-                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, strCount, suffix), ciInStr, ciOutStr, mtFirst);
-                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, strCount, suffix), ciInStr, ciOutStr, mtSecond);
+                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, number, suffix), ciInStr, ciOutStr, mtFirst);
+                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, number, suffix), ciInStr, ciOutStr, mtSecond);
                             }
                             else
                             {
                                 ConnectorInfo ciIn = StaticGeometry.GetConnectorInfo(br, c.Center);
                                 ConnectorInfo ciOut = StaticGeometry.GetConnectorInfo(br2, c2.Center);
 
-                                CreateArrow(c.Center, tr, acCurDb, "OUT", false, string.Format("{0}{1}{2}", first, strCount, suffix), ciOut, ciIn);
-                                ObjectId mtFirst = StaticGeometry.AddMText(new Point3d(c.Center.X + 5, c.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, strCount, suffix), tr, ms);
-                                CreateArrow(c2.Center, tr, acCurDb, "IN", false, string.Format("{0}{1}{2}", first, strCount, suffix), ciOut, ciIn);
-                                ObjectId mtSecond = StaticGeometry.AddMText(new Point3d(c2.Center.X - 13, c2.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, strCount, suffix), tr, ms);
+                                CreateArrow(c.Center, tr, acCurDb, "OUT", false, string.Format("{0}{1}{2}", first, number, suffix), ciOut, ciIn);
+                                ObjectId mtFirst = StaticGeometry.AddMText(new Point3d(c.Center.X + 5, c.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, number, suffix), tr, ms);
+                                CreateArrow(c2.Center, tr, acCurDb, "IN", false, string.Format("{0}{1}{2}", first, number, suffix), ciOut, ciIn);
+                                ObjectId mtSecond = StaticGeometry.AddMText(new Point3d(c2.Center.X - 13, c2.Center.Y + 2, 0), string.Format("{0}{1}{2}", first, number, suffix), tr, ms);
 
                                 xDataClass xData = new xDataClass();
                                 string ciInStr = string.Format("{0}|{1}|{2}||{3}|{4}", ciIn.Sysname, ciIn.Connector, ciIn.Description, ciIn.Location, ciIn.Model);
                                 string ciOutStr = string.Format("{0}|{1}|{2}||{3}|{4}", ciOut.Sysname, ciOut.Connector, ciOut.Description, ciOut.Location, ciOut.Model);
-                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, strCount, suffix), ciInStr, ciOutStr, mtFirst);
-                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, strCount, suffix), ciInStr, ciOutStr, mtSecond);
+                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, number, suffix), ciInStr, ciOutStr, mtFirst);
+                                xData.AttachXDataToSelectionSetObjects(string.Format("{0}{1}{2}", first, number, suffix), ciInStr, ciOutStr, mtSecond);
                             }
                         }
                         catch (Exception)

@@ -194,8 +194,8 @@ namespace AdvancedBunch.Additional
                             // These are the largest max-X and the smallest min-X over all exploded
                             // lines, so they are the block's right and left edges as drawn with
                             // lines.
-                            double maxLineX = lines.Select(x => (double)x.GeometricExtents.MaxPoint.X).ToList().OrderByDescending(x => x).ToList().ElementAt(0);
-                            double minLineX = lines.Select(x => (double)x.GeometricExtents.MinPoint.X).ToList().OrderBy(x => x).ToList().ElementAt(0);
+                            double maxLineX = lines.Select(x => x.GeometricExtents.MaxPoint.X).ToList().OrderByDescending(x => x).ToList().ElementAt(0);
+                            double minLineX = lines.Select(x => x.GeometricExtents.MinPoint.X).ToList().OrderBy(x => x).ToList().ElementAt(0);
                             // Tolerance of 2 drawing units. For example, with the right edge at
                             // X=100, a start point at X=101.5 matches but one at X=102 does not.
                             int offset = 2; //that mean that the line is in the range between +2 / -2

@@ -137,7 +137,7 @@ namespace AdvancedBunch
                 // A new file first gets an empty sheet and is saved, so both branches can then
                 // open it the same way.
                 var createdWorkbook = Workbook.createWorkbook(new FileInfo(filePath));
-                var workbook = createdWorkbook.createSheet("List1", 0);
+                createdWorkbook.createSheet("List1", 0);
                 createdWorkbook.write();
                 createdWorkbook.close();
 
