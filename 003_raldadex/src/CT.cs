@@ -95,7 +95,7 @@ namespace raldadex
                 // WORKS FOR NCAD ONLY! XData.Handle isn't saved
                 long num = Convert.ToInt64(cr.UniqueId, 16);
                 Handle handle = new Handle(num);
-                ObjectId tempPlId = db.GetObjectId((bool) false, handle, (int) 0);
+                ObjectId tempPlId = db.GetObjectId(false, handle, 0);
 
                 if (tempPlId == plId)
                 {
@@ -113,7 +113,7 @@ namespace raldadex
                 // WORKS FOR NCAD ONLY! XData.Handle isn't saved
                 long num = Convert.ToInt64(cr.UniqueId, 16);
                 Handle handle = new Handle(num);
-                ObjectId plId = db.GetObjectId((bool)false, handle, (int)0);
+                ObjectId plId = db.GetObjectId(false, handle, 0);
 
                 Polyline pl = (Polyline)tr.GetObject(plId, OpenMode.ForRead);
 

@@ -273,7 +273,7 @@ namespace raldadex.CAD
         {
             // The definition is opened for write, but the attribute is added only to this
             // reference, not to the block definition.
-            BlockTableRecord attRef = (BlockTableRecord)tr.GetObject(blockRef.BlockTableRecord, OpenMode.ForWrite);
+            BlockTableRecord blockDefinition = (BlockTableRecord)tr.GetObject(blockRef.BlockTableRecord, OpenMode.ForWrite);
             using (AttributeReference attributeReference = new AttributeReference())
             {
                 attributeReference.SetDatabaseDefaults(db);

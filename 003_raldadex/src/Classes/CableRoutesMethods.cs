@@ -96,20 +96,20 @@ public static class CableRoutesMethods
         // A null model is treated as empty, so it can only match a Model attribute with an empty
         // value.
         var model = cr.Model ?? string.Empty;
-        XmlNode modelName = null;
+        XmlNode matchingConduit = null;
         foreach (XmlNode conduit in doc.SelectNodes("/Conduits/Conduit"))
         {
             var modelAttribute = conduit.Attributes?["Model"];
             if (modelAttribute != null && modelAttribute.Value == model)
             {
-                modelName = conduit;
+                matchingConduit = conduit;
                 break;
             }
         }
         
-        if (modelName == null)
+        if (matchingConduit == null)
             return listOfPer;
-        var periodics = modelName["PeriodicComponents"];
+        var periodics = matchingConduit["PeriodicComponents"];
         if (periodics != null)
         {
             foreach (XmlNode periodic in periodics.ChildNodes)

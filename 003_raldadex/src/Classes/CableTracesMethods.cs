@@ -57,7 +57,7 @@ public static class CableTracesMethods
     /// </summary>
     public static ObservableCollection<CableTrace> GetCableTraces()
     {
-        var observableRoutes = new ObservableCollection<CableTrace>();
+        var observableTraces = new ObservableCollection<CableTrace>();
         var collection = GetAllCableTraces();
         var doc = Application.DocumentManager.MdiActiveDocument;
         var db = doc.Database;
@@ -69,13 +69,13 @@ public static class CableTracesMethods
             foreach (var id in collection)
             {
                 var route = tr.GetObject(id, OpenMode.ForRead) as Polyline;
-                var cableRoute = CableTraces.GetXData(_appName, route);
-                cableRoute.ObjectId = id;
-                observableRoutes.Add(cableRoute);
+                var cableTrace = CableTraces.GetXData(_appName, route);
+                cableTrace.ObjectId = id;
+                observableTraces.Add(cableTrace);
             }
             tr.Commit();
         }
 
-        return observableRoutes;
+        return observableTraces;
     }
 }

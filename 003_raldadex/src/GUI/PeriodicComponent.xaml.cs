@@ -54,7 +54,7 @@ namespace raldadex.GUI
             // The first Conduit whose Model attribute equals _model; the value is quoted through
             // XPathLiteral so a model name holding quotes still forms valid XPath.
             XmlNode conduit = doc.SelectNodes(string.Format("/Conduits/Conduit[@Model={0}]", PeriodicComponents.XPathLiteral(_model)))[0];
-            XmlElement perComps = (XmlElement)conduit["PeriodicComponents"];
+            XmlElement perComps = conduit["PeriodicComponents"];
 
             if (_edit)
             {

@@ -77,7 +77,7 @@ namespace raldadex.GUI
                 conduit.AppendChild(node);
                 doc.Save(path);
             }
-            XmlElement components = (XmlElement)conduit["PeriodicComponents"];
+            XmlElement components = conduit["PeriodicComponents"];
             List<PeriodicComponentClass> perComps = new List<PeriodicComponentClass>();
 
             // Any error while reading leaves the list with the entries collected so far.
@@ -152,7 +152,7 @@ namespace raldadex.GUI
                 XmlDocument doc = new XmlDocument();
                 doc.Load(_path);
                 XmlNode conduit = doc.SelectNodes(string.Format("/Conduits/Conduit[@Model={0}]", XPathLiteral(_model)))[0];
-                XmlElement components = (XmlElement)conduit["PeriodicComponents"];
+                XmlElement components = conduit["PeriodicComponents"];
 
                 // Entries are matched by Model text, so every PeriodicComponent with the same
                 // Model as a selected row can be removed.
