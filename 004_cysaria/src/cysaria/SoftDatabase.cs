@@ -14,11 +14,11 @@ namespace cysaria
             using (var cnn = new SQLiteConnection(connection))
             {
                 cnn.Open();
-                using (var tr = cnn.CreateCommand())
+                using (var cmd = cnn.CreateCommand())
                 {
-                    tr.CommandText = command;
-                    tr.CommandType = System.Data.CommandType.Text;
-                    tr.ExecuteNonQuery();
+                    cmd.CommandText = command;
+                    cmd.CommandType = System.Data.CommandType.Text;
+                    cmd.ExecuteNonQuery();
                 }
                 cnn.Close();
             }
@@ -30,13 +30,13 @@ namespace cysaria
             using (SQLiteConnection cnn = new SQLiteConnection(connection))
             {
                 cnn.Open();
-                using (SQLiteCommand tr = cnn.CreateCommand())
+                using (SQLiteCommand cmd = cnn.CreateCommand())
                 {
-                    tr.CommandText = command;
-                    tr.CommandType = System.Data.CommandType.Text;
+                    cmd.CommandText = command;
+                    cmd.CommandType = System.Data.CommandType.Text;
                     // ExecuteScalar gives the first column of the first row. When no row matches
                     // it returns null, and ToString then throws.
-                    result = tr.ExecuteScalar().ToString();
+                    result = cmd.ExecuteScalar().ToString();
 
                 }
                 cnn.Close();
@@ -54,11 +54,11 @@ namespace cysaria
             using (var cnn = new SQLiteConnection(connection))
             {
                 cnn.Open();
-                using (var tr = cnn.CreateCommand())
+                using (var cmd = cnn.CreateCommand())
                 {
-                    tr.CommandText = command;
-                    tr.CommandType = System.Data.CommandType.Text;
-                    var rd = tr.ExecuteReader();
+                    cmd.CommandText = command;
+                    cmd.CommandType = System.Data.CommandType.Text;
+                    var rd = cmd.ExecuteReader();
                     while (rd.Read())
                     {
                         names.Add(Convert.ToString(rd[whatToParse]));

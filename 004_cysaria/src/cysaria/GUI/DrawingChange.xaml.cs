@@ -148,11 +148,11 @@ namespace cysaria.GUI
             try
             {
                 string command = "SELECT Model from Full_Table";
-                string file = "Data Source = " + Properties.Settings.Default.PathToDatabaseFolder + "\\" +
+                string connectionString = "Data Source = " + Properties.Settings.Default.PathToDatabaseFolder + "\\" +
                               ManufacturerCombobox.SelectedItem.ToString() + ".xml;Version=3";
                 string select = "Model";
 
-                _models = SoftDatabase.ReturnList(file, command, select);
+                _models = SoftDatabase.ReturnList(connectionString, command, select);
             }
             catch (Exception e)
             {
