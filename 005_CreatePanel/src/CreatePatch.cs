@@ -101,7 +101,7 @@ namespace CreatePanel
                 Units = units;
 
 
-                string PatchName_1 = ((string)name) + "_1";
+                string PatchName_1 = name + "_1";
                 // Drawing width in block units. Every x coordinate below is taken from half of it,
                 // which is 7.
                 double RackWidth = 14;
@@ -138,7 +138,7 @@ namespace CreatePanel
                 Application.UpdateScreen();
                 // Adds the record to the block table before entities are appended to it. The jig
                 // then drags this definition by its ObjectId.
-                ObjectId pline = bt.Add(btr);
+                ObjectId blockId = bt.Add(btr);
                 transaction.AddNewlyCreatedDBObject(btr, true);
 
                 
@@ -169,7 +169,7 @@ namespace CreatePanel
                 {
                     BlockTableRecord ms = (BlockTableRecord)transaction.GetObject(bt[BlockTableRecord.ModelSpace],
                 OpenMode.ForWrite);
-                    BlockReference blkref = new BlockReference(InsPt, pline);
+                    BlockReference blkref = new BlockReference(InsPt, blockId);
 
                     ms.AppendEntity(blkref);
                     // Block units are fixed to centimeters on every reference this class inserts.
@@ -182,13 +182,13 @@ namespace CreatePanel
                     // in model space. Each AttributeAdd is passed btr, the transaction and blkref.
                     // Only PATCHNAME and TYPE pass false for the boolean argument; all the others
                     // pass true.
-                    AttributeAdd attdef1add = new AttributeAdd(attdef1, 1.8, "PATCHNAME", (string)name, "PatchName", new Point3d(-1, -1.8, 0.0), false, btr, transaction, blkref);
+                    AttributeAdd attdef1add = new AttributeAdd(attdef1, 1.8, "PATCHNAME", name, "PatchName", new Point3d(-1, -1.8, 0.0), false, btr, transaction, blkref);
 
                     AttributeDefinition attdef2 = new AttributeDefinition();
                     AttributeAdd attdef2add = new AttributeAdd(attdef2, 1.8, "LOCATION", "", "PatchName", new Point3d(-1, -1.8, 0.0), true, btr, transaction, blkref);
 
                     AttributeDefinition attdef3 = new AttributeDefinition();
-                    AttributeAdd attdef3add = new AttributeAdd(attdef3, 1.8, "QUANTITY", (string)quantity0.ToString(), "PatchName", new Point3d(-1, -1.8, 0.0), true, btr, transaction, blkref);
+                    AttributeAdd attdef3add = new AttributeAdd(attdef3, 1.8, "QUANTITY", quantity0.ToString(), "PatchName", new Point3d(-1, -1.8, 0.0), true, btr, transaction, blkref);
 
                     // Any value other than "F", including "R", selects the rear variant, which
                     // places TYPE on the right side.
@@ -218,7 +218,7 @@ namespace CreatePanel
                 // inside its definition. If quantity0 is 1 or less, no row is added.
                 for (int i = 1; i < quantity0; i++)
                 {
-                    string PatchName_2 = ((string)name) + "_1";
+                    string PatchName_2 = name + "_1";
 
                     BlockTable bt2 = (BlockTable)transaction.GetObject(db.BlockTableId, OpenMode.ForRead);
                     string finalName2 = "";
@@ -249,7 +249,7 @@ namespace CreatePanel
                     bt2.UpgradeOpen();
 
                     Application.UpdateScreen();
-                    ObjectId pline2 = bt2.Add(btr2);
+                    ObjectId rowBlockId = bt2.Add(btr2);
                     transaction.AddNewlyCreatedDBObject(btr2, true);
 
                     DBObjectCollection ents2 = new DBObjectCollection();
@@ -268,23 +268,23 @@ namespace CreatePanel
 
                     // Model space is opened through the first block table, bt, which is the same
                     // table as bt2.
-                    BlockTableRecord blkTbl = (BlockTableRecord)transaction.GetObject(bt[BlockTableRecord.ModelSpace],
+                    BlockTableRecord modelSpace = (BlockTableRecord)transaction.GetObject(bt[BlockTableRecord.ModelSpace],
                 OpenMode.ForWrite);
-                    BlockReference blkref2 = new BlockReference(Position, pline2);
+                    BlockReference blkref2 = new BlockReference(Position, rowBlockId);
 
-                    blkTbl.AppendEntity(blkref2);
+                    modelSpace.AppendEntity(blkref2);
                     blkref2.BlockUnit = UnitsValue.Centimeters;
 
                     transaction.AddNewlyCreatedDBObject(blkref2, true);
 
                     AttributeDefinition attDef1 = new AttributeDefinition();
-                    AttributeAdd attdef1add = new AttributeAdd(attDef1, 1.8, "PATCHNAME", (string)name, "PatchName", new Point3d(-1, ((0 - (i)) * 4) - 1.8, 0.0), false, btr2, transaction, blkref2);
+                    AttributeAdd attdef1add = new AttributeAdd(attDef1, 1.8, "PATCHNAME", name, "PatchName", new Point3d(-1, ((0 - (i)) * 4) - 1.8, 0.0), false, btr2, transaction, blkref2);
 
                     AttributeDefinition attdef2 = new AttributeDefinition();
                     AttributeAdd attdef2add = new AttributeAdd(attdef2, 1.8, "LOCATION", "", "PatchName", new Point3d(0, ((0 - (i))) * 4 - 2, 0.0), true, btr2, transaction, blkref2);
 
                     AttributeDefinition attdef3 = new AttributeDefinition();
-                    AttributeAdd attdef3add = new AttributeAdd(attdef3, 1.8, "QUANTITY", (string)quantity0.ToString(), "PatchName", new Point3d(0, ((0 - (i)) * 4 - 2), 0.0), true, btr2, transaction, blkref2);
+                    AttributeAdd attdef3add = new AttributeAdd(attdef3, 1.8, "QUANTITY", quantity0.ToString(), "PatchName", new Point3d(0, ((0 - (i)) * 4 - 2), 0.0), true, btr2, transaction, blkref2);
 
                     if (Direction.Equals("F"))
                     {
