@@ -21,7 +21,7 @@ namespace DrawRack
         public BlockItself4(double firstSide, double secondSide, double Row, string model, string sysname, string ip, string power, string view, string framename, string location, double unit, int Slot, string firstOption, string typeOfDevice, bool inchesPanels, List<string> options, List<string> hard_option, int frameRows, int frameSlots, string frameSA)
         {
             // Get the current document and database
-            using (var acDoc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.LockDocument())
+            using (var docLock = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 var doc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 if (doc == null)
@@ -92,15 +92,15 @@ namespace DrawRack
 
 
                         // Create new Block
-                        BlockTableRecord basePoint = new BlockTableRecord();
-                        basePoint.Name = actualNewBlockName;
+                        BlockTableRecord deviceBlock = new BlockTableRecord();
+                        deviceBlock.Name = actualNewBlockName;
 
                         // Upgrade BlockTable to be written into
                         acBlkTbl.UpgradeOpen();
                         ZwSoft.ZwCAD.ApplicationServices.Application.UpdateScreen();
                         // Add new Block to the block table
-                        ObjectId basePointId = acBlkTbl.Add(basePoint);
-                        tr.AddNewlyCreatedDBObject(basePoint, true);
+                        ObjectId deviceBlockId = acBlkTbl.Add(deviceBlock);
+                        tr.AddNewlyCreatedDBObject(deviceBlock, true);
 
                         DBObjectCollection entityColl = new DBObjectCollection();
 
@@ -134,15 +134,15 @@ namespace DrawRack
                         // Add the entities to the new block
                         foreach (ZwSoft.ZwCAD.DatabaseServices.Entity objEnt in entityColl)
                         {
-                            basePoint.AppendEntity(objEnt);
-                            basePoint.Explodable = true;
+                            deviceBlock.AppendEntity(objEnt);
+                            deviceBlock.Explodable = true;
                             tr.AddNewlyCreatedDBObject(objEnt, true);
                         }
 
                         // Add new Block to Drawing.
                         BlockTableRecord btr = (BlockTableRecord)tr.GetObject(acBlkTbl[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
 
-                        BlockReference newBasePoint = null;
+                        BlockReference deviceRef = null;
 
                         if (frameSA == "V")
                         {
@@ -150,7 +150,7 @@ namespace DrawRack
                             // both starting at 1. Example: frameRows 5, row height 20, Row 2 puts
                             // the bottom edge at Y + (5 - 2) * 20 = Y + 60. Slot width 20 with
                             // Slot 3 puts the left edge at X + 40.
-                            newBasePoint = new BlockReference(new Point3d(acBlkRefr.Position.X + (secondSide / frameSlots) * (Slot - 1), acBlkRefr.Position.Y + ((frameRows - Row) * (firstSide / frameRows)), 0), basePointId);
+                            deviceRef = new BlockReference(new Point3d(acBlkRefr.Position.X + (secondSide / frameSlots) * (Slot - 1), acBlkRefr.Position.Y + ((frameRows - Row) * (firstSide / frameRows)), 0), deviceBlockId);
                         }
                         else
                         {
@@ -159,11 +159,11 @@ namespace DrawRack
                             // covers Slot through Slot + unit - 1. Example: frameSlots 10, slot
                             // height 10, Slot 3, unit 2 gives Y + (10 - 3 - 1) * 10 = Y + 60, so
                             // the device fills slots 3 and 4.
-                            newBasePoint = new BlockReference(new Point3d(acBlkRefr.Position.X + (secondSide / frameRows) * (Row - 1), acBlkRefr.Position.Y + ((frameSlots - Slot - (unit - 1)) * (firstSide / frameSlots)), 0), basePointId);
+                            deviceRef = new BlockReference(new Point3d(acBlkRefr.Position.X + (secondSide / frameRows) * (Row - 1), acBlkRefr.Position.Y + ((frameSlots - Slot - (unit - 1)) * (firstSide / frameSlots)), 0), deviceBlockId);
                         }
-                        btr.AppendEntity(newBasePoint);
-                        newBasePoint.BlockUnit = UnitsValue.Millimeters;
-                        tr.AddNewlyCreatedDBObject(newBasePoint, true);
+                        btr.AppendEntity(deviceRef);
+                        deviceRef.BlockUnit = UnitsValue.Millimeters;
+                        tr.AddNewlyCreatedDBObject(deviceRef, true);
 
 
                         // Text height is the row or slot thickness minus 0.4, capped to 2 once it
@@ -233,7 +233,7 @@ namespace DrawRack
                                     firstOptionHeight = 1.8;
                                 }
                                 Point3d insertPoint2 = new Point3d((secondSide / frameSlots) * unit / 2, (firstSide / frameRows) / 2 - (firstOptionHeight / 2), 0);
-                                Attribute_Add Top = new Attribute_Add(ad, firstOptionHeight, attributeString, sysname, "FrameDeviceSysname", insertPoint2, false, basePoint, tr, newBasePoint, false);
+                                Attribute_Add Top = new Attribute_Add(ad, firstOptionHeight, attributeString, sysname, "FrameDeviceSysname", insertPoint2, false, deviceBlock, tr, deviceRef, false);
                             }
                             else
                             {
@@ -248,7 +248,7 @@ namespace DrawRack
                                     firstOptionHeight = 1.8;
                                 }
                                 Point3d insertPoint2 = new Point3d((secondSide / frameSlots) * unit / 2 + (firstOptionHeight / 2), (firstSide / frameRows) / 2, 0);
-                                Attribute_Add Top = new Attribute_Add(ad, firstOptionHeight, attributeString, sysname, "FrameDeviceSysname", insertPoint2, false, basePoint, tr, newBasePoint, true);
+                                Attribute_Add Top = new Attribute_Add(ad, firstOptionHeight, attributeString, sysname, "FrameDeviceSysname", insertPoint2, false, deviceBlock, tr, deviceRef, true);
                             }
                         }
                         else
@@ -268,7 +268,7 @@ namespace DrawRack
                                     firstOptionHeight = 1.8;
                                 }
                                 Point3d insertPoint2 = new Point3d(secondSide / frameRows - ((secondSide / frameRows) / 2), ((firstSide * unit) / (frameSlots) / 2) - (firstOptionHeight / 2), 0);
-                                Attribute_Add Top = new Attribute_Add(ad, firstOptionHeight, attributeString, sysname, "FrameDeviceSysname", insertPoint2, false, basePoint, tr, newBasePoint, false);
+                                Attribute_Add Top = new Attribute_Add(ad, firstOptionHeight, attributeString, sysname, "FrameDeviceSysname", insertPoint2, false, deviceBlock, tr, deviceRef, false);
                             }
                             else
                             {
@@ -283,7 +283,7 @@ namespace DrawRack
                                     firstOptionHeight = 1.8;
                                 }
                                 Point3d insertPoint2 = new Point3d((secondSide / frameRows - ((secondSide / frameRows) / 2)) + (firstOptionHeight / 2), ((firstSide * unit) / (frameSlots) / 2), 0);
-                                Attribute_Add Top = new Attribute_Add(ad, firstOptionHeight, attributeString, sysname, "FrameDeviceSysname", insertPoint2, false, basePoint, tr, newBasePoint, true);
+                                Attribute_Add Top = new Attribute_Add(ad, firstOptionHeight, attributeString, sysname, "FrameDeviceSysname", insertPoint2, false, deviceBlock, tr, deviceRef, true);
                             }
                         }
                         
@@ -296,27 +296,27 @@ namespace DrawRack
                         // "FrameDeviceProperties" argument, while sysname uses
                         // "FrameDeviceSysname". The tags LOCATION and SYSNAME are the ones
                         // ChangeLocationOfBlock and SearchBlock look for.
-                        Attribute_Add Location = new Attribute_Add(adLoc, 2, "LOCATION", location, "FrameDeviceProperties", new Point3d(0, 3, 0), true, basePoint, tr, newBasePoint);
+                        Attribute_Add Location = new Attribute_Add(adLoc, 2, "LOCATION", location, "FrameDeviceProperties", new Point3d(0, 3, 0), true, deviceBlock, tr, deviceRef);
 
                         // Create the FRAME ATTRIBUTE
                         AttributeDefinition adFrame = new AttributeDefinition();
-                        Attribute_Add frame = new Attribute_Add(adFrame, 2, "FRAME", "", "FrameDeviceProperties", new Point3d(0, 3, 0), true, basePoint, tr, newBasePoint);
+                        Attribute_Add frame = new Attribute_Add(adFrame, 2, "FRAME", "", "FrameDeviceProperties", new Point3d(0, 3, 0), true, deviceBlock, tr, deviceRef);
 
                         // Create the MODEL ATTRIBUTE
                         AttributeDefinition adMod = new AttributeDefinition();
-                        Attribute_Add mod = new Attribute_Add(adMod, 2, "MODEL", model, "FrameDeviceProperties", new Point3d(secondSide / 2, firstSide / 2 - firstOptionHeight / 2, 0), true, basePoint, tr, newBasePoint);
+                        Attribute_Add mod = new Attribute_Add(adMod, 2, "MODEL", model, "FrameDeviceProperties", new Point3d(secondSide / 2, firstSide / 2 - firstOptionHeight / 2, 0), true, deviceBlock, tr, deviceRef);
 
                         // Create the IP ATTRIBUTE
                         AttributeDefinition adIP = new AttributeDefinition();
-                        Attribute_Add addIP = new Attribute_Add(adIP, 2, "IP", ip, "FrameDeviceProperties", new Point3d(0, 3, 0), true, basePoint, tr, newBasePoint);
+                        Attribute_Add addIP = new Attribute_Add(adIP, 2, "IP", ip, "FrameDeviceProperties", new Point3d(0, 3, 0), true, deviceBlock, tr, deviceRef);
 
                         // Create the USER ATTRIBUTE
                         AttributeDefinition adUSER = new AttributeDefinition();
-                        Attribute_Add Use = new Attribute_Add(adUSER, 2, "USER", "Yes", "FrameDeviceProperties", new Point3d(0, 3, 0), true, basePoint, tr, newBasePoint);
+                        Attribute_Add Use = new Attribute_Add(adUSER, 2, "USER", "Yes", "FrameDeviceProperties", new Point3d(0, 3, 0), true, deviceBlock, tr, deviceRef);
 
                         // Create the Power ATTRIBUTE
                         AttributeDefinition adPowe = new AttributeDefinition();
-                        Attribute_Add Powe = new Attribute_Add(adPowe, 2, "POWER", power, "FrameDeviceProperties", new Point3d(0, 3, 0), true, basePoint, tr, newBasePoint);
+                        Attribute_Add Powe = new Attribute_Add(adPowe, 2, "POWER", power, "FrameDeviceProperties", new Point3d(0, 3, 0), true, deviceBlock, tr, deviceRef);
 
                         // Create the ATTRIBUTES for first option aka "Hard Option"
                         for (int i = 0; i < hard_option.Count; i++)
@@ -324,14 +324,14 @@ namespace DrawRack
                             AttributeDefinition adHOp = new AttributeDefinition();
                             // Tags are numbered from 1, giving "HARD OPTION 1", "HARD OPTION 2"
                             // and so on. Empty lists add no attributes.
-                            Attribute_Add HOp = new Attribute_Add(adHOp, 2, "HARD OPTION " + (i + 1).ToString(), hard_option.ElementAt(i), "FrameDeviceProperties", new Point3d(0, 3, 0), true, basePoint, tr, newBasePoint);
+                            Attribute_Add HOp = new Attribute_Add(adHOp, 2, "HARD OPTION " + (i + 1).ToString(), hard_option.ElementAt(i), "FrameDeviceProperties", new Point3d(0, 3, 0), true, deviceBlock, tr, deviceRef);
                         }
 
                         // Create the ATTRIBUTES for options
                         for (int i = 0; i < options.Count; i++)
                         {
                             AttributeDefinition adOp = new AttributeDefinition();
-                            Attribute_Add op = new Attribute_Add(adOp, 2, "OPTION " + (i + 1).ToString(), options.ElementAt(i), "FrameDeviceProperties", new Point3d(0, 3, 0), true, basePoint, tr, newBasePoint);
+                            Attribute_Add op = new Attribute_Add(adOp, 2, "OPTION " + (i + 1).ToString(), options.ElementAt(i), "FrameDeviceProperties", new Point3d(0, 3, 0), true, deviceBlock, tr, deviceRef);
                         }
                     }
                     catch (System.Exception)
