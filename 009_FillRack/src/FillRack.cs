@@ -245,28 +245,28 @@ namespace FillRack
                 {
                     // Sizes are divided by 10 before being handed to BlockItself, so 440 wide
                     // becomes 44.
-                    BlockItself bli_side = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
+                    BlockItself mainView = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
                             Power, "FRONT", Rack, "", currentUnit, Unit, "SIDE", deviceOrPatch, inches, _options, _hard_options);
                 }
                 else if (type.Equals("FS"))
                 {
-                    BlockItself bli_side = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
+                    BlockItself mainView = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
                             Power, "FRONT", Rack, "", currentUnit, Unit, "SIDE", deviceOrPatch, inches, _options, _hard_options);
 
-                    BlockItself bli_front = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
+                    BlockItself sideView = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
                             Power, "SIDE", Rack, "", currentUnit, Unit, "FRONT", deviceOrPatch, inches, _options, _hard_options);
                 }
                 else if (type.Equals("R"))
                 {
-                    BlockItself bli_side = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
+                    BlockItself mainView = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
                             Power, "REAR", Rack, "", currentUnit, Unit, "SIDE", deviceOrPatch, inches, _options, _hard_options);
                 }
                 else if (type.Equals("SR"))
                 {
-                    BlockItself bli_side = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
+                    BlockItself mainView = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
                             Power, "REAR", Rack, "", currentUnit, Unit, "SIDE", deviceOrPatch, inches, _options, _hard_options);
 
-                    BlockItself bli_front = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
+                    BlockItself sideView = new BlockItself(Heigth / 10, Width / 10, Depth / 10, FullModel, Sysname, Ip_Address,
                             Power, "SIDE", Rack, "", currentUnit, Unit, "REAR", deviceOrPatch, inches, _options, _hard_options);
                 }
                 Sysnames.Add(Sysname);
