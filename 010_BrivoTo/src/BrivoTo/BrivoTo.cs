@@ -131,21 +131,21 @@ namespace BrivoTo
                 int indx = result.FindIndex(x => x.Sysname == ho.ParentSysName);
                 result.Insert(indx + 1, item);
             }
-            foreach (Option ho in _softOptions)
+            foreach (Option so in _softOptions)
             {
                 GalririoItem item = new GalririoItem();
                 item.Type = "Soft Option";
-                item.Sysname = ho.ParentSysName + " Soft Option";
-                item.Model = ho.OptionName;
-                item.Description = ho.Description;
+                item.Sysname = so.ParentSysName + " Soft Option";
+                item.Model = so.OptionName;
+                item.Description = so.Description;
                 item.IP = "";
-                item.Location = ho.ParentSysName;
+                item.Location = so.ParentSysName;
                 item.Power = "";
                 item.Quantity = "1";
                 // Soft options are inserted after hard options and right after the parent row, so
                 // for a parent with both kinds the soft options come before its hard options. A
                 // missing parent gives -1 and the row goes to index 0.
-                int indx = result.FindIndex(x => x.Sysname == ho.ParentSysName);
+                int indx = result.FindIndex(x => x.Sysname == so.ParentSysName);
                 result.Insert(indx + 1, item);
             }
             GalririoItems = new ObservableCollection<GalririoItem>(result);
