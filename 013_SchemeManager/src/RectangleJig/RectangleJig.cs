@@ -31,8 +31,8 @@ namespace RectangleJig
             this.pt2D = pline.GetPoint2dAt(0);
             this.ed = Application.DocumentManager.MdiActiveDocument.Editor;
             this.ucs = ed.CurrentUserCoordinateSystem.CoordinateSystem3d;
-            Matrix3d planeToWorld = Matrix3d.WorldToPlane(this.plane);
-            this.ucsRot = Vector3d.XAxis.GetAngleTo(ucs.Xaxis.TransformBy(planeToWorld), Vector3d.ZAxis);
+            Matrix3d worldToPlane = Matrix3d.WorldToPlane(this.plane);
+            this.ucsRot = Vector3d.XAxis.GetAngleTo(ucs.Xaxis.TransformBy(worldToPlane), Vector3d.ZAxis);
         }
         protected override SamplerStatus Sampler(JigPrompts prompts)
         {
