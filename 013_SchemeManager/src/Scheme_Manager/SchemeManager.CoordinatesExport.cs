@@ -61,7 +61,7 @@ namespace Scheme_Manager
                         // is opened for read and stays unchanged.
                         blockRef.Explode(blockCol);
 
-                        double X = 0;
+                        double yOffset = 0;
                         //Scan for every entity inside block exploded
                         foreach (DBObject obj in blockCol)
                         {
@@ -92,7 +92,7 @@ namespace Scheme_Manager
                                     // last one scanned wins.
                                     if (MinX == MaxX)
                                     {
-                                        X = Math.Round(MaxY - MinY);
+                                        yOffset = Math.Round(MaxY - MinY);
                                     }
                                 }
                                 // Every exploded entity of a rack is added, so its position
@@ -105,7 +105,7 @@ namespace Scheme_Manager
                                     // SIZE is read as a whole number of units at 4.4 each, e.g.
                                     // SIZE "10" gives an offset of 44. A non-integer SIZE throws,
                                     // and the inner catch skips that entity.
-                                    X = Convert.ToInt32(size_test) * 4.4;
+                                    yOffset = Convert.ToInt32(size_test) * 4.4;
                                 }
 
                                 if (item.Type == "Patch Panel")
@@ -122,7 +122,7 @@ namespace Scheme_Manager
                                             Extends.Add(ent.GeometricExtents);
                                             // Panels shift the anchor down by 4, which cancels the
                                             // +4 added to Y below.
-                                            X = -4;
+                                            yOffset = -4;
                                         }
                                     }
                                 }
@@ -135,7 +135,7 @@ namespace Scheme_Manager
                                         if (test == Math.Round(MaxX - MinX, 5))
                                         {
                                             Extends.Add(ent.GeometricExtents);
-                                            X = -4;
+                                            yOffset = -4;
                                         }
                                     }
                                 }
@@ -173,7 +173,7 @@ namespace Scheme_Manager
                         // Worked example: a device outline with MinX 100 and MinY 50, plus a
                         // 20-high vertical line, exports X = 116 and Y = 50 + 20 + 4 = 74.
                         CadItem.X = minX + 16;
-                        CadItem.Y = minY + X + 4;
+                        CadItem.Y = minY + yOffset + 4;
 
                         ItemsWithCoordinates.Add(CadItem);
 
@@ -394,10 +394,7 @@ namespace Scheme_Manager
                         // The labels' xdata is read by position: entry 1 is the label, entry 2
                         // the out end and entry 3 the in end. Fewer than four entries would throw
                         // outside any catch.
-                        var cablever = xdataArray[0];
-                        var cabletype = xdataArray[1];
-
-                        var type = xdataArray[3].Value.ToString();
+                        var inEnd = xdataArray[3].Value.ToString();
                         var descr = xdataArray[2].Value.ToString();
 
                         GalririoItemCoordinates CadItem1 = new GalririoItemCoordinates();
@@ -419,7 +416,7 @@ namespace Scheme_Manager
                         newItem.Sysname = curItem.Contents;
                         newItem.Description = descr;
                         newItem.Manufacturer = "";
-                        newItem.Model = type;
+                        newItem.Model = inEnd;
                         newItem.Note = "";
                         newItem.Power = "";
                         newItem.Location = "";
@@ -533,7 +530,7 @@ namespace Scheme_Manager
             return result;
         }
 
-        double InchesToMM(double value)
+        double MMToInches(double value)
         {
             // This divides by 25.4, so the input is taken as millimetres and the result is in
             // inches, e.g. 254 gives 10.

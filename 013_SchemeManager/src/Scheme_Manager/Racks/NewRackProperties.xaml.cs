@@ -8,8 +8,8 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
-using DocumentNS = ZwSoft.ZwCAD.ApplicationServices.DocumentCollection;
-using DocumentLockManager = ZwSoft.ZwCAD.ApplicationServices.DocumentLock;
+using DocumentCollection = ZwSoft.ZwCAD.ApplicationServices.DocumentCollection;
+using DocumentLock = ZwSoft.ZwCAD.ApplicationServices.DocumentLock;
 using DatabaseServices = ZwSoft.ZwCAD.DatabaseServices;
 using EditorInput = ZwSoft.ZwCAD.EditorInput;
 using System.Windows.Controls.Primitives;
@@ -55,7 +55,6 @@ namespace Scheme_Manager.Racks
         private void ChangeRack_BTN_Click(object sender, RoutedEventArgs e)
         {
             bool inches = (bool)inches_RBTN.IsChecked;
-            string tempInches = _rackName;
             // Accepts digits, an optional single character and more digits, so "600" and "23.5"
             // pass but an empty box fails and nothing is erased.
             var matches = checkEntered.Match(Depth_TextBox.Text);
@@ -74,8 +73,8 @@ namespace Scheme_Manager.Racks
                 double NumberOfUnits = Convert.ToDouble(Quantity_TextBox.Text);
                 // Keeps the number exactly as typed so the new DEPTH label shows the user's unit,
                 // while the geometry below always works in millimetres.
-                string myShadows = matches.Groups[0].Value;//depth remained the same m or " but milimeters are changed
-                string mm = mmToInches(matches.Groups[0].Value);
+                string depthText = matches.Groups[0].Value;//depth remained the same m or " but milimeters are changed
+                string mm = inchesToMm(matches.Groups[0].Value);
                 // The drawing works in centimetres: 600 mm gives 60, and 23.5 inches gives 596.9
                 // mm, which becomes 59.69.
                 double DepthOfRack = Convert.ToDouble(mm) / 10;
@@ -101,14 +100,14 @@ namespace Scheme_Manager.Racks
                     ZwSoft.ZwCAD.Geometry.Point3d translateFromPoint = new ZwSoft.ZwCAD.Geometry.Point3d(rr.InsertPoint.X, yPos, rr.InsertPoint.Z);
                     
                     if (rr.View == "FRONT") {
-                        RackFront rfrh = new RackFront(NumberOfUnits, _rackName, UnitSize, RackWidth, DepthOfRack, inches, myShadows, translateFromPoint);                                      
+                        RackFront rfrh = new RackFront(NumberOfUnits, _rackName, UnitSize, RackWidth, DepthOfRack, inches, depthText, translateFromPoint);                                      
                         Application.UpdateScreen();
                         Application.DocumentManager.MdiActiveDocument.Editor.UpdateScreen();
                         Application.DocumentManager.MdiActiveDocument.Editor.Regen();
                     }
                     if (rr.View == "REAR")
                     {
-                        RackRear rfrb = new RackRear(NumberOfUnits, _rackName, UnitSize,RackWidth, DepthOfRack, inches, myShadows, translateFromPoint);
+                        RackRear rfrb = new RackRear(NumberOfUnits, _rackName, UnitSize,RackWidth, DepthOfRack, inches, depthText, translateFromPoint);
                         Application.UpdateScreen();
                         Application.DocumentManager.MdiActiveDocument.Editor.UpdateScreen();
                         Application.DocumentManager.MdiActiveDocument.Editor.Regen();
@@ -134,7 +133,7 @@ namespace Scheme_Manager.Racks
                         translateFromPoint = new ZwSoft.ZwCAD.Geometry.Point3d(xx, translateFromPoint.Y, translateFromPoint.Z);
                         // DepthOfRack is passed for both size arguments, so the side view is
                         // square in plan across width and depth.
-                        RackSide rbrh = new RackSide(NumberOfUnits, _rackName, UnitSize, DepthOfRack, DepthOfRack, inches, myShadows, translateFromPoint);
+                        RackSide rbrh = new RackSide(NumberOfUnits, _rackName, UnitSize, DepthOfRack, DepthOfRack, inches, depthText, translateFromPoint);
                         Application.UpdateScreen();
                         Application.DocumentManager.MdiActiveDocument.Editor.UpdateScreen();
                         Application.DocumentManager.MdiActiveDocument.Editor.Regen();
@@ -145,7 +144,7 @@ namespace Scheme_Manager.Racks
             }
         }
 
-        private string mmToInches(string depth)
+        private string inchesToMm(string depth)
         {
             string myString = "";
             // Turns inches into millimetres; a millimetre entry passes through unchanged as text.
@@ -168,9 +167,9 @@ namespace Scheme_Manager.Racks
         private void RemoveExistingRacks(List<Rack> listOfRacks)
         {
             List<DatabaseServices.ObjectId> listOfIds = listOfRacks.Select(x => x.ObjId).ToList();
-            DocumentNS doc = Application.DocumentManager;
-            DatabaseServices.Database acCurDb = doc.MdiActiveDocument.Database;
-            using (DocumentLockManager docLock = doc.MdiActiveDocument.LockDocument())
+            DocumentCollection documents = Application.DocumentManager;
+            DatabaseServices.Database acCurDb = documents.MdiActiveDocument.Database;
+            using (DocumentLock docLock = documents.MdiActiveDocument.LockDocument())
             {
                 // Start the transaction.
                 using (DatabaseServices.Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
@@ -204,9 +203,9 @@ namespace Scheme_Manager.Racks
         private List<Rack> FindRackVersions(string RackName)
         {
             List<Rack> myList = new List<Rack>();
-            DocumentNS doc = Application.DocumentManager;
-            DatabaseServices.Database acCurDb = doc.MdiActiveDocument.Database;
-            using (DocumentLockManager docLock = doc.MdiActiveDocument.LockDocument())
+            DocumentCollection documents = Application.DocumentManager;
+            DatabaseServices.Database acCurDb = documents.MdiActiveDocument.Database;
+            using (DocumentLock docLock = documents.MdiActiveDocument.LockDocument())
             {
                 using (DatabaseServices.Transaction acTrans = acCurDb.TransactionManager.StartTransaction())
                 {
@@ -225,7 +224,7 @@ namespace Scheme_Manager.Racks
                         acBlkRef = (DatabaseServices.BlockReference)acTrans.GetObject(id, DatabaseServices.OpenMode.ForRead);
                         DatabaseServices.AttributeCollection acAttRefColl = acBlkRef.AttributeCollection;
                         Rack rackTemp = new Rack();
-                        bool name = false;
+                        bool nameMatched = false;
                         foreach (DatabaseServices.ObjectId acObjId in acAttRefColl)
                         {
                             // Attributes are opened for write although only read; this needs the
@@ -243,23 +242,23 @@ namespace Scheme_Manager.Racks
                                             rackTemp.Name = RackName;
                                             rackTemp.ObjId = acBlkRef.ObjectId;
                                             rackTemp.InsertPoint = acBlkRef.Position;
-                                            name = true;
+                                            nameMatched = true;
                                         }
                                         break;
                                     }
                                 case "RACKVIEW":
                                     {
-                                        if (name) rackTemp.View = acAttRef.TextString;
+                                        if (nameMatched) rackTemp.View = acAttRef.TextString;
                                         break;
                                     }
                                 case "SIZE":
                                     {
-                                        if (name) rackTemp.Size = acAttRef.TextString;
+                                        if (nameMatched) rackTemp.Size = acAttRef.TextString;
                                         break;
                                     }
                                 case "DEPTH":
                                     {
-                                        if (name)
+                                        if (nameMatched)
                                         {
                                             rackTemp.Depth = acAttRef.TextString;
                                             // The entry is added when DEPTH is reached, so DEPTH
