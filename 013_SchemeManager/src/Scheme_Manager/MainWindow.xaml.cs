@@ -288,9 +288,9 @@ namespace Scheme_Manager
                     }
 
                     //calculate extends
-                    var minX = new ZwSoft.ZwCAD.Geometry.Point3d(blockboundaries.OrderBy(x => x.MinPoint.X).First().MinPoint.X, blockboundaries.OrderBy(x => x.MinPoint.Y).First().MinPoint.Y, 0);
-                    var maxX = new ZwSoft.ZwCAD.Geometry.Point3d(blockboundaries.OrderByDescending(x => x.MaxPoint.X).First().MaxPoint.X, blockboundaries.OrderByDescending(x => x.MaxPoint.Y).First().MaxPoint.Y, 0);
-                    var extent = new ZwSoft.ZwCAD.DatabaseServices.Extents3d(minX, maxX);
+                    var minPoint = new ZwSoft.ZwCAD.Geometry.Point3d(blockboundaries.OrderBy(x => x.MinPoint.X).First().MinPoint.X, blockboundaries.OrderBy(x => x.MinPoint.Y).First().MinPoint.Y, 0);
+                    var maxPoint = new ZwSoft.ZwCAD.Geometry.Point3d(blockboundaries.OrderByDescending(x => x.MaxPoint.X).First().MaxPoint.X, blockboundaries.OrderByDescending(x => x.MaxPoint.Y).First().MaxPoint.Y, 0);
+                    var extent = new ZwSoft.ZwCAD.DatabaseServices.Extents3d(minPoint, maxPoint);
 
                     // A margin of 10% is added around several blocks. A lone block is shown at
                     // twice its size, so a 10 x 4 block gives a 20 x 8 view.
@@ -490,12 +490,12 @@ namespace Scheme_Manager
 
             string filePath = ProjectAttributesMethods.GetActiveFilePath(acDoc.Database);
 
-            var routeDialogWindow = new AttributesToExport(filePath);
-            routeDialogWindow.ShowDialog();
+            var attributesDialog = new AttributesToExport(filePath);
+            attributesDialog.ShowDialog();
 
-            if (routeDialogWindow.DialogResult == true)
+            if (attributesDialog.DialogResult == true)
             {
-                List<string> parameters = routeDialogWindow.GetSelectedParameters();
+                List<string> parameters = attributesDialog.GetSelectedParameters();
 
                 // The window is hidden while the table is placed in the drawing.
                 Hide();

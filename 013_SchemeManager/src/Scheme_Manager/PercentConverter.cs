@@ -27,7 +27,7 @@ namespace Scheme_Manager
             }
             // Rounds to an integer before scaling, then truncates, so 125.6 becomes 126 and then
             // 100.
-            int result = (int)(((int)toInt)* (0.8));
+            int result = (int)(toInt * 0.8);
 
             return result;
         }

@@ -176,8 +176,8 @@ namespace Scheme_Manager
                         if (xdata != null)
                         {
                             Regex rg = new Regex(@"([a-zA-z0-9., -/\\]+)?([|])?");
-                            TypedValue typedHandle = xdata.AsArray()[0];
-                            TypedValue typedType = xdata.AsArray()[1];
+                            TypedValue appNameValue = xdata.AsArray()[0];
+                            TypedValue cableNumberValue = xdata.AsArray()[1];
 
                             // parse values from xdata
                             string t1 = xdata.AsArray()[2].Value.ToString();
@@ -230,10 +230,10 @@ namespace Scheme_Manager
                             // these positions.
                             using (ResultBuffer rb = new ResultBuffer())
                             {
-                                rb.Add(new TypedValue((int)1001, $"{typedHandle.Value}"));
-                                rb.Add(new TypedValue((int)1000, $"{typedType.Value}"));
-                                rb.Add(new TypedValue((int)1000, t1));
-                                rb.Add(new TypedValue((int)1000, t2));
+                                rb.Add(new TypedValue(1001, $"{appNameValue.Value}"));
+                                rb.Add(new TypedValue(1000, $"{cableNumberValue.Value}"));
+                                rb.Add(new TypedValue(1000, t1));
+                                rb.Add(new TypedValue(1000, t2));
                                 cablelabel.XData = rb;
                             }
                         }
@@ -376,8 +376,8 @@ namespace Scheme_Manager
                                             // The cabling xdata is replaced by just the
                                             // application name and this cable's new tag; any
                                             // other values it held are dropped.
-                                            rb.Add(new TypedValue((int)1001, "BELDAVIOAdvancedCabling"));
-                                            rb.Add(new TypedValue((int)1000, index > 9 ? $"{tag}{index.ToString()}{suffix}" : $"{tag}0{index.ToString()}{suffix}"));
+                                            rb.Add(new TypedValue(1001, "BELDAVIOAdvancedCabling"));
+                                            rb.Add(new TypedValue(1000, index > 9 ? $"{tag}{index.ToString()}{suffix}" : $"{tag}0{index.ToString()}{suffix}"));
                                             poly.XData = rb;
                                         }
                                     }
@@ -416,18 +416,18 @@ namespace Scheme_Manager
                                 // Position 1 holds the type string with the cable number in it;
                                 // the number inside it is swapped for the new tag while both end
                                 // strings are carried over unchanged.
-                                var typedHandle = oldXdata.AsArray().ElementAt(1);
+                                var cableNumberValue = oldXdata.AsArray().ElementAt(1);
 
                                 string tag1 = index > 9
-                                ? typedHandle.Value.ToString().Replace(item.CableNumber, $"{tag}{index.ToString()}{suffix}")
-                                : typedHandle.Value.ToString().Replace(item.CableNumber, $"{tag}0{index.ToString()}{suffix}");
+                                ? cableNumberValue.Value.ToString().Replace(item.CableNumber, $"{tag}{index.ToString()}{suffix}")
+                                : cableNumberValue.Value.ToString().Replace(item.CableNumber, $"{tag}0{index.ToString()}{suffix}");
 
                                 using (ResultBuffer rb = new ResultBuffer())
                                 {
-                                    rb.Add(new TypedValue((int)1001, "BELDAVIOMarkCablesReport"));
-                                    rb.Add(new TypedValue((int)1000, tag1));
-                                    rb.Add(new TypedValue((int)1000, oldXdata.AsArray().ElementAt(2).Value));
-                                    rb.Add(new TypedValue((int)1000, oldXdata.AsArray().ElementAt(3).Value));
+                                    rb.Add(new TypedValue(1001, "BELDAVIOMarkCablesReport"));
+                                    rb.Add(new TypedValue(1000, tag1));
+                                    rb.Add(new TypedValue(1000, oldXdata.AsArray().ElementAt(2).Value));
+                                    rb.Add(new TypedValue(1000, oldXdata.AsArray().ElementAt(3).Value));
                                     mtext.XData = rb;
                                 }
                                 // The visible text becomes the new tag, so the same label no

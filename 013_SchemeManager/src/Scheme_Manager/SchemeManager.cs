@@ -107,8 +107,8 @@ namespace Scheme_Manager
             if (doc == null) return ObjectId.Null;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            List<BlockReference> allRacks = new List<BlockReference>();
-            ObjectId retRack = new ObjectId();
+            List<BlockReference> deviceBlocks = new List<BlockReference>();
+            ObjectId labelId = new ObjectId();
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 BlockTable bt =
@@ -131,7 +131,7 @@ namespace Scheme_Manager
                         // and terminals are all candidates. The comparison is exact and
                         // case-sensitive.
                         if ((aRef.Tag == "SYSNAME" || aRef.Tag == "PATCHNAME" || aRef.Tag == "TERMNAME") && aRef.TextString.Equals(Sysname))
-                                    allRacks.Add(br);
+                                    deviceBlocks.Add(br);
                     }
                 }
                 //Gather all cable labels from drawing
@@ -142,35 +142,34 @@ namespace Scheme_Manager
                     if (mt.Text == CableNumber) allCableLabels.Add(mt);
                 }
                 MText closestMText = null;
-                BlockReference closestRack = null;
+                BlockReference closestDevice = null;
                 // Only label–block pairs closer than 10000 drawing units are considered; if none
                 // is that close, closestMText stays null and the dereference below throws.
                 double closestdistance = 10000;
                 foreach (MText mt in allCableLabels) {
-                    foreach (BlockReference br in allRacks) {
+                    foreach (BlockReference br in deviceBlocks) {
                         // Every matching label is paired with every matching block, and the single
                         // closest pair wins; only that one label is selected, not every label of
                         // the cable.
                         if (closestdistance > mt.Location.DistanceTo(br.Position)) {
                             closestdistance = mt.Location.DistanceTo(br.Position);
                             closestMText = mt;
-                            closestRack = br;
+                            closestDevice = br;
                         }
                     }
                 }
                 List<ObjectId> ids = new List<ObjectId>();
                 ids.Add(closestMText.ObjectId);
-                // The label's id is returned, not the block's, despite the variable name.
-                retRack = closestMText.ObjectId;
+                labelId = closestMText.ObjectId;
                 SelectionSet ss = SelectionSet.FromObjectIds(ids.ToArray());
                 ed.SetImpliedSelection(ss);
                 ids.Clear();
                 // The view zooms to the matched block, not to the label, while the label is the
                 // selection.
-                SetViewToBlock(closestRack.GeometricExtents, ed);
+                SetViewToBlock(closestDevice.GeometricExtents, ed);
                 //select closest cable label and set view to it
                 tr.Commit();
-                return retRack;
+                return labelId;
             }
         }
 
@@ -184,8 +183,8 @@ namespace Scheme_Manager
             if (doc == null) return ObjectId.Null;
             Database db = doc.Database;
             Editor ed = doc.Editor;
-            List<BlockReference> allRacks = new List<BlockReference>();
-            ObjectId retRack = new ObjectId();
+            List<BlockReference> deviceBlocks = new List<BlockReference>();
+            ObjectId labelId = new ObjectId();
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 BlockTable bt =
@@ -205,7 +204,7 @@ namespace Scheme_Manager
                           (AttributeReference)tr.GetObject(arId,
                                                            OpenMode.ForRead);
                         if ((aRef.Tag == "SYSNAME" || aRef.Tag == "PATCHNAME" || aRef.Tag == "TERMNAME") && aRef.TextString.Equals(Sysname))
-                            allRacks.Add(br);
+                            deviceBlocks.Add(br);
                     }
                 }
                 //Gather all cable labels from drawing
@@ -217,26 +216,26 @@ namespace Scheme_Manager
                     if (mt.Text == CableNumber) allCableLabels.Add(mt);
                 }
                 MText closestMText = null;
-                BlockReference closestRack = null;
+                BlockReference closestDevice = null;
                 double closestdistance = 10000;
                 foreach (MText mt in allCableLabels)
                 {
-                    foreach (BlockReference br in allRacks)
+                    foreach (BlockReference br in deviceBlocks)
                     {
                         if (closestdistance > mt.Location.DistanceTo(br.Position))
                         {
                             closestdistance = mt.Location.DistanceTo(br.Position);
                             closestMText = mt;
-                            closestRack = br;
+                            closestDevice = br;
                         }
                     }
                 }
                 List<ObjectId> ids = new List<ObjectId>();
                 ids.Add(closestMText.ObjectId);
                 // The label ids are gathered but not used here; only the returned id matters.
-                retRack = closestMText.ObjectId;
+                labelId = closestMText.ObjectId;
                 tr.Commit();
-                return retRack;
+                return labelId;
             }
         }
 

@@ -51,24 +51,24 @@ namespace CableTraces.XData
         /// </summary>
         public static CableTrace GetXData(string appName, Entity ent)
         {
-            var cableRoute = new CableTrace();
+            var cableTrace = new CableTrace();
             TypedValue[] array = ent.GetXDataForApplication(appName).AsArray();
             for (int _ = 0; _ < (from item in array select item).Count(); _++)
             {
                 if (_ == 1)
                 {
-                    cableRoute.UniqueId = array[_].Value.ToString();
+                    cableTrace.UniqueId = array[_].Value.ToString();
                 }
                 if (_ == 2)
                 {
-                    cableRoute.Model = array[_].Value.ToString();
+                    cableTrace.Model = array[_].Value.ToString();
                 }
                 if (_ == 3)
                 {
-                    cableRoute.Length = array[_].Value.ToString();
+                    cableTrace.Length = array[_].Value.ToString();
                 }
             }
-            return cableRoute;
+            return cableTrace;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Scheme_Manager.BELDAVIOLight.Additional
         /// </summary>
         public static Device GetDeviceInfo(string database, string table, string manufacturer, string model)
         {
-            Device fulname = new Device();
+            Device device = new Device();
 
             using (var con = new SQLiteConnection(@"Data Source=C:\Users\Public\SharedLibrary\" + database + ".xml;Version=3"))
             {
@@ -32,26 +32,26 @@ namespace Scheme_Manager.BELDAVIOLight.Additional
                     string text = cmd.ExecuteScalar().ToString();
                     string[] tempArr = text.Split('?');
 
-                    fulname.Manufacturer = tempArr[0];
-                    fulname.Model = tempArr[1];
-                    fulname.Sysname = tempArr[2];
-                    fulname.INs = tempArr[3];
-                    fulname.OUTs = tempArr[4];
-                    fulname.Power = GetDouble(tempArr[5], 0.00);
-                    fulname.SoftOptions = tempArr[6];
-                    fulname.BlockForm = tempArr[7];
-                    fulname.HardOptions = tempArr[8];
+                    device.Manufacturer = tempArr[0];
+                    device.Model = tempArr[1];
+                    device.Sysname = tempArr[2];
+                    device.INs = tempArr[3];
+                    device.OUTs = tempArr[4];
+                    device.Power = GetDouble(tempArr[5], 0.00);
+                    device.SoftOptions = tempArr[6];
+                    device.BlockForm = tempArr[7];
+                    device.HardOptions = tempArr[8];
                     // FullName is built from the caller's arguments; BlockName is built from the
                     // stored values.
-                    fulname.FullName = manufacturer + model + "_1";
-                    fulname.BlockName = fulname.Manufacturer + fulname.Model + "_1";
-                    fulname.User = tempArr[9];
-                    fulname.Comment = tempArr[10];
+                    device.FullName = manufacturer + model + "_1";
+                    device.BlockName = device.Manufacturer + device.Model + "_1";
+                    device.User = tempArr[9];
+                    device.Comment = tempArr[10];
                 }
                 con.Close();
             }
 
-            return fulname;
+            return device;
         }
 
         /// <summary>
