@@ -163,10 +163,10 @@ namespace BELDAVIO
                 // scanned.
                 if (objId.ObjectClass.Name == "AcDbBlockReference")
                 {
-                    // Every block reference in ModelSpace is opened for write, even when none of
-                    // its attributes change.
+                    // Every block reference in ModelSpace is opened for read; only a LOCATION that
+                    // changes is upgraded to write.
                     BlockReference objBlkRef =
-                    tr.GetObject(objId, OpenMode.ForWrite) as BlockReference;
+                    tr.GetObject(objId, OpenMode.ForRead) as BlockReference;
 
                     //get the attributes of the block reference
                     AttributeCollection test = objBlkRef.AttributeCollection;
@@ -174,7 +174,7 @@ namespace BELDAVIO
                     foreach (ObjectId objAttId in test)
                     {
                         AttributeReference attRef =
-                        tr.GetObject(objAttId, OpenMode.ForWrite) as AttributeReference;
+                        tr.GetObject(objAttId, OpenMode.ForRead) as AttributeReference;
                         if (attRef.Tag == "LOCATION")
                         {
                             // Errors on a single attribute are swallowed, so one bad LOCATION does
@@ -191,6 +191,7 @@ namespace BELDAVIO
                                     {
                                         // Replace changes every occurrence of oldLocation in the
                                         // text, not only the leading frame part.
+                                        attRef.UpgradeOpen();
                                         attRef.TextString = attRef.TextString.Replace(oldLocation, newLocation);
                                     }
                                 }
