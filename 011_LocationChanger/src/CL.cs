@@ -52,7 +52,7 @@ namespace LocationChanger
 
             _slots = mform.ReturnSlots();
 
-            int slotsCount;
+            int slotsCount = 0;
             if (idx > 0 && !int.TryParse(_slots, out slotsCount))
             {
                 ed.WriteMessage("\nSlots value must be a whole number");
@@ -108,7 +108,7 @@ namespace LocationChanger
                     return;
                 }
 
-                int span = idx > 0 ? Math.Max(1, Convert.ToInt32(_slots)) : 1;
+                int span = idx > 0 ? Math.Max(1, slotsCount) : 1;
                 string busySlot = Enumerable.Range(idx, span).Select(s => s.ToString("D3")).FirstOrDefault(s => CheckLocation(sysnameWithType, s));
                 if (busySlot != null)
                 {
