@@ -386,6 +386,7 @@ namespace AdvancedBunch
             {
                 foreach (SelectedObject item in selected)
                 {
+                    if (item.ObjectId.IsErased) continue;
                     try
                     {
                         Entity ent1 = tr.GetObject(item.ObjectId, OpenMode.ForRead) as Entity;
@@ -421,6 +422,7 @@ namespace AdvancedBunch
             {
                 foreach (SelectedObject item in selected)
                 {
+                    if (item.ObjectId.IsErased) continue;
                     try
                     {
                         Entity ent1 = tr.GetObject(item.ObjectId, OpenMode.ForRead) as Entity;
@@ -537,6 +539,8 @@ namespace AdvancedBunch
                     BlockTableRecord btr = tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
                     foreach (SelectedObject item in ssetBlock)
                     {
+                        // A marker its block's connector erased earlier in this pick is passed over.
+                        if (item.ObjectId.IsErased) continue;
                         Entity ent = tr.GetObject(item.ObjectId, OpenMode.ForRead) as Entity;
 
                         if (ent is BlockReference)

@@ -513,6 +513,7 @@ namespace AdvancedBunch
             {
                 foreach (SelectedObject obj in selected)
                 {
+                    if (obj.ObjectId.IsErased) continue;
                     try
                     {
                         Entity entCurrent2 = tr.GetObject(obj.ObjectId,
@@ -545,7 +546,7 @@ namespace AdvancedBunch
             {
                 foreach (SelectedObject obj in selected)
                 {
-
+                    if (obj.ObjectId.IsErased) continue;
                     try
                     {
                         Entity entCurrent2 = tr.GetObject(obj.ObjectId,

@@ -99,12 +99,13 @@ End";
         /// <summary>
         /// FEATH's constructor asks the marking properties in a WPF window first, so its steps are run as it runs them:
         /// Main picks the output connectors, then the input ones, each in a window; SortCircles pairs them; CreateArrow
-        /// draws the pair's tags for an output on the right and an input on the left. A window picked again over a marked
-        /// connector (RT02's) removes its marker and leaves the picks after it paired with their own blocks.
+        /// draws the pair's tags for an output on the right and an input on the left. A window picked again over marked
+        /// connectors (RT02's, or RT01's and RT02's) removes their markers and leaves the picks after it paired with their own blocks.
         /// </summary>
         [Theory]
         [InlineData("90,10", "98,20", "")]
         [InlineData("90,60", "98,70", "90,10", "98,20", "90,60", "98,70", "")]
+        [InlineData("90,10", "98,70", "90,10", "98,70", "90,10", "98,20", "")]
         public void FEATH_PairsTheConnectorsPickedInWindowsAndTagsEachEndWithTheOther(params string[] inputPicks)
         {
             Database db = Open(Devices, new[] { "22,10", "30,20", "" }.Concat(inputPicks).ToArray());
