@@ -137,6 +137,8 @@ namespace CreatePanel
                     // static Position, because every later terminal is inserted at that same
                     // point.
                     PromptResult pr = jig.DragMe(acBlkTblRec.ObjectId, out originalLocationPoint);
+                    // A cancelled drag leaves without committing, so no block of the strip is kept.
+                    if (pr.Status != PromptStatus.OK) return;
                     // Later blocks are shifted downwards inside their own definitions, not by a
                     // different insertion point.
                     Position = originalLocationPoint;
@@ -164,8 +166,7 @@ namespace CreatePanel
                         TermDescription = TermDescriptionFor + TermDescription;
                     }
 
-                    // The first block gets its attributes only when the drag was accepted. The
-                    // definition has already been added, and the loop below runs either way.
+                    // The first block gets its attributes only when the drag was accepted.
                     if (pr.Status == PromptStatus.OK)
                     {
                         BlockTableRecord acBlkTblRec1 = (BlockTableRecord)acTrans.GetObject(acBlkTbl[BlockTableRecord.ModelSpace],

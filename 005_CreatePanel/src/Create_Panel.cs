@@ -47,6 +47,12 @@ namespace CreatePanel
 
         private void CreatePatch_BTN_Click(object sender, RoutedEventArgs e)
         {
+            // An empty start number or quantity can't be converted, so the window stays up to fill them in.
+            if (StartNumber_TextBox.Text == "" || Quantity_TextBox.Text == "")
+            {
+                MessageBox.Show("Please, fill in the start number and the quantity.", "Attention!", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                return;
+            }
             // The window is hidden while CreatePatch runs and shown again afterwards, including
             // after the duplicate-name warning.
             Hide();
@@ -65,8 +71,8 @@ namespace CreatePanel
             }
 
             string _sysname = PatchName_TextBox.Text.ToString();
-            // Convert.ToInt32 throws on an empty or too-large value. Input filtering allows digits
-            // only, but it does not stop an empty box.
+            // Convert.ToInt32 throws on a too-large value. Input filtering allows digits only, and
+            // an empty box is refused above.
             int _startnumber = Convert.ToInt32(StartNumber_TextBox.Text);
             string _connectortype = ConnectorType_TextBox.Text;
             double _rackWidth = getRackWidth();
@@ -125,6 +131,11 @@ namespace CreatePanel
 
         private void Create_BTN_Click(object sender, RoutedEventArgs e)
         {
+            if (StartNumber_Term_TextBox.Text == "")
+            {
+                MessageBox.Show("Please, fill in the start number.", "Attention!", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                return;
+            }
             Hide();
 
             bool RNs1 = false;
@@ -529,13 +540,13 @@ namespace CreatePanel
 
                 List<string> connectors = new List<string>();
 
-                // The saved list is replaced, not merged. It is emptied and saved before the file
-                // is read, so a read failure leaves an empty saved list.
+                // The saved list is replaced, not merged. The file is read before the list is
+                // emptied and saved, so a read failure leaves the saved list as it was.
+                string[] conn = File.ReadAllLines(path);
                 Properties.Settings.Default.Connectors_collection = new System.Collections.Specialized.StringCollection();
                 Properties.Settings.Default.Save();
 
                 // Every line is kept as an entry, including blank and duplicate lines.
-                string[] conn = File.ReadAllLines(path);
                 foreach (string c in conn.ToList())
                 {
                     Properties.Settings.Default.Connectors_collection.Add(c);
@@ -549,6 +560,11 @@ namespace CreatePanel
 
         private void CreateSinglePoleBTN_Click(object sender, RoutedEventArgs e)
         {
+            if (StartNumber_Term_TextBox.Text == "")
+            {
+                MessageBox.Show("Please, fill in the start number.", "Attention!", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                return;
+            }
             Hide();
 
             bool RNs1 = false;

@@ -49,6 +49,9 @@ namespace Scientific.Tests
             Cad.NewDrawing();
             Cad.Answers("0,0");
             new CreateSinglePole("T_A", 1, 483, "F", 1, "80", new List<string> { "SC", "LC", "ST" }, "A", "B");
+            // A cancelled drag adds no strip.
+            Cad.Answers("*Cancel*");
+            new CreateSinglePole("T_B", 1, 483, "F", 1, "80", new List<string> { "SC", "LC" }, "A", "B");
 
             var references = Cad.References();
             Assert.Equal(new[] { "T_A_1", "T_A_2", "T_A_3" }, references.Select(r => r.reference.Name));
