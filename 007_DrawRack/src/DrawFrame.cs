@@ -152,7 +152,7 @@ namespace DrawRack
                             // order.
                             string a = DatabaseMethods.getInfoSQLite(_brand_name, "SELECT Width || '?' || Height || '?' || Depth from Full_Table WHERE upper(Manufacturer) =  '" + _brand_name.ToUpper().Replace("'", "''") + "' AND upper(Model) = '" + _model.ToUpper().Replace("'", "''") + "'");
                             wordsModel = a.Split('?');
-                            if (wordsModel.Length < 3)
+                            if (wordsModel.Length < 3 || wordsModel.Contains(""))
                             {
                                 throw new FormatException();
                             }

@@ -146,6 +146,13 @@ namespace DrawRack
                     string typeDevice = checkTypeOfDevice(SelectedBR_ID.ElementAt(i));
                     if(typeDevice.Equals("Device"))
                     {
+                       // A device without a MODEL attribute can't be looked up, as if it were
+                       // missing from the catalogue.
+                       if (FullModel == null)
+                       {
+                          MessageBox.Show("\nThe device doesn't exist in your database");
+                          break;
+                       }
                        // The first space-separated word of MODEL is taken as the manufacturer, and
                        // the rest is joined back with single spaces as the model. For example,
                        // "Maker X 100" gives manufacturer "Maker" and model "X 100".
@@ -172,7 +179,7 @@ namespace DrawRack
                             // then throws into the catch below.
                             string objModel = getInfoSQLite(fManufacturer, "SELECT Width || '?' || Height || '?' || Depth from Full_Table WHERE upper(Manufacturer) =  @manufacturer AND upper(Model) = @model", fManufacturer.ToUpper(), sModel.ToUpper());
                             mass = objModel.Split('?');
-                            if (mass.Length < 3)
+                            if (mass.Length < 3 || mass.Contains(""))
                             {
                                 throw new FormatException();
                             }

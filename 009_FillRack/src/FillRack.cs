@@ -182,6 +182,13 @@ namespace FillRack
 
                 if (deviceOrPatch.Equals("Device"))
                 {
+                    // A device without a MODEL attribute can't be looked up, as if it were missing
+                    // from the catalogue.
+                    if (FullModel == null)
+                    {
+                        MessageBox.Show("\nThe device doesn't exist in your database");
+                        break;
+                    }
                     // The first space-separated word of MODEL is the manufacturer and also names
                     // the database file; the rest, rejoined with single spaces, is the model. "A B
                     // C" gives manufacturer "A" and model "B C".
@@ -203,7 +210,7 @@ namespace FillRack
                         // split below into three parts.
                         var info = getInfoSQLite(Manufacter, "SELECT Width || '?' || Height || '?' || Depth from Full_Table WHERE upper(Manufacturer) = @manufacturer AND upper(Model) = @model", Manufacter.ToUpper(), Model.ToUpper());
                         words = info.Split('?');
-                        if (words.Length < 3)
+                        if (words.Length < 3 || words.Contains(""))
                         {
                             throw new FormatException();
                         }

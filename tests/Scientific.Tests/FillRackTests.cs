@@ -38,10 +38,10 @@ End";
         /// view and start unit 1 in the form and presses Add. Returns the titles of any other dialogs,
         /// which are closed as they open.
         /// </summary>
-        static List<string> FillRack()
+        static List<string> FillRack(string drawing = Drawing)
         {
             string file = Path.GetTempFileName();
-            File.WriteAllText(file, Drawing);
+            File.WriteAllText(file, drawing);
             AcadApplication.DocumentManager.Open(file);
             Console.SetIn(new StringReader("50 40"));
 
@@ -107,15 +107,20 @@ End";
             Assert.Equal(new[] { "R1, Unit 1, FRONT", "R1, Unit 3, FRONT" }, drawn.Select(d => d.attributes["LOCATION"]));
         }
 
-        /// <summary>RT01's Router 2 is left out of the catalogue, or listed with no depth (SQLite stores NaN as NULL).</summary>
+        /// <summary>RT01's Router 2 is left out of the catalogue, or listed with no depth or an empty one, or RT01's
+        /// symbol has no MODEL.</summary>
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void FillRack_TellsTheUserOfADeviceMissingFromTheCatalogueAndDrawsNothingForIt(bool listedWithoutDepth)
+        [InlineData("left out", true)]
+        [InlineData(null, true)]
+        [InlineData("", true)]
+        [InlineData("left out", false)]
+        public void FillRack_TellsTheUserOfADeviceMissingFromTheCatalogueAndDrawsNothingForIt(string routerDepth, bool withModel)
         {
-            SharedLibrary.Catalogue("Acme", new[] { ("Switch 24", 482.6, 44d, 300d, "150"), ("Router 2", 482.6, 88d, double.NaN, "300") }.Take(listedWithoutDepth ? 2 : 1).ToArray());
+            var rows = new List<object[]> { new object[] { "Acme", "Switch 24", 482.6, 44, 300, "150" } };
+            if (routerDepth != "left out") rows.Add(new object[] { "Acme", "Router 2", 482.6, 88, routerDepth, "300" });
+            SharedLibrary.Table("Acme", "Full_Table (Manufacturer TEXT, Model TEXT, Width REAL, Height REAL, Depth REAL, Power TEXT)", rows.ToArray());
 
-            Assert.Single(FillRack());
+            Assert.Single(FillRack(withModel ? Drawing : Drawing.Replace("Tag=MODEL TextString=\"Acme Router", "Tag=NOTE TextString=\"Acme Router")));
 
             Assert.Empty(Drawn());
         }
