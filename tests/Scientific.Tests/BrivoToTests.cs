@@ -54,6 +54,11 @@ BlockTableRecord Name=*Model_Space
     AttributeReference Tag=LOCATION TextString=""R1, Unit 12, REAR""
     AttributeReference Tag=""HARD OPTION1"" TextString=PSU
     AttributeReference Tag=OPTION1 TextString=L3
+  BlockReference Handle=90 Block=SYMBOL
+    AttributeReference Tag=SYSNAME TextString=GW01
+    AttributeReference Tag=MODEL TextString=Gateway
+  BlockReference Handle=A0 Block=SYMBOL
+    AttributeReference Tag=SYSNAME TextString=PC01
   Line Handle=70 EndPoint=10,0,0
     XData 1001 GALRIRIOEquipmentAssignment
     XData 1000 Cable
@@ -79,7 +84,8 @@ End";
                 new object[] { "Acme", "Switch 24", "L3", "Layer 3 licence" });
             Open();
             // SW01 is selected in its front and rear views (30, 80): it and its options are listed once.
-            Cad.Answers("20 30 40 50 70 80");
+            // GW01's model is one word and PC01 has none: both get the placeholder description.
+            Cad.Answers("20 30 40 50 70 80 90 A0");
 
             var items = new BrivoTo.BrivoTo().GalririoItems
                 .Select(i => string.Join("|", i.Type, i.Sysname, i.Model, i.Description, i.Quantity)).ToArray();
@@ -87,6 +93,8 @@ End";
             Assert.Equal(new[]
             {
                 "Rack|R1|Rack, Height is 42 units, Depth is 600|Rack, Height is 42 units, Depth is 600|1",
+                "Device|GW01|Gateway|Description|1",
+                "Device|PC01||Description|1",
                 "Device|RT01|Acme Router 2|Edge router|1",
                 "Device|SW01|Acme Switch 24|Access switch|1",
                 "Soft Option|SW01 Soft Option|L3|Layer 3 licence|1",

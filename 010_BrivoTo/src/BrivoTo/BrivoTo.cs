@@ -255,8 +255,8 @@ namespace BrivoTo
                     opt.OptionCounter = attRef.Tag;
                     string manufacturer;
                     string modelName;
-                    // SplitModel throws on a null or empty Model. That happens when no MODEL
-                    // attribute came earlier in the block and nothing else set Model yet.
+                    // A Model not set yet, when no MODEL attribute came earlier in the block, gives
+                    // an empty manufacturer, and so the placeholder description.
                     SplitModel(item.Model, out manufacturer, out modelName);
                     opt.Description = GetDescriptions(manufacturer, modelName, opt.OptionName, "Hard Option");
                     // The key is parent Sysname plus attribute tag, so the same tag on the same
@@ -315,7 +315,7 @@ namespace BrivoTo
                     item.Power = "";
                 }
                 // Device descriptions are looked up by manufacturer and model from the MODEL
-                // attribute. SplitModel throws if Model is empty or has no space.
+                // attribute.
                 if (item.Type == "Device")
                 {
                     string manufacturer;
@@ -335,15 +335,15 @@ namespace BrivoTo
         {
             // The first space-separated word is the manufacturer and the rest is the model name.
             // For example, "Acme DX 200" gives manufacturer "Acme" and model "DX 200". A one-word
-            // model leaves rest empty, and Remove(-1) throws ArgumentOutOfRangeException.
-            List<string> parts = model.Split(' ').ToList();
+            // model gives an empty model name, and no model an empty manufacturer too.
+            List<string> parts = (model ?? "").Split(' ').ToList();
             string rest = "";
             for (int i = 1; i < parts.Count; i++)
             {
                 rest = rest + parts[i] + " ";
             }
             // Drops the trailing space added after the last part.
-            modelName = rest.Remove(rest.Length - 1);
+            modelName = rest == "" ? "" : rest.Remove(rest.Length - 1);
             manufacturer = parts[0];
         }
 
