@@ -413,6 +413,8 @@ namespace Scheme_Manager
                             if (mtext.Text == item.CableNumber)
                             {
                                 var oldXdata = mtext.GetXDataForApplication("BELDAVIOMarkCablesReport");
+                                // A plain text that only reads as the cable number is no report label.
+                                if (oldXdata == null) continue;
                                 // Position 1 holds the type string with the cable number in it;
                                 // the number inside it is swapped for the new tag while both end
                                 // strings are carried over unchanged.

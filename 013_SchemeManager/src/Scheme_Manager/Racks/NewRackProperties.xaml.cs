@@ -66,9 +66,6 @@ namespace Scheme_Manager.Racks
             else
             {
                 List<Rack> rackVersions = FindRackVersions(_rackName);
-                // Old views are erased before redrawing, so an exception further down leaves the
-                // rack with no views at all.
-                RemoveExistingRacks(rackVersions);
                 matches = inchesOrMM.Match(Depth_TextBox.Text);
                 double NumberOfUnits = Convert.ToDouble(Quantity_TextBox.Text);
                 // Keeps the number exactly as typed so the new DEPTH label shows the user's unit,
@@ -78,6 +75,9 @@ namespace Scheme_Manager.Racks
                 // The drawing works in centimetres: 600 mm gives 60, and 23.5 inches gives 596.9
                 // mm, which becomes 59.69.
                 double DepthOfRack = Convert.ToDouble(mm) / 10;
+                // Old views are erased before redrawing, once the typed values have been
+                // converted, so a value that can't be leaves the rack as it was.
+                RemoveExistingRacks(rackVersions);
                 double UnitSize = 4.4;
                 double RackWidth = 0;
                 // Widths in drawing units: 48.3 for a 19" frame and 25.4 for a 10" frame.

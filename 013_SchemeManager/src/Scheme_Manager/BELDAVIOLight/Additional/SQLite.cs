@@ -27,9 +27,11 @@ namespace Scheme_Manager.BELDAVIOLight.Additional
                     cmd.CommandText = @"SELECT ifnull(Manuf, '') || '?' || ifnull(Mod, '') || '?' || ifnull(Sysname, '') || '?' || ifnull(INs, '') || '?' || ifnull(OUTs, '') || '?' || ifnull(Power, '') || '?' || ifnull(Options, '') || '?' || ifnull(Type, '') || '?' || ifnull(Options_Hard, '') || '?' || ifnull(User, '') || '?' || ifnull(Comment, '') FROM '" + table.Replace("'", "''") + "' WHERE upper(Model) = @model";
                     cmd.Parameters.AddWithValue("@model", model.ToUpper());
                     cmd.CommandType = System.Data.CommandType.Text;
-                    // With no matching row ExecuteScalar returns null and this throws
-                    // NullReferenceException. With several rows only the first is used.
-                    string text = cmd.ExecuteScalar().ToString();
+                    // With no matching row an empty Device is returned. With several rows only
+                    // the first is used.
+                    object scalar = cmd.ExecuteScalar();
+                    if (scalar == null) return device;
+                    string text = scalar.ToString();
                     string[] tempArr = text.Split('?');
 
                     device.Manufacturer = tempArr[0];
