@@ -222,6 +222,13 @@ namespace BELDAVIO
                     // Only the fourth octet advances; the first three are copied as typed. With 10
                     // and Iterator 5, the third picked device gets .20.
                     string temp_IPm = (Convert.ToInt16(IP_Mask4.Text) + temp2).ToString();
+                    // An address past .255 is no address: the renaming stops before it is given.
+                    if (Convert.ToInt16(IP_Mask4.Text) + temp2 > 255)
+                    {
+                        MessageBox.Show("The IP's last number would pass 255. Renaming stops here.", "Information", MessageBoxButtons.OK);
+                        this.Show();
+                        return;
+                    }
                     final_IP = IP_Mask1.Text + "." + IP_Mask2.Text + "." + IP_Mask3.Text + "." + temp_IPm;
                 }
 
@@ -242,11 +249,11 @@ namespace BELDAVIO
                 {
                     using (Transaction tr = doc.TransactionManager.StartTransaction())
                     {
-                        BlockReference br = (BlockReference)tr.GetObject(per.ObjectId, OpenMode.ForWrite);
+                        BlockReference br = (BlockReference)tr.GetObject(per.ObjectId, OpenMode.ForWrite, false, true);
                         AttributeCollection attributeCollection = br.AttributeCollection;
                         foreach (ObjectId attributeObjectId in attributeCollection)
                         {
-                            AttributeReference attRef = (AttributeReference)tr.GetObject(attributeObjectId, OpenMode.ForWrite);
+                            AttributeReference attRef = (AttributeReference)tr.GetObject(attributeObjectId, OpenMode.ForWrite, false, true);
                             if (attRef.Tag.Equals("SYSNAME"))
                             {
                                 sysname_check = true;
@@ -508,7 +515,7 @@ namespace BELDAVIO
                             bool sysname_check = false;
                             foreach (ObjectId attributeObjectId in attributeCollection)
                             {
-                                DBObject dbObject = acTrans.GetObject(attributeObjectId, OpenMode.ForWrite);
+                                DBObject dbObject = acTrans.GetObject(attributeObjectId, OpenMode.ForWrite, false, true);
                                 AttributeReference attRef = dbObject as AttributeReference;
                                 // The IP attribute of another block is rewritten only when a
                                 // SYSNAME attribute holding ex_sysname came earlier in the same

@@ -323,6 +323,13 @@ namespace BELDAVIO
                 {
 
                     string lastOctet = (Convert.ToInt16(IP_Mask4.Text) + j).ToString();
+                    // An address past .255 is no address: the renaming stops before it is given.
+                    if (Convert.ToInt16(IP_Mask4.Text) + j > 255)
+                    {
+                        MessageBox.Show("The IP's last number would pass 255. Renaming stops here.", "Information");
+                        Show();
+                        return;
+                    }
                     useip = IP_Mask1.Text + "." + IP_Mask2.Text + "." + IP_Mask3.Text + "." + lastOctet;
                 }
                 #endregion
@@ -332,9 +339,9 @@ namespace BELDAVIO
                 opts.AddAllowedClass(typeof(BlockReference), true);
                 opts.AllowObjectOnLockedLayer = true;
                 PromptEntityResult entity = ed.GetEntity(opts);
-                // Cancel is the normal way out. The dialog is shown again so the user can change
-                // parameters and continue.
-                if (entity.Status == PromptStatus.Cancel)
+                // Cancel is the normal way out; Enter or an error ends the same way. The dialog is
+                // shown again so the user can change parameters and continue.
+                if (entity.Status != PromptStatus.OK)
                 {
                     ed.WriteMessage("Operation was cancelled by User");
                     Show();
@@ -349,7 +356,7 @@ namespace BELDAVIO
                     {
                         //open the selected entity for write
                         BlockReference acBlkRef =
-                             (BlockReference)tr.GetObject(entity.ObjectId, OpenMode.ForWrite);
+                             (BlockReference)tr.GetObject(entity.ObjectId, OpenMode.ForWrite, false, true);
 
 
                         //get the attributes
@@ -358,7 +365,7 @@ namespace BELDAVIO
                         foreach (ObjectId attID in attCol)
                         {
                             AttributeReference acAttRef =
-                            (AttributeReference)tr.GetObject(attID, OpenMode.ForWrite);
+                            (AttributeReference)tr.GetObject(attID, OpenMode.ForWrite, false, true);
 
 
                             if (acAttRef.Tag.Equals("SYSNAME") || acAttRef.Tag.Equals("FRAMENAME"))
@@ -617,7 +624,7 @@ namespace BELDAVIO
                             bool hasCorrectSysname = false;
                             foreach (ObjectId anAttrRefID in attCol)
                             {
-                                DBObject obj = tr.GetObject(anAttrRefID, OpenMode.ForWrite);
+                                DBObject obj = tr.GetObject(anAttrRefID, OpenMode.ForWrite, false, true);
 
                                 AttributeReference anAttrRef = obj as AttributeReference;
 
