@@ -221,9 +221,9 @@ namespace BELDAVIO
                 {
                     // Only the fourth octet advances; the first three are copied as typed. With 10
                     // and Iterator 5, the third picked device gets .20.
-                    string temp_IPm = (Convert.ToInt16(IP_Mask4.Text) + temp2).ToString();
+                    int temp_IPm = Convert.ToInt16(IP_Mask4.Text) + temp2;
                     // An address past .255 is no address: the renaming stops before it is given.
-                    if (Convert.ToInt16(IP_Mask4.Text) + temp2 > 255)
+                    if (temp_IPm > 255)
                     {
                         MessageBox.Show("The IP's last number would pass 255. Renaming stops here.", "Information", MessageBoxButtons.OK);
                         this.Show();

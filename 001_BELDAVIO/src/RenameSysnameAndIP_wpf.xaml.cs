@@ -322,9 +322,9 @@ namespace BELDAVIO
                 if (IP.IsChecked == true)
                 {
 
-                    string lastOctet = (Convert.ToInt16(IP_Mask4.Text) + j).ToString();
+                    int lastOctet = Convert.ToInt16(IP_Mask4.Text) + j;
                     // An address past .255 is no address: the renaming stops before it is given.
-                    if (Convert.ToInt16(IP_Mask4.Text) + j > 255)
+                    if (lastOctet > 255)
                     {
                         MessageBox.Show("The IP's last number would pass 255. Renaming stops here.", "Information");
                         Show();
