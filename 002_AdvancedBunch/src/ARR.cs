@@ -77,12 +77,12 @@ namespace AdvancedBunch
                         if (check != "")
                         {
                             MessageBox.Show(string.Format("Cable Labels {0} already exist(s). Operation stopped", check));
+                            // Commits first, so the marker circles read above are closed
+                            // before they are erased, even though no labels are drawn.
+                            tr.Commit();
                             RemoveCircles(_firstSide);RemoveCircles(_secondSide);
                             _firstSide.Clear();_firstSideBR.Clear(); _firstSideCircles.Clear();
                             _secondSide.Clear(); _secondSideBR.Clear(); _secondSideCircles.Clear();
-                            // Commits so the erase of the marker circles is kept, even though no
-                            // labels are drawn.
-                            tr.Commit();
                             return;
                         }
                         for (int i = 0; i < sizeOfBegin; i++)
@@ -189,12 +189,12 @@ namespace AdvancedBunch
                             }
                         }
                         // The marker circles are temporary selection aids, so they are erased once
-                        // the labels exist.
+                        // the labels exist, after the commit that closes the circles read above.
+                        tr.Commit();
                         RemoveCircles(_firstSide);RemoveCircles(_secondSide);
                         _firstSide.Clear();_firstSideBR.Clear(); _firstSideCircles.Clear();
                         _secondSide.Clear(); _secondSideBR.Clear(); _secondSideCircles.Clear();
                         _allObjectsFirst.Clear();_allObjectsSecond.Clear();
-                        tr.Commit();
                     }
                 }
             }

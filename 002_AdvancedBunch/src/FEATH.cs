@@ -89,6 +89,7 @@ namespace AdvancedBunch
                     {
                         System.Windows.MessageBox.Show(
                             string.Format("Cable Labels {0} already exist(s). Operation stopped", duplicates));
+                        tr.Commit();
                         RemoveCircles(firstSide);
                         RemoveCircles(secondSide);
                         firstSide.Clear();
@@ -97,7 +98,6 @@ namespace AdvancedBunch
                         secondSide.Clear();
                         secondSideBR.Clear();
                         secondSideCircles.Clear();
-                        tr.Commit();
                         return;
                     }
 
@@ -212,7 +212,9 @@ namespace AdvancedBunch
                         }
                     }
                     // The marker circles are only pick feedback and are always erased once
-                    // labelling ends, whether or not every pair succeeded.
+                    // labelling ends, whether or not every pair succeeded. This transaction
+                    // commits first, so the circles it read are closed before they are erased.
+                    tr.Commit();
                     RemoveCircles(firstSide);
                     RemoveCircles(secondSide);
                     firstSide.Clear();
@@ -223,7 +225,6 @@ namespace AdvancedBunch
                     secondSideCircles.Clear();
                     allObjectsFirst.Clear();
                     allObjectsSecond.Clear();
-                    tr.Commit();
                 }
             }
         }
