@@ -443,8 +443,9 @@ namespace CreatePanel
 
         private void RemoveCustom_BTN_Click2(object sender, MouseButtonEventArgs e)
         {
-            // Throws when no item in AllConn_Listbox is selected. StringCollection.Remove drops
+            // Nothing selected in AllConn_Listbox removes nothing. StringCollection.Remove drops
             // only the first matching entry.
+            if (AllConn_Listbox.SelectedItem == null) return;
             Properties.Settings.Default.Connectors_collection.Remove(AllConn_Listbox.SelectedItem.ToString());
             Properties.Settings.Default.Save();
             AllConn_Listbox.ItemsSource = (CreatePanel.Properties.Settings.Default.Connectors_collection).Cast<string>().ToArray();
@@ -471,7 +472,8 @@ namespace CreatePanel
 
         private void Remove_btn_Click2(object sender, MouseButtonEventArgs e)
         {
-            // RemoveAt(-1) throws when nothing in SelectedConn_Listbox is selected.
+            // Nothing selected in SelectedConn_Listbox removes nothing.
+            if (SelectedConn_Listbox.SelectedIndex < 0) return;
             SelectedConn_Listbox.Items.RemoveAt(SelectedConn_Listbox.SelectedIndex);
             i--;
             Down_BTN.IsEnabled = false;
