@@ -321,8 +321,10 @@ namespace Scheme_Manager
             // get existing cables so we dont create duplicates
             var cablelist = clvm.CableListsItems.Select(c => c.CableNumber).ToList();
 
-            // Only the first tag is checked; later tags made by incrementing the number are not
-            // compared with the list.
+            // Every tag the selected cables will take is checked, up to the first one that is
+            // already in the list.
+            for (int next = index + 1; next < index + CableList_Datagrid.SelectedItems.Count && !cablelist.Contains(ttag); next++)
+                ttag = next > 9 ? $"{tag}{next.ToString()}{suffix}" : $"{tag}0{next.ToString()}{suffix}";
             if (cablelist.Contains(ttag))
             {
                 MessageBox.Show($"{ttag} already exists in cable list");
